@@ -1,0 +1,697 @@
+using System;
+using System.Linq;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Net.NetworkInformation;
+using System.Speech.Synthesis;
+using System.Windows.Forms;
+using System.Xml;
+using BibliotecaDespacho;
+using Button = System.Windows.Forms.Button;
+namespace Despacho
+{
+    public partial class frmDespachoVencido : Form
+    {
+        /// <summary>
+        /// Static, so one connection object is shared by every instance of this form. The dispatch
+        /// timer reconnects through it after connection errors.
+        /// </summary>
+        private static Conexion3g conexion3g;
+
+        /// <summary>
+        /// Runs when the departure box is left. From the departure it fills arrival and shared
+        /// stretch. When a return is checked it also fills the return departure, wait and return
+        /// duration, choosing schedule codes from the route tables.
+        /// </summary>
+        private void txtSale_Validating(object sender, CancelEventArgs e)
+        {
+            try
+            {
+                bool flag = false;
+                // "  :" is what the departure box holds with no digits typed. In that case focus
+                // goes to the shared-stretch box, so the departure can be worked back from it
+                // instead.
+                if (txtSale.Text != "  :")
+                {
+                    int num = 0;
+                    // TrimEnd with an empty array removes trailing white space, so a box holding
+                    // only spaces counts as empty.
+                    if (txtDuracion.Text.TrimEnd(new char[0]) != "")
+                    {
+                        this.tablaDistribucionesHorariasIda = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVista.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView) cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
+                        this.codigoDistribucionHoraria = int.Parse(tablaDistribucionesHorariasIda.Rows[0]["codigoDistribucionHorariaGenerada"].ToString());
+                        num = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
+                        DateTime dateTime=new DateTime();
+                        try
+                        {
+                            dateTime = Convert.ToDateTime(txtSale.Text);
+                        }
+                        catch
+                        {
+                            MessageBox.Show(Despacho.Resources.Resources.mensajeCamposIncompletosParcial, "Error 42", MessageBoxButtons.OK);
+                            txtSale.Focus();
+                        }
+                        // Arrival is departure plus the typed duration. The shared-stretch time is
+                        // departure plus the minutes SumarMinutos returns for
+                        // abreviaturaSectorComun. With departure 08:10, duration 55 and 12 minutes
+                        // this gives 09:05 and 08:22.
+                        txtLlegada.Text = dateTime.AddMinutes(double.Parse(txtDuracion.Text)).ToString();
+                        txtSectorComun.Text = dateTime.AddMinutes(double.Parse(num.ToString())).ToString();
+                    }
+                    if (chkRegreso.Checked && txtDuracion.Text.TrimEnd(new char[0]) != "")
+                    {
+                        TimeSpan timeSpan1 = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
+                        TimeSpan timeSpan2;
+                        if (txtEspera.Text.TrimEnd(new char[0]) != "")
+                        {
+                            timeSpan2 = new TimeSpan(0, int.Parse(txtEspera.Text), 0);
+                        }
+                        else
+                        {
+                            // A blank wait is written back as "0", so the handlers that parse this
+                            // box later get a number.
+                            txtEspera.Text = "0";
+                            timeSpan2 = new TimeSpan(0, 0, 0);
+                        }
+                        // Convert.ToDateTime on an hour-only text such as "08:10" yields today's
+                        // date at that time, so the return departure is written as a full
+                        // date-time. With departure 08:10, duration 55 and wait 5 it becomes today
+                        // at 09:10.
+                        txtSalidaReg.Text = Convert.ToDateTime(txtSale.Text).Add(timeSpan1).Add(timeSpan2).ToString();
+                        this.tablaDistribucionesHorariasRegreso = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVistaRegreso.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView)cboTipoDeDistribucionHorariaVistaRegreso.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
+                        DataTable dataTable = new DataTable();
+                        dataTable = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSalidaReg.Text, int.Parse(((DataRowView)cboBanderaPorVistaRegreso.SelectedItem).Row["codigoBandera"].ToString()), "V");
+                        if (dataTable.Rows.Count != 0)
+                        {
+                            cboTipoDeDistribucionHorariaVistaRegreso.Text = dataTable.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
+                            txtDurRegreso.Text = dataTable.Rows[0]["duracion"].ToString();
+                            txtDurRegreso.BackColor = Color.Cyan;
+                            // FirstOrDefault gives 0 when no row of the return table has this
+                            // duration.
+                            int num2 = tablaDistribucionesHorariasRegreso.AsEnumerable().Where(dh => Convert.ToInt32(dh["duracion"].ToString().Trim()) == Convert.ToInt32(txtDurRegreso.Text)).Select(dh => Convert.ToInt32(dh["codigoDistribucionHorariaGenerada"].ToString().Trim())).FirstOrDefault();
+                            this.codigoDistribucionHorariaRegreso = num2;
+                            flag = true;
+                            // isRangoIdaActivo records whether the departure-time lookup found a
+                            // schedule. The fallback paths clear it.
+                            this.isRangoIdaActivo = true;
+                        }
+                        else
+                        {
+                            this.isRangoIdaActivo = false;
+                            if (recuperarParametros(this.duracionAutomatica))
+                            {
+                                int num2;
+                                if (ultimaDuracionBanderaRegreso.TryGetValue(int.Parse(cboBanderaPorVistaRegreso.SelectedValue.ToString()), out num2))
+                                {
+                                    txtDurRegreso.Text = num2.ToString();
+                                    txtDurRegreso.BackColor = Color.Cyan;
+                                }
+                            }
+                            else if (tablaDistribucionesHorariasRegreso.Rows.Count != 0)
+                            {
+                                txtDurRegreso.Text = tablaDistribucionesHorariasRegreso.Rows[0]["duracion"].ToString();
+                                txtDurRegreso.BackColor = Color.Cyan;
+                            }
+                            else
+                            {
+                                txtDurRegreso.Text = "";
+                                // LightSalmon marks a duration with no matching schedule. Cyan
+                                // marks one taken from or matched in the tables.
+                                txtDurRegreso.BackColor = Color.LightSalmon;
+                            }
+                        }
+                        // Recomputes the return departure and reloads the return schedule with the
+                        // wait settled above. txtEspera_Validating in turn runs
+                        // txtSalidaReg_Validating. A call from that chain back into this handler
+                        // would recurse.
+                        txtEspera_Validating(sender, e);
+                    }
+                    // The outbound table is read again from the current route and schedule-type
+                    // selection before the duration is chosen below.
+                    this.tablaDistribucionesHorariasIda = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVista.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView) cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
+                    DataTable dataTable1 = new DataTable();
+                    // When recuperarParametros(duracionAutomatica) is true, the duration comes
+                    // from the schedule looked up by route and departure time. Otherwise, or when
+                    // that lookup finds nothing, the last duration used for this route is taken,
+                    // then the first row of the table.
+                    if (recuperarParametros(this.duracionAutomatica))
+                    {
+                        dataTable1 = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSale.Text, int.Parse(((DataRowView) cboBanderaPorVista.SelectedItem).Row["codigoBandera"].ToString()), "I");
+                        if (dataTable1.Rows.Count > 0)
+                        {
+                            cboTipoDeDistribucionHorariaVista.Text = dataTable1.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
+                            txtDuracion.Text = dataTable1.Rows[0]["duracion"].ToString();
+                            txtDuracion.BackColor = Color.Cyan;
+                            EnumerableRowCollection<DataRow> enumerableRowCollection = tablaDistribucionesHorariasIda.AsEnumerable().Where(dh => dh["duracion"].ToString() == txtDuracion.Text);
+                            // A row must carry exactly the duration text just written, read as a
+                            // string column. If none does, FirstOrDefault returns null and the
+                            // outer catch shows Error 43.
+                            codigoDistribucionHoraria = Convert.ToInt32(enumerableRowCollection.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
+                            flag = true;
+                            isRangoIdaActivo = true;
+                        }
+                        if (!flag)
+                        {
+                            int num2;
+                            if (ultimaDuracionBanderaIda.TryGetValue(int.Parse(cboBanderaPorVista.SelectedValue.ToString()), out num2))
+                            {
+                                txtDuracion.Text = num2.ToString();
+                                txtDuracion.BackColor = Color.Cyan;
+                            }
+                            else
+                            {
+                                txtDuracion.Text = tablaDistribucionesHorariasIda.Rows[0]["duracion"].ToString();
+                                txtDuracion.BackColor = Color.Cyan;
+                            }
+                            this.isRangoIdaActivo = false;
+                        }
+                    }
+                    else
+                    {
+                        int num2;
+                        if (ultimaDuracionBanderaIda.TryGetValue(int.Parse(cboBanderaPorVista.SelectedValue.ToString()), out num2))
+                        {
+                            txtDuracion.Text = num2.ToString();
+                            txtDuracion.BackColor = Color.Cyan;
+                        }
+                        else if (tablaDistribucionesHorariasIda.Rows.Count != 0)
+                        {
+                            txtDuracion.Text = tablaDistribucionesHorariasIda.Rows[0]["duracion"].ToString();
+                            txtDuracion.BackColor = Color.Cyan;
+                        }
+                        else
+                        {
+                            txtDuracion.BackColor = Color.LightSalmon;
+                            txtDuracion.Text = "";
+                        }
+                    }
+                    // Arrival and shared stretch are computed again because the duration and
+                    // schedule code may have been replaced above.
+                    if (txtDuracion.Text.TrimEnd(new char[0]) != "")
+                    {
+                        num = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
+                        DateTime dateTime = new DateTime();
+                        dateTime = Convert.ToDateTime(txtSale.Text);
+                        txtLlegada.Text = dateTime.AddMinutes(double.Parse(txtDuracion.Text)).ToString();
+                        txtSectorComun.Text = dateTime.AddMinutes(double.Parse(num.ToString())).ToString();
+                    }
+                    if (chkRegreso.Checked)
+                        this.txtDurRegreso_Validating(sender, e);
+                    // Focus moves on to the service list only when a schedule was found by
+                    // departure time. Otherwise the operator is sent to choose the schedule type.
+                    if (flag)
+                        cboServicios.Focus();
+                    else
+                        cboTipoDeDistribucionHorariaVista.Focus();
+                    completarCamposObligatorios();
+                }
+                else
+                    txtSectorComun.Focus();
+            }
+            catch
+            {
+                MessageBox.Show(Despacho.Resources.Resources.mensajeErrorAplicacion.ToString(), "Error 43", MessageBoxButtons.OK);
+            }
+            finally
+            {
+            }
+        }
+
+        private void txtDuracion_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            // Lets through digits, control keys such as Backspace, and separator characters such
+            // as space. Setting Handled discards any other key.
+            if (char.IsDigit(e.KeyChar))
+                e.Handled = false;
+            else if (char.IsControl(e.KeyChar))
+                e.Handled = false;
+            else if (char.IsSeparator(e.KeyChar))
+                e.Handled = false;
+            else
+                e.Handled = true;
+        }
+
+        /// <summary>
+        /// Checks the typed outbound duration against the route's schedule table and recomputes the
+        /// dependent times when it matches.
+        /// </summary>
+        private void txtDuracion_Validating(object sender, CancelEventArgs e)
+        {
+            try
+            {
+                bool flag = false;
+                if (txtDuracion.Text.TrimEnd(new char[0]) != "")
+                {
+                    this.tablaDistribucionesHorariasIda = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVista.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView)cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
+                    if (this.tablaDistribucionesHorariasIda != null)
+                    {
+                        for (int index = 0; index < this.tablaDistribucionesHorariasIda.Rows.Count; ++index)
+                        {
+                            // The typed duration must equal the row's duration text exactly once
+                            // trailing white space is removed. The first matching row supplies the
+                            // schedule code.
+                            if (this.tablaDistribucionesHorariasIda.Rows[index]["duracion"].ToString().TrimEnd(new char[0]) == ((TextBox)sender).Text)
+                            {
+                                this.codigoDistribucionHoraria = int.Parse(this.tablaDistribucionesHorariasIda.Rows[index]["codigoDistribucionHorariaGenerada"].ToString());
+                                flag = true;
+                                break;
+                            }
+                        }
+                        if (flag)
+                        {
+                            txtDuracion.BackColor = Color.Cyan;
+                            // Failures while recomputing times are ignored here, so the colour and
+                            // focus steps still run.
+                            try
+                            {
+                                if (txtSale.Text != "  :")
+                                {
+                                    int num = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(this.codigoDistribucionHoraria), this.abreviaturaSectorComun);
+                                    DateTime dateTime = Convert.ToDateTime(this.txtSale.Text);
+                                    this.txtLlegada.Text = dateTime.AddMinutes(double.Parse(this.txtDuracion.Text)).ToString();
+                                    this.txtSectorComun.Text = dateTime.AddMinutes(double.Parse(num.ToString())).ToString();
+                                }
+                                if (this.chkRegreso.Checked)
+                                {
+                                    TimeSpan timeSpan1;
+                                    if (this.txtEspera.Text.Trim() == "")
+                                    {
+                                        this.txtEspera.Text = "0";
+                                        timeSpan1 = new TimeSpan(0, 0, 0);
+                                    }
+                                    else
+                                        timeSpan1 = new TimeSpan(0, int.Parse(this.txtEspera.Text), 0);
+                                    TimeSpan timeSpan2 = new TimeSpan(0, int.Parse(this.txtDuracion.Text), 0);
+                                    if (this.txtSale.Text != "  :")
+                                        this.txtSalidaReg.Text = Convert.ToDateTime(this.txtSale.Text).Add(timeSpan2).Add(timeSpan1).ToString();
+                                }
+                            }
+                            catch
+                            {
+                            }
+                            btnCrearMV.Focus();
+                        }
+                        else
+                            txtDuracion.BackColor = Color.LightSalmon;
+                    }
+                    cboServicios.Focus();
+                }
+            }
+            catch
+            {
+                MessageBox.Show(Despacho.Resources.Resources.mensajeErrorAplicacion.ToString(), "Error 44", MessageBoxButtons.OK);
+            }
+            finally
+            {
+            }
+        }
+
+        /// <summary>
+        /// Runs when the shared-stretch time is entered, and derives departure, arrival and return
+        /// departure from it.
+        /// </summary>
+        private void txtSectorComun_Validating(object sender, CancelEventArgs e)
+        {
+            try
+            {
+                if (txtSectorComun.Text != "  :" && txtDuracion.Text.TrimEnd(new char[0]) != "")
+                {
+                    this.tablaDistribucionesHorariasIda = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVista.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView) cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
+                    // The schedule code here is always taken from the first row of the table, not
+                    // from the row matching the typed duration.
+                    codigoDistribucionHoraria = int.Parse(tablaDistribucionesHorariasIda.Rows[0]["codigoDistribucionHorariaGenerada"].ToString());
+                    int num = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(this.codigoDistribucionHoraria), this.abreviaturaSectorComun);
+                    DateTime dateTime = new DateTime();
+                    dateTime = Convert.ToDateTime(txtSectorComun.Text);
+                    TimeSpan timeSpan1 = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
+                    TimeSpan timeSpan2 = new TimeSpan(0, int.Parse(num.ToString()), 0);
+                    // Works backwards from the shared-stretch time. Departure is that time minus
+                    // the shared-stretch minutes, and arrival is departure plus duration. Shared
+                    // stretch 08:22 with 12 minutes and duration 55 gives 08:10 and 09:05.
+                    this.txtSale.Text = dateTime.Subtract(timeSpan2).ToString();
+                    this.txtLlegada.Text = dateTime.Subtract(timeSpan2).Add(timeSpan1).ToString();
+                    if (this.chkRegreso.Checked)
+                    {
+                        TimeSpan timeSpan3;
+                        // Only the text "0" is taken as no wait. The other handlers write "0" into
+                        // a blank wait box, so int.Parse here gets a number.
+                        if (this.txtEspera.Text == "0")
+                            timeSpan3 = new TimeSpan(0, 0, 0);
+                        else
+                            timeSpan3 = new TimeSpan(0, int.Parse(this.txtEspera.Text), 0);
+                        TimeSpan timeSpan4 = new TimeSpan(0, int.Parse(this.txtDuracion.Text), 0);
+                        this.txtSalidaReg.Text = Convert.ToDateTime(this.txtSale.Text).Add(timeSpan4).Add(timeSpan3).ToString();
+                    }
+                }
+                cboTipoDeDistribucionHorariaVista.Focus();
+            }
+            catch
+            {
+                MessageBox.Show(Despacho.Resources.Resources.mensajeErrorAplicacion.ToString(), "Error 45", MessageBoxButtons.OK);
+            }
+            finally
+            {
+            }
+        }
+        private void txtSalidaReg_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (char.IsDigit(e.KeyChar))
+                e.Handled = false;
+            else if (char.IsControl(e.KeyChar))
+                e.Handled = false;
+            else if (char.IsSeparator(e.KeyChar))
+                e.Handled = false;
+            else
+                e.Handled = true;
+        }
+
+        /// <summary>
+        /// Runs when the return departure is left. It derives the wait from it and picks the return
+        /// duration.
+        /// </summary>
+        private void txtSalidaReg_Validating(object sender, CancelEventArgs e)
+        {
+            try
+            {
+                // "  /  /       :" is what the date-time box holds when nothing is typed.
+                if (txtSalidaReg.Text != "  /  /       :")
+                {
+                    EnumerableRowCollection<DataRow> enumerableRowCollection;
+
+                    int num = 0;
+                    if (chkRegreso.Checked)
+                    {
+                        if (txtEspera.Text.Trim() == "")
+                        {
+                        }
+                        else
+                            num = int.Parse(txtEspera.Text);
+                        // Without an arrival the wait cannot be derived, so the typed return
+                        // departure is cleared.
+                        if (txtLlegada.Text != "  /  /       :")
+                        {
+                            TimeSpan timeSpan = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
+                            // The wait is recomputed as return departure minus arrival, in
+                            // minutes. Arrival 09:05 and return departure 09:20 give 15.
+                            if (Convert.ToDateTime(txtSalidaReg.Text) > Convert.ToDateTime(txtSale.Text))
+                                txtEspera.Text = (Convert.ToDateTime(txtSalidaReg.Text) - Convert.ToDateTime(txtLlegada.Text)).TotalMinutes.ToString();
+                            else
+                            {
+                                // After this message the handler still goes on to look up the
+                                // return schedule.
+                                MessageBox.Show("La salida del regreso debe ser mayor a la salida de la ida.");
+                            }
+                            DataTable dataTable = new DataTable();
+                            // The return schedule is chosen by return departure time, with the
+                            // same fallback order as in txtSale_Validating.
+                            dataTable = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSalidaReg.Text, Convert.ToInt32(cboBanderaPorVistaRegreso.SelectedValue), "v");
+                            if (dataTable.Rows.Count != 0)
+                            {
+                                cboTipoDeDistribucionHorariaVistaRegreso.Text = dataTable.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
+                                txtDurRegreso.Text = dataTable.Rows[0]["duracion"].ToString();
+                                txtDurRegreso.BackColor = Color.Cyan;
+                                enumerableRowCollection = tablaDistribucionesHorariasRegreso.AsEnumerable().Where(dh => dh.Field<string>("duracion") == txtDurRegreso.Text);
+                                codigoDistribucionHorariaRegreso = Convert.ToInt32(enumerableRowCollection.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
+                            }
+                            else if (recuperarParametros(this.duracionAutomatica))
+                            {
+                                int num2;
+                                if (ultimaDuracionBanderaRegreso.TryGetValue(int.Parse(cboBanderaPorVistaRegreso.SelectedValue.ToString()), out num2))
+                                {
+                                    txtDurRegreso.Text = num2.ToString();
+                                    txtDurRegreso.BackColor = Color.Cyan;
+                                }
+                            }
+                            else if (tablaDistribucionesHorariasRegreso.Rows.Count != 0)
+                            {
+                                txtDurRegreso.Text = tablaDistribucionesHorariasRegreso.Rows[0]["duracion"].ToString();
+                                txtDurRegreso.BackColor = Color.Cyan;
+                            }
+                            else
+                            {
+                                txtDurRegreso.Text = "";
+                                txtDurRegreso.BackColor = Color.LightSalmon;
+                            }
+                            this.completarCamposRegreso();
+                            txtEspera.Focus();
+                        }
+                        else
+                            txtSalidaReg.Text = "";
+                    }
+                }
+                else
+                {
+                    // With the return departure empty, focus moves to the wait box only once
+                    // identifier, departure, shared stretch, arrival and duration are all filled.
+                    if (txtIdentificador.Text != "" && txtSale.Text.TrimEnd(new char[0]).TrimEnd(new char[0]) != ":" && (txtSectorComun.Text.TrimEnd(new char[0]).TrimStart(new char[0]) != ":" && txtLlegada.Text.TrimEnd(new char[0]).TrimStart(new char[0]) != ":") && txtDuracion.Text != "")
+                    txtEspera.Focus();
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private void txtDurRegreso_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (char.IsDigit(e.KeyChar))
+                e.Handled = false;
+            else if (char.IsControl(e.KeyChar))
+                e.Handled = false;
+            else if (char.IsSeparator(e.KeyChar))
+                e.Handled = false;
+            else
+                e.Handled = true;
+        }
+
+        /// <summary>
+        /// Checks the typed return duration against the return schedule table and sets the return
+        /// departure from arrival and wait.
+        /// </summary>
+        private void txtDurRegreso_Validating(object sender, CancelEventArgs e)
+        {
+            try
+            {
+                bool flag = false;
+                if (chkRegreso.Checked)
+                {
+                    if (tablaDistribucionesHorariasRegreso != null)
+                    {
+                        if (tablaDistribucionesHorariasRegreso.Rows.Count != 0)
+                        {
+                            for (int i = 0; i < tablaDistribucionesHorariasRegreso.Rows.Count; i++)
+                            {
+                                if (tablaDistribucionesHorariasRegreso.Rows[i]["duracion"].ToString().TrimEnd(new char[0]) == txtDurRegreso.Text)
+                                {
+                                    flag = true;
+                                    codigoDistribucionHorariaRegreso = int.Parse(tablaDistribucionesHorariasRegreso.Rows[i]["codigoDistribucionHorariaGenerada"].ToString());
+                                    break;
+                                }
+                            }
+                            if (flag)
+                            {
+                                if (txtSalidaReg.Text != "  :")
+                                {
+                                    var duracion = (txtEspera.Text.TrimEnd(new char[0]) == "0" || txtEspera.Text.Trim()=="") ? 0 : int.Parse(txtEspera.Text);
+                                    // Return departure is arrival plus wait, with a blank or "0"
+                                    // wait counted as zero. Arrival 09:05 and wait 15 give 09:20.
+                                    txtSalidaReg.Text = DateTime.Parse(DateTime.Parse(txtLlegada.Text).AddMinutes(duracion).ToString()).ToString();
+                                }
+                                txtDurRegreso.BackColor = Color.Cyan;
+                            }
+                            else
+                                txtDurRegreso.BackColor = Color.LightSalmon;
+                        }
+                        else
+                            txtDurRegreso.BackColor = Color.LightSalmon;
+                    }
+                    else
+                        txtDurRegreso.BackColor = Color.LightSalmon;
+                }
+                // Focus goes to the identifier when isSaleDeBandera is set. Otherwise it goes to
+                // the create button unless inicio is set.
+                if (isSaleDeBandera)
+                    txtIdentificador.Focus();
+                else if (!inicio)
+                    btnCrearMV.Focus();
+            }
+            catch
+            {
+                MessageBox.Show(Despacho.Resources.Resources.mensajeErrorAplicacion.ToString(), "Error 46", MessageBoxButtons.OK);
+            }
+            finally
+            {
+            }
+        }
+
+        private void txtEspera_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (char.IsDigit(e.KeyChar))
+                e.Handled = false;
+            else if (char.IsControl(e.KeyChar))
+                e.Handled = false;
+            else if (char.IsSeparator(e.KeyChar))
+                e.Handled = false;
+            else
+                e.Handled = true;
+        }
+
+        /// <summary>
+        /// Runs when the wait is left. It sets the return departure from departure, duration and
+        /// wait, then re-derives the return fields.
+        /// </summary>
+        private void txtEspera_Validating(object sender, CancelEventArgs e)
+        {
+            try
+            {
+                if (chkRegreso.Checked)
+                {
+                    TimeSpan timeSpan;
+                    // A blank wait counts as zero here without being written back.
+                    if (txtEspera.Text.Trim() == "")
+                    {
+                        timeSpan = new TimeSpan(0, 0, 0);
+                    }
+                    else
+                        timeSpan = new TimeSpan(0, Int32.Parse(txtEspera.Text), 0);
+                    // txtDuracion must hold a number. Otherwise the parse throws, and the empty
+                    // catch ends the handler before anything is changed.
+                    TimeSpan timeSpan1 = new TimeSpan(0, Int32.Parse(txtDuracion.Text), 0);
+                    if (txtSale.Text != "  /  /       :")
+                    {
+                        txtSalidaReg.Text = Convert.ToDateTime(txtSale.Text).Add(timeSpan1).Add(timeSpan).ToString();
+                        this.tablaDistribucionesHorariasRegreso = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVistaRegreso.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView)cboTipoDeDistribucionHorariaVistaRegreso.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
+                        // The return schedule code is first taken from the first row.
+                        // txtSalidaReg_Validating below may then replace it through the
+                        // return-time lookup.
+                        if (tablaDistribucionesHorariasRegreso.Rows.Count != 0)
+                            codigoDistribucionHorariaRegreso = int.Parse(tablaDistribucionesHorariasRegreso.Rows[0]["codigoDistribucionHorariaGenerada"].ToString());
+                    }
+                    else
+                        txtEspera.Text = "";
+                    this.txtSalidaReg_Validating(sender, e);
+                    btnCrearMV.Focus();
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Sends every locally saved overdue trip file for this view that is still pending or
+        /// marked for removal. Files are named vista{codigoVista}-Vencido-*.xml in C:\local, and
+        /// the folder is created if missing.
+        /// </summary>
+        private void ChequeaMediasVueltasADespachar()
+        {
+            if (dgvMediasVueltasDespachadas.RowCount > 0)
+                dgvMediasVueltasDespachadas.FirstDisplayedScrollingRowIndex = 0;
+
+            string[] files;
+            string rutaC = @"C:\local";
+            if (!Directory.Exists(rutaC))
+            {
+                Directory.CreateDirectory(rutaC);
+            }
+            files = System.IO.Directory.GetFiles(rutaC, "vista" + codigoVista.ToString() + "-Vencido-*.xml");
+            // Cleared at the start of every pass.
+            hayDespachadasNuevas = false;
+            if (files.Length > 0)
+            {
+                foreach (string fichero in files)
+                {
+                    System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
+                    try
+                    {
+                        xmlDocument.Load(fichero);
+                        // Only files whose Estado reads "pendiente" or "eliminar" are sent. The
+                        // text is lower-cased and trailing white space is removed before
+                        // comparing. Any other state leaves the file where it is.
+                        if ((xmlDocument.GetElementsByTagName("Estado").Item(0).InnerText.ToString().ToLower().TrimEnd(new char[0]) == "pendiente") || (xmlDocument.GetElementsByTagName("Estado").Item(0).InnerText.ToString().ToLower().TrimEnd(new char[0]) == "eliminar"))
+                        {
+                            int codigoMediaVueltaADespacharIda = int.Parse(xmlDocument.GetElementsByTagName("codigoMediaVueltaADespacharIda").Item(0).InnerText.ToString());
+                            // Strips the 9-character folder prefix "C:\local\" and the 4-character
+                            // ".xml" extension, so "C:\local\vista3-Vencido-17.xml" gives
+                            // "vista3-Vencido-17". The folder literal above and this offset must
+                            // change together.
+                            var despachador = fichero.Substring(9, fichero.Length - 13);
+
+                            despacharEnServidorPendientes(fichero, despachador, codigoMediaVueltaADespacharIda);
+                        }
+                    }
+                    catch
+                    {
+                        // A file that fails to load, lacks a tag or fails to send is tried again
+                        // on every tick. Only once it is more than three hours old is it handed to
+                        // moverArchivoError.
+                        if (File.GetCreationTime(fichero) < DateTime.Now.AddHours(-3))
+                            moverArchivoError(fichero);
+                    }
+                }
+            }
+        }
+
+        private void timerADespachar_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                // The timer stays stopped for the whole pass, so a slow send or an open message
+                // box cannot start a second pass on top of this one. The finally block restarts it
+                // on every path.
+                timerADespachar.Stop();
+                ChequeaMediasVueltasADespachar();
+                FlushMemory();
+            }
+            catch (System.Runtime.Remoting.RemotingTimeoutException)
+            {
+                MessageBox.Show(Despacho.Resources.Resources.mensaje3G.ToString(), "Error 47", MessageBoxButtons.OK);
+                conexion3g.conecta();
+            }
+            catch (System.Runtime.Remoting.RemotingException)
+            {
+                MessageBox.Show(Despacho.Resources.Resources.mensaje3G.ToString(), "Error 48", MessageBoxButtons.OK);
+                conexion3g.conecta();
+            }
+            catch (System.Runtime.Remoting.ServerException)
+            {
+                MessageBox.Show(Despacho.Resources.Resources.mensajeServidor.ToString(), "Error 49", MessageBoxButtons.OK);
+                conexion3g.conecta();
+            }
+            catch (System.Reflection.TargetInvocationException)
+            {
+                MessageBox.Show(Despacho.Resources.Resources.mensajeErrorAplicacion.ToString(), "Error 50", MessageBoxButtons.OK);
+                conexion3g.conecta();
+            }
+            catch (System.Net.WebException)
+            {
+                MessageBox.Show(Despacho.Resources.Resources.mensaje3G.ToString(), "Error 51", MessageBoxButtons.OK);
+                conexion3g.conecta();
+            }
+            catch
+            {
+                MessageBox.Show(Despacho.Resources.Resources.mensajeErrorAplicacion.ToString(), "Error 52", MessageBoxButtons.OK);
+            }
+            finally
+            {
+                timerADespachar.Start();
+            }
+        }
+
+        /// <summary>
+        /// Stopped while the grid reloads, so a slow load does not overlap the next tick.
+        /// </summary>
+        private void timerDespachadas_Tick(object sender, EventArgs e)
+        {
+            timerDespachadas.Stop();
+
+            CargarGrillaMVDespachadas();
+
+            timerDespachadas.Start();
+
+            FlushMemory();
+        }
+    }
+}
