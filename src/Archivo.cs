@@ -9,19 +9,19 @@ namespace Despacho
         /// from it. Declared below them, it would still be null and the paths would become
         /// relative, such as "Lineas\".
         /// </summary>
-        private static String rutaRaiz = "C:\\DespachoDesconectado\\";
+        private static String rutaRaiz = "C:/DespachoDesconectado/";
 
         public static String NombreArchivoLineas = "Lineas.txt";
-        public static String RutaArchivoLineas = rutaRaiz + "Lineas\\";
+        public static String RutaArchivoLineas = rutaRaiz + "Lineas/";
 
         public static String NombreArchivoHorarios = "Horarios.txt";
         /// <summary>
         /// Horarios.txt is kept in the same folder as Lineas.txt.
         /// </summary>
-        public static String RutaArchivoHorarios = rutaRaiz + "Lineas\\"; //el usuario puede no tener lineas exportadas
+        public static String RutaArchivoHorarios = rutaRaiz + "Lineas/"; //el usuario puede no tener lineas exportadas
 
         public static String NombreArchivoVistas = "Vistas.txt";
-        public static String RutaArchivoVistas = rutaRaiz + "Vistas\\";
+        public static String RutaArchivoVistas = rutaRaiz + "Vistas/";
 
         public static String NombreArchivoBanderasIdaPorVista = "BandeIda.txt";
         public static String NombreArchivoBanderasVueltaPorVista = "BandeReg.txt";
@@ -33,21 +33,21 @@ namespace Despacho
         /// </summary>
         public static String RutaCarpetaVista(int codigoVista)
         {
-            return rutaRaiz + "Vistas\\Vista" + codigoVista.ToString() + "\\";
+            return rutaRaiz + "Vistas/Vista" + codigoVista.ToString() + "/";
         }
 
 
         public static String NombreArchivoChoferes = "Choferes.txt";
-        public static String RutaArchivoChoferes = rutaRaiz + "Choferes\\";
+        public static String RutaArchivoChoferes = rutaRaiz + "Choferes/";
 
-        public static String RutaArchivoServicio = rutaRaiz + "Servicios\\";
+        public static String RutaArchivoServicio = rutaRaiz + "Servicios/";
         public static String NombreArchivoServicio(int codigoHorarioGenerado)
         {
             return "ServHora-" + codigoHorarioGenerado.ToString() + ".txt";
         }
 
         public static String NombreArchivoVehiculos = "Vehiculos.txt";
-        public static String RutaArchivoVehiculos = rutaRaiz + "Vehiculos\\";
+        public static String RutaArchivoVehiculos = rutaRaiz + "Vehiculos/";
 
         /// <summary>
         /// The name begins with a space, so codes 3 and 2 give " DisHoBanTD-3-2.txt". Build it here

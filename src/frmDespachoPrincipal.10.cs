@@ -385,7 +385,7 @@ namespace Despacho
                         // printing.
                         List<string> ticket_despacho = new List<string>();
                         string nombreTicket = "Ticket_Despacho" + codigoMediaVueltaDespacho + ".txt";
-                        string ruta = @"C:\tickets\";
+                        string ruta = @"C:/tickets/";
 
                         try
                         {

@@ -197,7 +197,7 @@ namespace Despacho
                         {
                             List<string> lineasTicket = new List<string>();
                             string ticketNombreArchivo = "Ticket_Despacho" + codigoDespacho.ToString() + ".txt";
-                            string ticketDirectorio = "C:\\tickets\\";
+                            string ticketDirectorio = "C:/tickets/";
                             if (!Directory.Exists(ticketDirectorio))
                             {
                                 try
@@ -568,7 +568,7 @@ namespace Despacho
             // depends on the current culture and keeps the space between date and time. The
             // equipment user is appended after a '-'.
             nomArchivo = nomArchivo + System.DateTime.Now.ToString().TrimEnd(null).Replace("/", "").Replace(":", "").Replace("-", "").Trim() + "-" + usuarioEquipo + ".xml";
-            string path = "C:\\Aplicaciones\\beltelio\\ADespachar\\" + nomArchivo;
+            string path = "C:/Aplicaciones/beltelio/ADespachar/" + nomArchivo;
             FileStream fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
             StreamWriter sw = new StreamWriter(fs);
             sw.WriteLine(xmlcom);

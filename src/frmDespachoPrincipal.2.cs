@@ -30,7 +30,7 @@ namespace Despacho
                 // exist.
                 const Environment.SpecialFolder commonAppData = System.Environment.SpecialFolder.LocalApplicationData;
                 string path = System.Environment.GetFolderPath(commonAppData);
-                DirectoryInfo di = new DirectoryInfo(path + @"\Despacho\");
+                DirectoryInfo di = new DirectoryInfo(path + @"/Despacho/");
                 if (!Directory.Exists(di.ToString()))
                 {
                     Directory.CreateDirectory(di.ToString());
@@ -92,7 +92,7 @@ namespace Despacho
                         tblArchivosChofer.Rows[a][0] = tablaChoferes.Rows[a]["codigoChofer"];
                         tblArchivosChofer.Rows[a][1] = tablaChoferes.Rows[a]["identificador"];
                     }
-                    generaArchivoVistaIndice(tblArchivosChofer, "Choferes.txt", "C:\\DespachoDesconectado\\Choferes\\");
+                    generaArchivoVistaIndice(tblArchivosChofer, "Choferes.txt", "C:/DespachoDesconectado/Choferes/");
                 }
 
                 #endregion
@@ -128,7 +128,7 @@ namespace Despacho
                     }
                     // The schedule code is padded to six digits. For example, 42 gives
                     // "ServHora000042.txt".
-                    generaArchivoVistaIndice(tblArchivosServicios, "ServHora" + codigoHorario.ToString("000000") + ".txt", "C:\\DespachoDesconectado\\Servicios\\");
+                    generaArchivoVistaIndice(tblArchivosServicios, "ServHora" + codigoHorario.ToString("000000") + ".txt", "C:/DespachoDesconectado/Servicios/");
                 }
 
                 #endregion
@@ -200,7 +200,7 @@ namespace Despacho
                     // All banner and distribution files for a view go into a folder named after
                     // codigoVista. For example, view 7 writes to
                     // C:\DespachoDesconectado\Vistas\Vista7\.
-                    this.generaArchivoVistaIndice(tblArchivosBanderaIda, "BandeIda.txt", @"C:\DespachoDesconectado\Vistas\Vista" + this.codigoVista + @"\");
+                    this.generaArchivoVistaIndice(tblArchivosBanderaIda, "BandeIda.txt", @"C:/DespachoDesconectado/Vistas/Vista" + this.codigoVista + @"/");
                 }
                 #endregion
 
@@ -256,7 +256,7 @@ namespace Despacho
                         tblArchivosBanderaRegreso.Rows[a][4] = 1;
                         tblArchivosBanderaRegreso.Rows[a][5] = tablaBanderasRegreso.Rows[a]["abreviaturaBandera"];
                     }
-                    generaArchivoVistaIndice(tblArchivosBanderaRegreso, "BandeReg.txt", "C:\\DespachoDesconectado\\Vistas\\Vista" + codigoVista + @"\");
+                    generaArchivoVistaIndice(tblArchivosBanderaRegreso, "BandeReg.txt", "C:/DespachoDesconectado/Vistas/Vista" + codigoVista + @"/");
                 }
 
                 #endregion
@@ -301,8 +301,8 @@ namespace Despacho
 
                 if (actualizarArchivos)
                 {
-                    generaArchivoVistaIndice(tablaTiposDistribucionIda, "TiDisHoI.txt", "C:\\DespachoDesconectado\\Vistas\\Vista" + codigoVista + @"\");
-                    generaArchivoVistaIndice(tablaTiposDistribucionRegreso, "TiDisHoR.txt", "C:\\DespachoDesconectado\\Vistas\\Vista" + codigoVista + @"\");
+                    generaArchivoVistaIndice(tablaTiposDistribucionIda, "TiDisHoI.txt", "C:/DespachoDesconectado/Vistas/Vista" + codigoVista + @"/");
+                    generaArchivoVistaIndice(tablaTiposDistribucionRegreso, "TiDisHoR.txt", "C:/DespachoDesconectado/Vistas/Vista" + codigoVista + @"/");
                 }
                 // inicio is cleared before the selection handler is called directly, so that
                 // handler runs in its non-startup mode.
@@ -360,13 +360,13 @@ namespace Despacho
                                         // that value padded to six digits. For example, 57 gives
                                         // "DeDisHoI000057.txt".
                                         this.tblDetalleDistribucionesHorariasIdaArchivo = this.ctrlDespachoDinamicoGIT.RecuperarDetalleDistribucionesHorariasGeneradasPorCodigoGenerado(Convert.ToInt32(this.codigoGrupo), int.Parse(this.tablaDistribucionesHorariasIda.Rows[c][0].ToString()));
-                                        generaArchivoVistaIndice(tblDetalleDistribucionesHorariasIdaArchivo, "DeDisHoI" + int.Parse(tablaDistribucionesHorariasIda.Rows[c][0].ToString()).ToString("000000") + ".txt", "C:\\DespachoDesconectado\\Vistas\\Vista" + codigoVista + @"\");
+                                        generaArchivoVistaIndice(tblDetalleDistribucionesHorariasIdaArchivo, "DeDisHoI" + int.Parse(tablaDistribucionesHorariasIda.Rows[c][0].ToString()).ToString("000000") + ".txt", "C:/DespachoDesconectado/Vistas/Vista" + codigoVista + @"/");
                                     }
                                     // The file name joins column 5 of the banner row and column 4
                                     // of the distribution-type row, each padded to six digits. For
                                     // example, 12 and 3 give "DiHoIBaT000012000003.txt". int.Parse
                                     // throws if either value is empty or not numeric.
-                                    generaArchivoVistaIndice(tblArchivosDistribucionesHorariasIda, "DiHoIBaT" + int.Parse(tablaBanderasIda.Rows[a][5].ToString()).ToString("000000") + int.Parse(tablaTiposDistribucionIda.Rows[b][4].ToString()).ToString("000000") + ".txt", @"C:\DespachoDesconectado\Vistas\Vista" + codigoVista + @"\");
+                                    generaArchivoVistaIndice(tblArchivosDistribucionesHorariasIda, "DiHoIBaT" + int.Parse(tablaBanderasIda.Rows[a][5].ToString()).ToString("000000") + int.Parse(tablaTiposDistribucionIda.Rows[b][4].ToString()).ToString("000000") + ".txt", @"C:/DespachoDesconectado/Vistas/Vista" + codigoVista + @"/");
                                 }
                             }
                         }
@@ -401,10 +401,10 @@ namespace Despacho
                                         this.tblDetalleDistribucionesHorariasRegresoArchivo = this.ctrlDespachoDinamicoGIT.RecuperarDetalleDistribucionesHorariasGeneradasPorCodigoGenerado(Convert.ToInt32(this.codigoGrupo), int.Parse(this.tablaDistribucionesHorariasRegreso.Rows[c][0].ToString()));
                                         // This is the return-direction counterpart, with files
                                         // named "DeDisHoR" plus the six-digit value.
-                                        generaArchivoVistaIndice(tblDetalleDistribucionesHorariasRegresoArchivo, "DeDisHoR" + int.Parse(tablaDistribucionesHorariasRegreso.Rows[c][0].ToString()).ToString("000000") + ".txt", "C:\\DespachoDesconectado\\Vistas\\Vista" + codigoVista + @"\");
+                                        generaArchivoVistaIndice(tblDetalleDistribucionesHorariasRegresoArchivo, "DeDisHoR" + int.Parse(tablaDistribucionesHorariasRegreso.Rows[c][0].ToString()).ToString("000000") + ".txt", "C:/DespachoDesconectado/Vistas/Vista" + codigoVista + @"/");
 
                                     }
-                                    generaArchivoVistaIndice(tblArchivosDistribucionesHorariasRegreso, "DiHoRBaT" + int.Parse(tablaBanderasRegreso.Rows[a][5].ToString()).ToString("000000") + int.Parse(tablaTiposDistribucionRegreso.Rows[b][4].ToString()).ToString("000000") + ".txt", @"C:\DespachoDesconectado\Vistas\Vista" + codigoVista + @"\");
+                                    generaArchivoVistaIndice(tblArchivosDistribucionesHorariasRegreso, "DiHoRBaT" + int.Parse(tablaBanderasRegreso.Rows[a][5].ToString()).ToString("000000") + int.Parse(tablaTiposDistribucionRegreso.Rows[b][4].ToString()).ToString("000000") + ".txt", @"C:/DespachoDesconectado/Vistas/Vista" + codigoVista + @"/");
 
                                 }
                             }
@@ -455,7 +455,7 @@ namespace Despacho
                             }
                         }
                     }
-                    generaArchivoVistaIndice(tblVehiculosActiivosEscrituraArchivo, "Vehiculos.txt", "C:\\DespachoDesconectado\\Vehiculos\\");
+                    generaArchivoVistaIndice(tblVehiculosActiivosEscrituraArchivo, "Vehiculos.txt", "C:/DespachoDesconectado/Vehiculos/");
 
                 }
 
@@ -477,7 +477,7 @@ namespace Despacho
                 }
                 // Unlike the other files, this one is rewritten on every load, not only when
                 // actualizarArchivos is set.
-                generaArchivoVistaIndice(tablaDistribucionesHorariasIda, "DistribucionesHorarias.txt", "C:\\DespachoDesconectado\\DistribucionesHorarias\\");
+                generaArchivoVistaIndice(tablaDistribucionesHorariasIda, "DistribucionesHorarias.txt", "C:/DespachoDesconectado/DistribucionesHorarias/");
 
                 #endregion
 

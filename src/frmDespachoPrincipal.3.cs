@@ -1,7 +1,4 @@
-using BibliotecaDespacho.QuartzClass;
-using BibliotecaDespacho.ServicioMonitoreo_clases;
 
-using Despacho.Clases;
 
 
 using System;
@@ -14,10 +11,6 @@ using System.Reflection;
 
 
 using System.Speech.Synthesis;
-using BibliotecaDespacho.Entidades;
-using Despacho.Clases.Impresora;
-using Despacho.Clases.Impresora_Fiscal;
-using BibliotecaDespacho.Clases.Entidades;
 
 
 
@@ -198,12 +191,12 @@ namespace Despacho
                                 // against its other dispatches. On a clash it fills mensaje and
                                 // sets isPuedeDespacharIgualmente, which decides whether the
                                 // dispatcher may override.
-                                isDespachosValidosIdaRegreso = RangoColectivoDespachadoValido(finalIda.AddDays(diasAgregadosIda), horaLlegaIda2, txtIdentificador.Text, codigoEmpresa, codigoGrupo, out mensaje, out isPuedeDespacharIgualmente);
+                                isDespachosValidosIdaRegreso = RangoColectivoDespachadoValido(finalIda.AddDays(diasAgregadosIda), horaLlegaIda2, txtIdentificador.Text, codigoEmpresa, codigoGrupo, ref mensaje, ref isPuedeDespacharIgualmente);
                             }
                             else
                             {
                                 finalIda = DateTime.Parse(txtSale.Text.ToString());
-                                isDespachosValidosIdaRegreso = RangoColectivoDespachadoValido(finalIda.AddDays(diasAgregadosIda), horaLlegaIda2, txtIdentificador.Text, codigoEmpresa, codigoGrupo, out mensaje, out isPuedeDespacharIgualmente);
+                                isDespachosValidosIdaRegreso = RangoColectivoDespachadoValido(finalIda.AddDays(diasAgregadosIda), horaLlegaIda2, txtIdentificador.Text, codigoEmpresa, codigoGrupo, ref mensaje, ref isPuedeDespacharIgualmente);
                             }
 
                             if (isDespachosValidosIdaRegreso)
@@ -287,7 +280,7 @@ namespace Despacho
                                 DateTime ini = DateTime.Parse(txtSalidaReg.Text);
                                 // The regreso range runs from txtSalidaReg, placed on the ida's
                                 // date, to horaRegSector.
-                                prueba = RangoColectivoDespachadoValido(ini.AddDays(diasAgregadosIda), horaRegSector, txtIdentificador.Text, codigoEmpresa, codigoGrupo, out mensaje, out isPuedeDespacharIgualmente);
+                                prueba = RangoColectivoDespachadoValido(ini.AddDays(diasAgregadosIda), horaRegSector, txtIdentificador.Text, codigoEmpresa, codigoGrupo, ref mensaje, ref isPuedeDespacharIgualmente);
 
                                 if (prueba)
                                 {
@@ -341,7 +334,7 @@ namespace Despacho
                                     {
                                         linea = "6";
                                         //controlo si el horario regreso no coincide con algún otro horario en las distribuciones horarias
-                                        isDespachoValidoConFerrocarril = DespachoValidoEnSectorComunGrillaDespachadas(DateTime.Parse(horaDespachoIda.ToString()), out isPuedeDespacharIgualmente);
+                                        isDespachoValidoConFerrocarril = DespachoValidoEnSectorComunGrillaDespachadas(DateTime.Parse(horaDespachoIda.ToString()), ref isPuedeDespacharIgualmente);
 
                                         if (!isDespachoValidoConFerrocarril)
                                         {
@@ -405,7 +398,7 @@ namespace Despacho
                                         TimeSpan horaA = TimeSpan.Parse(txtSalidaReg.Text);
                                         horaRegDespacho = DateTime.Parse(fechaSistema2).Add(horaA).AddMinutes(double.Parse(descripcionBanderaIdaREG));
                                         linea = "9";
-                                        isDespachoValidoConFerrocarril = DespachoValidoEnSectorComunGrillaDespachadas(DateTime.Parse(horaDespachoIda.ToString()), out isPuedeDespacharIgualmente);
+                                        isDespachoValidoConFerrocarril = DespachoValidoEnSectorComunGrillaDespachadas(DateTime.Parse(horaDespachoIda.ToString()), ref isPuedeDespacharIgualmente);
                                         if (!isDespachoValidoConFerrocarril)
                                         {
                                             if (!isPuedeDespacharIgualmente)

@@ -43,7 +43,7 @@ namespace Despacho
                 DiaRegreso = 1;
             }
 
-            string path = @"C:\local";
+            string path = @"C:/local";
             if (!Directory.Exists(path))
             {
                 Directory.CreateDirectory(path);
@@ -413,9 +413,9 @@ namespace Despacho
                 paso = "1";
                 // The file name has one-second precision from fechaCreacion. Two writes in the
                 // same second share a name, and XmlTextWriter overwrites the file.
-                string path1 = @"C:\local\" + fechaCreacion.ToString("yyyyMMddHHmmss") + ".xml";
-                string path2 = @"C:\local\" + nombreArchivo + ".xml";
-                string path3 = @"C:\local\" + nombreArchivo + ".ed";
+                string path1 = @"C:/local/" + fechaCreacion.ToString("yyyyMMddHHmmss") + ".xml";
+                string path2 = @"C:/local/" + nombreArchivo + ".xml";
+                string path3 = @"C:/local/" + nombreArchivo + ".ed";
                 // When editing, the old .xml and .ed files are removed before the new file is
                 // written.
                 if (nombreArchivo != "")
@@ -610,7 +610,7 @@ namespace Despacho
 
                 writer.Close();
 
-                string path = @"C:\local";
+                string path = @"C:/local";
                 if (!Directory.Exists(path))
                 {
                     paso = "2";

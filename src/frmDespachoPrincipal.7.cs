@@ -789,7 +789,7 @@ namespace Despacho
 			            string archivoSinPath; //Nombre sin el path del archivo de media vuelta actual
 			            XmlDocument mediaVueltaXML = new XmlDocument(); //Documento XML en el que se carga cada media vuelta
 			
-			            string pathRemoto = "C:\\local"; //Path en el cliente local
+			            string pathRemoto = "C:/local"; //Path en el cliente local
 			
 			            // The folder is created when missing so that GetFiles does not throw on
 			            // first use.

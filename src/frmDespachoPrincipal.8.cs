@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
-using WindowsFormsApplication3;
 using System.Speech.Synthesis;
 using Despacho.Resources;
 using BibliotecaDespacho;
@@ -325,7 +324,7 @@ namespace Despacho
             // nombreDelArchivo is the bare name, without extension, inside C:\local. File.Delete
             // does not throw when the file is already gone, so deleting the same trip twice is
             // harmless.
-            path = "C:\\local\\" + nombreDelArchivo;
+            path = "C:/local/" + nombreDelArchivo;
             File.Delete(path + ".xml");
         }
 
@@ -335,7 +334,7 @@ namespace Despacho
         private void eliminarArchivoEdicion(string nombreDelArchivo)
         {
             string path = "";
-            path = "C:\\local\\" + nombreDelArchivo;
+            path = "C:/local/" + nombreDelArchivo;
             File.Delete(path + ".ed");
         }
 
@@ -351,7 +350,7 @@ namespace Despacho
             {
                 string name = Path.GetFileNameWithoutExtension(file) + ".error";
                 string path = Path.GetDirectoryName(file);
-                File.Move(file, path + "\\" + name);
+                File.Move(file, path + "/" + name);
             }
             catch (Exception e)
             {                 
@@ -370,7 +369,7 @@ namespace Despacho
             {
                 string path = "";
 
-                path = "c:\\local\\" + nombreDelArchivo;
+                path = "C:/local/" + nombreDelArchivo;
 
                 if (isXml)
                 {
@@ -813,7 +812,7 @@ namespace Despacho
             {
                 string[] ficheros;
 
-                string path = "C:\\local";
+                string path = "C:/local";
 
                 if (!Directory.Exists(path))
                 {

@@ -8,20 +8,9 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using TicketDespacho;
-using ClasesComunes;
-using Clases;
 using System.Speech.Synthesis;
 using System.ComponentModel;
 using System.Collections.Concurrent;
-using Despacho.Generico;
-using Despacho.Despachos.Servicios;
-using Despacho.Empresa;
-using Despacho.Linea;
-using Despacho.Sector.Comun;
-using Despacho.ChoferCap;
-using Despacho.Internos;
-using Despacho.Ramal;
-using Despacho.RelacionesHorarias;
 
 namespace Despacho
 {

@@ -356,7 +356,7 @@ namespace Despacho
                             // has 13 digits for hours 0 to 9 and 14 from 10 on. Names have
                             // one-second resolution.
                             string fileName = "Ticket_Despacho" + System.DateTime.Now.ToString("yyyyMMddHmmss") + ".txt";
-                            string textFile = @"C:\tickets\";
+                            string textFile = @"C:/tickets/";
 
                             try
                             {

@@ -3,9 +3,7 @@ using System.Data.SqlClient;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using Logica.Clases;
 using System.Xml;
-using Logica;
 using System.Speech.Synthesis;
 namespace Despacho
 {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using PuestosControl;
 using BibliotecaDespacho;
 using System.Media;
 using System.Speech.Synthesis;
@@ -310,7 +309,7 @@ namespace Despacho
                     {
                         List<string> HorariosIdaReg = new List<string>();
                         string nombreDelArchivo = "Ticket_Despacho" + codigoDespacho.ToString() + ".txt";
-                        string directorioArchivo = @"C:\tickets\";
+                        string directorioArchivo = @"C:/tickets/";
                         // If the folder cannot be created, the method ends without writing.
                         if (!Directory.Exists(directorioArchivo))
                         {

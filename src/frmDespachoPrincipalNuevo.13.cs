@@ -13,7 +13,6 @@ using System.Data.SqlClient;
 using Microsoft.Win32;
 using System.Linq.Expressions;
 using System.Net.NetworkInformation;
-using Despacho.Formularios;
 
 namespace Despacho
 {
@@ -145,7 +144,7 @@ namespace Despacho
             // The timer is stopped while the query and the modal warning run, so ticks cannot pile
             // up. It restarts only after both finish.
             timerGeneracion.Stop();
-            DateTime fechaGeneracion = File.GetLastWriteTime(Archivo.RutaArchivoHorarios + "\\" + Archivo.NombreArchivoHorarios);
+            DateTime fechaGeneracion = File.GetLastWriteTime(Archivo.RutaArchivoHorarios + "/" + Archivo.NombreArchivoHorarios);
             DateTime fechaUltimaGeneracion = ctrlDespachoDinamicoGIT.RecuperarFechaUltimaGeneracionVigente(Convert.ToInt32(codigoGrupo), codigoEmpresa);
             // The local timetable file's write time stands for the loaded generation. The warning
             // repeats on every tick until the application is reopened.
@@ -190,9 +189,9 @@ namespace Despacho
             try
             {
                 // A value of 0 means no entity is set, so no request is made.
-                if (codigoEntidadFenneVan != 0)
+                if (codigoEntidadQGood != 0)
                 {
-                    string uri = $"https://api.entidades.example/api/GestionEntidad/RecuperarInstanciasConFiltro/CheckIn/{codigoEntidadFenneVan.ToString()}/false";
+                    string uri = $"https://api.entidades.example/api/GestionEntidad/RecuperarInstanciasConFiltro/CheckIn/{codigoEntidadQGood.ToString()}/false";
                     string response = "";
                     using (var client = new WebClient())
                     {
@@ -231,9 +230,9 @@ namespace Despacho
         {
             try
             {
-                if (codigoEntidadFenneVan != 0)
+                if (codigoEntidadQGood != 0)
                 {
-                    string uri = $"https://api.entidades.example/api/GestionEntidad/RecuperarInstanciasConFiltro/NovedadesDeChoferes/{codigoEntidadFenneVan.ToString()}/false";
+                    string uri = $"https://api.entidades.example/api/GestionEntidad/RecuperarInstanciasConFiltro/NovedadesDeChoferes/{codigoEntidadQGood.ToString()}/false";
                     string response = "";
                     using (var client = new WebClient())
                     {

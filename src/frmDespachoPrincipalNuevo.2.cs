@@ -5,7 +5,6 @@ using System.Security;
 using System.Windows.Forms;
 using System.Data;
 using System.Data.SqlClient;
-using BibliotecaDespacho.dsDespachoTableAdapters;
 using System.Speech.Synthesis;
 using System.Diagnostics;
 using System.Media;

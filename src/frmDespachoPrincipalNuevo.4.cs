@@ -33,9 +33,9 @@ namespace Despacho
             try
             {
                 /*Creo un archivo xml para todas las medias vueltas*/
-                string filefullpath = "C:\\local\\vista" + codigoVista.ToString() + "-" + fechaCreacion.ToString("yyyyMMddHHmmss") + ".xml";
-                string filefullpath2 = "C:\\local\\" + nombreArchivo + ".xml";
-                string filefullpath3 = "C:\\local\\" + nombreArchivo + ".ed";
+                string filefullpath = "C:/local/vista" + codigoVista.ToString() + "-" + fechaCreacion.ToString("yyyyMMddHHmmss") + ".xml";
+                string filefullpath2 = "C:/local/" + nombreArchivo + ".xml";
+                string filefullpath3 = "C:/local/" + nombreArchivo + ".ed";
                 // A non-empty nombreArchivo names the file this entry was loaded from. Both the
                 // .xml and the .ed form are deleted so the entry is not listed twice beside the
                 // file written below.
@@ -912,7 +912,7 @@ namespace Despacho
         {
             string filefullpath = "";
             try {
-                filefullpath = "C:\\local\\" + nombreDelArchivo;
+                filefullpath = "C:/local/" + nombreDelArchivo;
                 System.IO.File.Delete(filefullpath + ".xml");
             }
             finally { }       
@@ -928,11 +928,11 @@ namespace Despacho
             {
                 if(isXml)
                 {
-                    System.IO.File.Move(@"c:\local\" + nombreDelArchivo + ".xml", @"c:\local\" + nombreDelArchivo + ".ed");
+                    System.IO.File.Move(@"C:/local/" + nombreDelArchivo + ".xml", @"C:/local/" + nombreDelArchivo + ".ed");
                 }
                 else
                 {
-                    System.IO.File.Move(@"c:\local\" + nombreDelArchivo + ".ed", @"c:\local\" + nombreDelArchivo + ".xml");
+                    System.IO.File.Move(@"C:/local/" + nombreDelArchivo + ".ed", @"C:/local/" + nombreDelArchivo + ".xml");
                 }
             }
             catch (Exception) {}
@@ -953,7 +953,7 @@ namespace Despacho
                 string filename = Path.GetFileNameWithoutExtension(file) + ".error";
                 string actualpath = Path.GetDirectoryName(file);
 
-                File.Move(file, actualpath + "\\" + filename);
+                File.Move(file, actualpath + "/" + filename);
 
             }
             catch (Exception)

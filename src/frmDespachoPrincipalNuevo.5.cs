@@ -288,7 +288,7 @@ namespace Despacho
             {
                 string[] ficheros;
                 // The folder is created when missing, so GetFiles does not throw on a first run.
-                string path = "C:\\local";
+                string path = "C:/local";
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);

@@ -125,7 +125,7 @@ namespace Despacho
                         // Pending trips saved locally are read from files named "vista" plus the
                         // view code plus "-" and anything, ending in .xml. For example, view 12
                         // matches vista12-*.xml. Each file is parsed and appended to the grid.
-                        string[] archivosEnDirectorioVacio = Directory.GetFiles(@"C:\local\", "vista" + codigoVista.ToString() + "-*.xml");
+                        string[] archivosEnDirectorioVacio = Directory.GetFiles(@"C:/local/", "vista" + codigoVista.ToString() + "-*.xml");
                         
 
                         foreach (string archivo in archivosEnDirectorioVacio)
@@ -215,7 +215,7 @@ namespace Despacho
 
                     //CARGO LAS MEDIAS VUELTAS QUE TENGO QUE MOSTRAR DE LA XML
                 
-                    string[] archivosEnDirectorio = Directory.GetFiles(@"C:\local\", "vista" + codigoVista.ToString() + "-*.xml");                             
+                    string[] archivosEnDirectorio = Directory.GetFiles(@"C:/local/", "vista" + codigoVista.ToString() + "-*.xml");                             
 
                     // Local pending trips are appended after the server rows are filled, so they
                     // get none of the common-sector or return values computed in the loop.

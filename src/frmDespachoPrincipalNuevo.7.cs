@@ -4,7 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Despacho.ClassDespacho;
 using Despacho.Resources;
 using System.Net;
 using System.Speech.Synthesis;

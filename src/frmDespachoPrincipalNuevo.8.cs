@@ -812,7 +812,7 @@ namespace Despacho
             {
                 dgvMediasVueltasDespachadas.FirstDisplayedScrollingRowIndex = 0;
             }
-            string folder = @"C:\local";
+            string folder = @"C:/local";
             
             
             
@@ -824,7 +824,7 @@ namespace Despacho
             }
             // Only files named "vista<codigoVista>-*.xml" belong to this view. With a three-letter
             // extension, the Windows pattern also matches longer extensions that start with "xml".
-            var fileArray = Directory.GetFiles(@"C:\local", "vista" + codigoVista.ToString() + "-*.xml");
+            var fileArray = Directory.GetFiles(@"C:/local", "vista" + codigoVista.ToString() + "-*.xml");
             // Cleared before each pass; nothing in this method sets it back to true.
             hayDespachadasNuevas= false;
             if (fileArray.Length != 0)

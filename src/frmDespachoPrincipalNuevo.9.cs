@@ -110,7 +110,7 @@ namespace Despacho
                                 // same second get the same name and hit the "already exists"
                                 // branch.
                                 string nombreTicket = "Ticket_Despacho_Eliminado" + DateTime.Now.ToString("yyyyMMddHmmss") + ".txt";
-                                string carpetaTicket = @"C:\tickets\";
+                                string carpetaTicket = @"C:/tickets/";
                                 try
                                 {
                                     if (!System.IO.Directory.Exists(carpetaTicket))
@@ -227,7 +227,7 @@ namespace Despacho
                         {
                             List<string> ticketData = new List<string>();
                             string nombreTicket = "Ticket_Despacho_Eliminado" + DateTime.Now.ToString("yyyyMMddHmmss") + ".txt";
-                            string carpetaTicket = @"C:\tickets\";
+                            string carpetaTicket = @"C:/tickets/";
                             try
                             {
                                 if (!System.IO.Directory.Exists(carpetaTicket))

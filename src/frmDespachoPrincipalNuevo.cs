@@ -147,6 +147,7 @@ namespace Despacho
         private Thread tVista;
 
         private Conexion conexion = new Conexion();
+        private static Conexion3g conexion3g = new Conexion3g();
         private bool inicioAplicacion = false;
         /// <summary>
         /// Speech synthesizer for spoken boarding announcements, created together with the form.
@@ -354,7 +355,7 @@ namespace Despacho
                 string rutaCompleta = Environment.GetFolderPath(carpetaLocal);
                 // Working files live under the user's local application data folder, in a Despacho
                 // subfolder created on first run.
-                DirectoryInfo carpetaLocalDespacho = new DirectoryInfo(rutaCompleta + "\\Despacho\\");
+                DirectoryInfo carpetaLocalDespacho = new DirectoryInfo(rutaCompleta + "/Despacho/");
                 if (!Directory.Exists(carpetaLocalDespacho.ToString()))
                 {
                     Directory.CreateDirectory(carpetaLocalDespacho.ToString());

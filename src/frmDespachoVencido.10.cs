@@ -196,7 +196,7 @@ namespace Despacho {
                             string nombreTicket = "Ticket_Despacho" + codigoDespacho.ToString() + ".txt";
                             // The file is named Ticket_Despacho plus the dispatch code, so
                             // reprinting the same dispatch asks before overwriting.
-                            string rutaTicket = @"C:\tickets\";
+                            string rutaTicket = @"C:/tickets/";
                             if (!System.IO.Directory.Exists(rutaTicket)) {
                                 try {
                                     System.IO.Directory.CreateDirectory(rutaTicket);

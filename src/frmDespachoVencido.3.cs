@@ -577,9 +577,9 @@ namespace Despacho
                 // example, vista 7 gives C:\local\vista7-Vencido- followed by 14 digits and .xml.
                 // Two writes for the same vista within one second get the same name, and the
                 // second overwrites the first.
-                string cadenaDeLecturaYEscritura = "C:\\local\\vista" + codigoVista.ToString() + "-Vencido-" + fechaCreacion.ToString("yyyyMMddHHmmss") + ".xml";
-                string nombreArchivoCompleto = "C:\\local\\" + nombreArchivo + ".xml";
-                string nombreArchivoCompletoED = "C:\\local\\" + nombreArchivo + ".ed";
+                string cadenaDeLecturaYEscritura = "C:/local/vista" + codigoVista.ToString() + "-Vencido-" + fechaCreacion.ToString("yyyyMMddHHmmss") + ".xml";
+                string nombreArchivoCompleto = "C:/local/" + nombreArchivo + ".xml";
+                string nombreArchivoCompletoED = "C:/local/" + nombreArchivo + ".ed";
 
                 // When re-dispatching from a saved file, its .xml and .ed are deleted before the
                 // new file is written. If writing then throws, the method returns -1 and the old

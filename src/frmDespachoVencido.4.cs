@@ -700,10 +700,6 @@ namespace Despacho
             return mediaVuelta;
         }
 
-        /// <summary>
-        /// The field is static, so every instance of the form shares this connection object.
-        /// </summary>
-        private static Conexion3g conexion3g = new Conexion3g();
 
         #region eliminar arvhivos
 
@@ -712,7 +708,7 @@ namespace Despacho
             String path = "";
             // nombreDelArchivo must be given without extension, because ".xml" is appended and the
             // folder is fixed at C:\local. File.Delete does nothing if the file is already gone.
-            path = @"C:\local\" + nombreDelArchivo;
+            path = @"C:/local/" + nombreDelArchivo;
             File.Delete(path + ".xml");
         }
 
@@ -725,11 +721,11 @@ namespace Despacho
                     // Renaming to .ed hides the file from the "*.xml" scan, and calling with isXml
                     // false brings it back. A failed move, for example when the target name
                     // already exists, is ignored.
-                    System.IO.File.Move(@"c:\local\" + nombreDelArchivo + ".xml", @"c:\local\" + nombreDelArchivo + ".ed");
+                    System.IO.File.Move(@"C:/local/" + nombreDelArchivo + ".xml", @"C:/local/" + nombreDelArchivo + ".ed");
                 }
                 else
                 {
-                    System.IO.File.Move(@"c:\local\" + nombreDelArchivo + ".ed", @"c:\local\" + nombreDelArchivo + ".xml");
+                    System.IO.File.Move(@"C:/local/" + nombreDelArchivo + ".ed", @"C:/local/" + nombreDelArchivo + ".xml");
                 }
             }
             catch (Exception exp) { }
@@ -744,7 +740,7 @@ namespace Despacho
                 // ignored and the file stays as .xml.
                 String nombreArchivo = Path.GetFileNameWithoutExtension(file) + ".error";
                 String directorio = Path.GetDirectoryName(file);
-                File.Move(file, directorio + @"\" + nombreArchivo);
+                File.Move(file, directorio + @"/" + nombreArchivo);
             }
             catch (Exception ex) { };
         }
@@ -980,7 +976,7 @@ namespace Despacho
             try
             {
                 String[] arrayFilesXML;
-                String elPath = @"C:\local";
+                String elPath = @"C:/local";
                 // The folder is created on first use, so GetFiles below does not throw on a
                 // missing path.
                 if (!Directory.Exists(elPath))

@@ -20,11 +20,6 @@ namespace Despacho
     {
 
         #region "Variables/Propiedades"
-        /// <summary>
-        /// Shared by every instance of the form, so a reconnect from one window affects all of
-        /// them.
-        /// </summary>
-        static Conexion3g conexion3g;
         #endregion Variables/Propiedades
         /// <summary>
         /// Cargar en la grilla los Despachos vencidos de la MV de la vista actual del escritorio
@@ -104,7 +99,7 @@ namespace Despacho
                         // The files must sit directly in C:\local\ and match
                         // vista<codigoVista>-Vencido-*.xml. A missing folder makes GetFiles throw
                         // from inside this catch, and that reaches the outer catch as "Error 17".
-                        string[] elementos = System.IO.Directory.GetFiles("C:\\local\\", "vista" + codigoVista.ToString() + "-Vencido-*.xml");
+                        string[] elementos = System.IO.Directory.GetFiles("C:/local/", "vista" + codigoVista.ToString() + "-Vencido-*.xml");
 
                         foreach (string strArchivoActual in elementos)
                         {
@@ -166,7 +161,7 @@ namespace Despacho
                         dgvMediasVueltasDespachadas.DataSource = null;
                         dgvMediasVueltasDespachadas.DataSource = dt.DefaultView;
 
-                        string[] elementos = System.IO.Directory.GetFiles("C:\\local\\", "vista" + codigoVista.ToString() + "-Vencido-*.xml");
+                        string[] elementos = System.IO.Directory.GetFiles("C:/local/", "vista" + codigoVista.ToString() + "-Vencido-*.xml");
 
                         foreach (string strArchivoActual in elementos)
                         {

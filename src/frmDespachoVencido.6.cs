@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.Remoting;
 using System.Windows.Forms;
-using Despacho.CentralMonitoreo;
 using System.Reflection;
 using System.Net;
 using System.Speech.Synthesis;
@@ -14,10 +13,6 @@ namespace Despacho
 {
     public partial class frmDespachoVencido : Form
     {
-        /// <summary>
-        /// Static, so every instance of this form shares one connection object.
-        /// </summary>
-        private static Conexion3g conexion3g = new Conexion3g();
 
 
         /// <summary>

@@ -14,11 +14,6 @@ namespace Despacho
 {
     public partial class frmDespachoVencido : Form
     {
-        /// <summary>
-        /// Static, so one connection object is shared by every instance of this form. The dispatch
-        /// timer reconnects through it after connection errors.
-        /// </summary>
-        private static Conexion3g conexion3g;
 
         /// <summary>
         /// Runs when the departure box is left. From the departure it fills arrival and shared
@@ -591,7 +586,7 @@ namespace Despacho
                 dgvMediasVueltasDespachadas.FirstDisplayedScrollingRowIndex = 0;
 
             string[] files;
-            string rutaC = @"C:\local";
+            string rutaC = @"C:/local";
             if (!Directory.Exists(rutaC))
             {
                 Directory.CreateDirectory(rutaC);

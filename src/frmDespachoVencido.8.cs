@@ -15,33 +15,6 @@ namespace Despacho
 {
     public partial class frmDespachoVencido : Form
     {
-        int codigoVista;
-        int codigoVehiculo;
-        string descripcionLinea;
-        int codigoDistribucionHoraria;
-        int codigoMediaVuelta;
-        string abreviaturaSectorComun;
-        string codigoMediaVueltaDespacho;
-        TicketDespacho.TicketDespacho ticketIDA;
-        TicketDespacho.TicketDespacho ticketREG;
-        ControladorDespachoNuevo ctrlDespachoDinamicoGIT;
-        DataTable tablaBanderasIda;
-        DataTable tablaBanderasRegreso;
-        DataTable tablaRangosHorarios;
-        DataTable tablaVehiculos;
-        int codigoEmpresa;
-        string codigoGrupo;
-        string nombreImpresora;
-
-        int codigoDistribucionHorariaRegreso;
-        string nombreArchivo;
-        bool crear = false;
-        bool actualizarDespachadas = false;
-        int codigoMediaVueltaModificada;
-        /// <summary>
-        /// Static, so every instance of this form shares one connection object.
-        /// </summary>
-        static Conexion3g conexion3g = new Conexion3g();
 
         private void btnEliminarDespachadas_Click(object sender, EventArgs e)
         {
@@ -80,7 +53,7 @@ namespace Despacho
                                 // The name has one-second resolution. A second ticket within the
                                 // same second hits Error 62 and no file is written.
                                 string nombrePlantilla = "Ticket_DESPACHO-VENCIDO_Eliminado" + DateTime.Now.ToString("yyyyMMddHmmss") + ".txt";
-                                string rutaImpDespacho = @"C:\tickets\";
+                                string rutaImpDespacho = @"C:/tickets/";
                                 try
                                 {
                                     if (!Directory.Exists(rutaImpDespacho))
@@ -194,7 +167,7 @@ namespace Despacho
                         {
                             List<string> canaletaImpDespacho = new List<string>();
                             string nombrePlantilla = "Ticket_DESPACHO-VENCIDO_Eliminado" + DateTime.Now.ToString("yyyyMMddHmmss") + ".txt";
-                            string rutaImpDespacho = @"C:\tickets\";
+                            string rutaImpDespacho = @"C:/tickets/";
                             try
                             {
                                 if (!Directory.Exists(rutaImpDespacho))

@@ -273,7 +273,7 @@ namespace Despacho
                             // Tickets for the "local" printer go to a fixed folder as plain text,
                             // one file per dispatch.
                             string strArchivoTicket = "Ticket_Despacho" + DateTime.Now.ToString("yyyyMMddHmmss") + ".txt";
-                            string strRutaArchivoTicket = @"C:\tickets\";
+                            string strRutaArchivoTicket = @"C:/tickets/";
 
                             try
                             {

@@ -2,7 +2,6 @@ using System;
 using BibliotecaDespacho;
 using System.Windows.Forms;
 using System.Speech.Synthesis;
-using System.Speech.AudioFormat;
 
 namespace Despacho
 {

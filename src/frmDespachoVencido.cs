@@ -161,7 +161,7 @@ namespace Despacho
         System.Speech.Synthesis.SpeechSynthesizer synthesizer = new System.Speech.Synthesis.SpeechSynthesizer();
 
         Conexion conexion = new Conexion();
-        private static Conexion3g conexion3g;
+        private static Conexion3g conexion3g = new Conexion3g();
 
         bool inicioAplicacion = false;
 
@@ -281,7 +281,7 @@ namespace Despacho
                 // CreateDirectory also builds any missing parent folders.
                 Environment.SpecialFolder folder = Environment.SpecialFolder.LocalApplicationData;
                 string dir = Environment.GetFolderPath(folder);
-                DirectoryInfo direc = new DirectoryInfo(dir + @"\Despacho\");
+                DirectoryInfo direc = new DirectoryInfo(dir + @"/Despacho/");
 
                 if (!Directory.Exists(direc.ToString()))
                 {

@@ -163,9 +163,9 @@ namespace Despacho
         private void frmPrincipal_Load(object sender, EventArgs e)
         {
 
-            if (!Directory.Exists(@"C:\local\"))
+            if (!Directory.Exists(@"C:/local/"))
             {
-                Directory.CreateDirectory(@"C:\local\");
+                Directory.CreateDirectory(@"C:/local/");
             }
 
 

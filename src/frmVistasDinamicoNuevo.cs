@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using BibliotecaDespacho;
-using Despacho.Comboboxlibs;
 using System.Net.NetworkInformation;
 using System.Reflection;
 

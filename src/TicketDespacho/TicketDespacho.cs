@@ -36,7 +36,7 @@ namespace TicketDespacho
         /// adds one when it is missing. The title is the flag name and subtitle joined by one
         /// space. Hour lists hold "HH:mm" strings, and the joint list may be null.
         /// </summary>
-        public TicketDespacho(int posX, int posY, int posRectanguloPuntoPaso, string nombreImpresionBandera, string nombreImpresionSubtitulo, List<string> horaPasoBandera, string nombreImpresora, bool aImprimir, bool aImprimirPantalla, int posRectanguloPuntoPasovueltaConjunta, List<string> horaPasoBanderavueltaConjunta)
+        public TicketDespacho(int posX, int posY, int posRectanguloPuntoPaso, string nombreImpresionBandera, string nombreImpresionSubtitulo, List<string> horaPasoBandera, string nombreImpresora, bool aImprimir, bool aImprimirPantalla, int posRectanguloPuntoPasovueltaConjunta = 0, List<string> horaPasoBanderavueltaConjunta = null)
         {
             InitializeComponent();
             _posXForm = posX;
