@@ -173,7 +173,7 @@ namespace Despacho
 
                     // Rows[0] of the grid is the first row of the sorted and filtered view, not
                     // the first row of the table.
-                    if (tablaMVDespachadas.Rows.Count > 0)
+                    if (dgvMediasVueltasDespachadas.Rows.Count > 0)
                         dgvMediasVueltasDespachadas.Rows[0].Selected = true;
 
                     for (int i = 0; i < tablaMVDespachadas.Rows.Count; i++)
@@ -360,7 +360,7 @@ namespace Despacho
                 dgvMediasVueltasDespachadas.Columns["estado"].HeaderText = "Estado";
                 dgvMediasVueltasDespachadas.Columns["salida"].Visible = true;
                 dgvMediasVueltasDespachadas.Columns["llegada"].Visible = true;
-                dgvMediasVueltasDespachadas.Columns["fechaHoraCreacion"].Visible = false;
+                dgvMediasVueltasDespachadas.Columns["FechaHoraCreacion"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoDespacho"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoMediaVueltaDespacho"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoBanderaGenerada"].Visible = false;
@@ -386,8 +386,8 @@ namespace Despacho
                 dgvMediasVueltasDespachadas.Columns["fechaHoraSectorComun"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoVistaEscritorio"].Visible = false;
                 //----VISTA CAC
-                dgvMediasVueltasDespachadas.Columns["FechaSalida"].Visible = true;
-                dgvMediasVueltasDespachadas.Columns["FechaSalida"].HeaderText = "Fecha Salida";
+                dgvMediasVueltasDespachadas.Columns["fechaSalida"].Visible = true;
+                dgvMediasVueltasDespachadas.Columns["fechaSalida"].HeaderText = "Fecha Salida";
                 dgvMediasVueltasDespachadas.Columns["CheckIn"].Visible = true;
                 dgvMediasVueltasDespachadas.Columns["CheckIn"].HeaderText = "CheckIn";
                     

@@ -205,7 +205,7 @@ namespace Despacho
                     dgvMediasVueltasDespachadas.DataSource = tablaMVDespachadas.DefaultView;
                     // This tests the table's row count, while Rows[0] refers to the first grid row
                     // in the sorted and filtered view.
-                    if (tablaMVDespachadas.Rows.Count > 0)
+                    if (dgvMediasVueltasDespachadas.Rows.Count > 0)
                         dgvMediasVueltasDespachadas.Rows[0].Selected = true;
                     for (int i = 0; i < tablaMVDespachadas.Rows.Count; i++)
                     {
@@ -553,7 +553,7 @@ namespace Despacho
 
                 dgvMediasVueltasDespachadas.Columns["salida"].Visible = true;
                 dgvMediasVueltasDespachadas.Columns["llegada"].Visible = true;
-                dgvMediasVueltasDespachadas.Columns["fechaHoraCreacion"].Visible = false;
+                dgvMediasVueltasDespachadas.Columns["FechaHoraCreacion"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoDespacho"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoMediaVueltaDespacho"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoBanderaGenerada"].Visible = false;
@@ -578,8 +578,8 @@ namespace Despacho
                 dgvMediasVueltasDespachadas.Columns["llegada"].HeaderText = "Llegada"; 
                 dgvMediasVueltasDespachadas.Columns["fechaHoraSectorComun"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoVistaEscritorio"].Visible = false;
-                dgvMediasVueltasDespachadas.Columns["FechaSalida"].Visible = true;
-                dgvMediasVueltasDespachadas.Columns["FechaSalida"].HeaderText = "Fecha Salida";
+                dgvMediasVueltasDespachadas.Columns["fechaSalida"].Visible = true;
+                dgvMediasVueltasDespachadas.Columns["fechaSalida"].HeaderText = "Fecha Salida";
             }
         }
 
