@@ -137,7 +137,7 @@ namespace Despacho
                 DataSet datosVista = ctrlDespachoDinamicoGIT.RecuperarBanderasYTiposDistribucionPorVista(Convert.ToInt32(this.codigoGrupo), codigoVista);
                 // The color column is added before the table is split, so both the outbound and
                 // the return clones carry it. The offline files write it as their fourth field.
-                datosVista.Tables["banderas"].Columns.Add("color");
+                if (!datosVista.Tables["banderas"].Columns.Contains("color")) datosVista.Tables["banderas"].Columns.Add("color");
                 DataTable cod;
                 cod = new DataTable();
                 cod.Columns.Add("codigo");

@@ -191,7 +191,7 @@ namespace Despacho
                 // A value of 0 means no entity is set, so no request is made.
                 if (codigoEntidadQGood != 0)
                 {
-                    string uri = $"https://api.entidades.example/api/GestionEntidad/RecuperarInstanciasConFiltro/CheckIn/{codigoEntidadQGood.ToString()}/false";
+                    string uri = (System.Configuration.ConfigurationManager.AppSettings["urlApiEntidades"] ?? "https://api.entidades.example") + $"/api/GestionEntidad/RecuperarInstanciasConFiltro/CheckIn/{codigoEntidadQGood.ToString()}/false";
                     string response = "";
                     using (var client = new WebClient())
                     {
@@ -232,7 +232,7 @@ namespace Despacho
             {
                 if (codigoEntidadQGood != 0)
                 {
-                    string uri = $"https://api.entidades.example/api/GestionEntidad/RecuperarInstanciasConFiltro/NovedadesDeChoferes/{codigoEntidadQGood.ToString()}/false";
+                    string uri = (System.Configuration.ConfigurationManager.AppSettings["urlApiEntidades"] ?? "https://api.entidades.example") + $"/api/GestionEntidad/RecuperarInstanciasConFiltro/NovedadesDeChoferes/{codigoEntidadQGood.ToString()}/false";
                     string response = "";
                     using (var client = new WebClient())
                     {

@@ -391,7 +391,7 @@ namespace Despacho
         {
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://api.qgood.net/api/SMP/" + CodigoEmpresa.ToString());
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create((System.Configuration.ConfigurationManager.AppSettings["urlApiQGood"] ?? "https://api.qgood.net") + "/api/SMP/" + CodigoEmpresa.ToString());
                 request.Method = "GET";
 
                 string response = string.Empty;
