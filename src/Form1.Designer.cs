@@ -61,7 +61,7 @@ namespace Despacho
             this.ControlBox = false;
             this.Controls.Add(this.lblEspere);
             this.Controls.Add(this.lblCargando);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Form1";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;

@@ -65,7 +65,7 @@ namespace Despacho
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.SystemColors.GradientActiveCaption;
-            this.ClientSize = new System.Drawing.Size(420, 125);
+            this.ClientSize = new System.Drawing.Size(420, 140);
             this.ControlBox = false;
             this.Controls.Add(this.btnReintentar);
             this.Controls.Add(this.lblMensaje);
