@@ -111,7 +111,7 @@ namespace Despacho.Tests
             cerrarMensajes.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                { File.AppendAllText("/tmp/h/dbg.txt", "DBG " + f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) + string.Join("|", f.Controls.Cast<Control>().Select(c => c.Text)) + f.Text); f.Close(); }
+                    f.Close();
             };
             cerrarMensajes.Start();
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grilla, new object[] { EventArgs.Empty });
