@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+
+namespace Despacho.Tests
+{
+    /// <summary>
+    /// Start-up (Program.Main) and the main window (frmPrincipal), with and without the server.
+    /// </summary>
+    public static class Principal
+    {
+        /// <summary>
+        /// Closes every message box as it appears and keeps its text, while the action runs on this thread.
+        /// </summary>
+        public static List<string> CerrandoMensajes(Action accion)
+        {
+            List<string> mensajes = new List<string>();
+            System.Windows.Forms.Timer cerrar = new System.Windows.Forms.Timer { Interval = 100 };
+            cerrar.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    mensajes.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
+                    f.Close();
+                }
+            };
+            cerrar.Start();
+            try { accion(); } finally { cerrar.Stop(); }
+            return mensajes;
+        }
+
+        public static void EscribirConfiguracion(string elementos)
+        {
+            File.WriteAllText(RecuperarRuta.VerRuta(), "<ConfiguracionDespacho><codigoEmpresa>1</codigoEmpresa><codigoGrupo>1</codigoGrupo>" +
+                "<usuario>10</usuario><nombreImpresora>local</nombreImpresora>" + elementos + "</ConfiguracionDespacho>");
+        }
+
+        public static string Leer(string elemento)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(RecuperarRuta.VerRuta());
+            XmlNodeList nodos = doc.GetElementsByTagName(elemento);
+            return nodos.Count > 0 ? nodos[0].InnerText : null;
+        }
+
+        public static T Campo<T>(object objeto, string nombre)
+        {
+            return (T)objeto.GetType().GetField(nombre, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(objeto);
+        }
+
+        public static void Invocar(object objeto, string metodo)
+        {
+            objeto.GetType().GetMethod(metodo, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objeto, new object[] { null, EventArgs.Empty });
+        }
+    }
+
+    /// <summary>Without a server: each test in its own settings and working folder.</summary>
+    public class PrincipalSinServidorTests : IDisposable
+    {
+        private readonly string carpeta = Path.Combine(Path.GetTempPath(), "principal-" + Guid.NewGuid().ToString("N"));
+        private readonly string xdgAnterior = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        private readonly string directorioAnterior = Directory.GetCurrentDirectory();
+        private readonly CultureInfo culturaAnterior = Thread.CurrentThread.CurrentUICulture;
+
+        public PrincipalSinServidorTests()
+        {
+            Directory.CreateDirectory(carpeta);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", carpeta);
+            Directory.SetCurrentDirectory(carpeta);
+        }
+
+        public void Dispose()
+        {
+            Thread.CurrentThread.CurrentUICulture = culturaAnterior;
+            Directory.SetCurrentDirectory(directorioAnterior);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", xdgAnterior);
+            try { Directory.Delete(carpeta, true); } catch (IOException) { }
+        }
+
+        [Fact]
+        public void ElArranqueCompletaLaConfiguracionYAbreLaVentanaPrincipal()
+        {
+            Principal.EscribirConfiguracion("");
+            MethodInfo main = typeof(frmPrincipal).Assembly.EntryPoint;
+            List<string> mensajes = Principal.CerrandoMensajes(() =>
+            {
+                // Closes the main window once it is shown, so that Application.Run returns.
+                System.Windows.Forms.Timer cerrar = new System.Windows.Forms.Timer { Interval = 500 };
+                cerrar.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is frmPrincipal && f.Visible).ToList())
+                        f.Close();
+                };
+                cerrar.Start();
+                main.Invoke(null, null);
+                cerrar.Stop();
+            });
+
+            Assert.Equal("5", Principal.Leer("minutosDespacho"));
+            Assert.Equal("es-ES", Principal.Leer("idioma"));
+            Assert.Equal("true", Principal.Leer("sectorComun"));
+            Assert.Equal("false", Principal.Leer("mostrarPantalla"));
+            Assert.Equal(new[] { "No existe conexión. Debe trabajar en modo desconectado." }, mensajes);
+            Assert.True(Directory.Exists("C:/local/"));
+        }
+
+        [Fact]
+        public void ElIdiomaInglesCambiaLaCulturaDeLaInterfaz()
+        {
+            Principal.EscribirConfiguracion("<idioma>en-US</idioma>");
+            MethodInfo main = typeof(frmPrincipal).Assembly.EntryPoint;
+            Principal.CerrandoMensajes(() =>
+            {
+                System.Windows.Forms.Timer cerrar = new System.Windows.Forms.Timer { Interval = 500 };
+                cerrar.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
+                cerrar.Start();
+                main.Invoke(null, null);
+                cerrar.Stop();
+            });
+            Assert.Equal("en-US", Thread.CurrentThread.CurrentUICulture.Name);
+        }
+
+        [Fact]
+        public void SinServidorSeTrabajaDesconectadoConLosMenusDeConsultaApagados()
+        {
+            Principal.EscribirConfiguracion("<idioma>es-ES</idioma><codigoEntidadQgood>501</codigoEntidadQgood>");
+            frmPrincipal principal = new frmPrincipal();
+            List<string> mensajes = Principal.CerrandoMensajes(principal.Show);
+
+            Assert.Equal(new[] { "No existe conexión. Debe trabajar en modo desconectado." }, mensajes);
+            Assert.False(Principal.Campo<ToolStripMenuItem>(principal, "horariosToolStripMenuItem").Enabled);
+            Assert.False(Principal.Campo<ToolStripMenuItem>(principal, "citacionesToolStripMenuItem").Enabled);
+            Assert.True(Principal.Campo<ToolStripMenuItem>(principal, "despacharToolStripMenuItem1").Enabled);
+
+            // Acerca de shows the version; Salir hangs up the 3G link and closes the window.
+            Assert.Equal(new[] { "Versión número: 1.0.0.0" }, Principal.CerrandoMensajes(() => Principal.Invocar(principal, "acercaDeToolStripMenuItem1_Click")));
+            new Conexion3g().conecta();
+            Principal.Invocar(principal, "salirToolStripMenuItem_Click");
+            Assert.False(Conexion3g.Conectado);
+            Assert.True(principal.IsDisposed);
+        }
+    }
+
+    [Collection("Servidor")]
+    public class PrincipalConServidorTests
+    {
+        [Fact]
+        public void LaLicenciaNegadaCierraElProgramaTrasSincronizarLaConfiguracion()
+        {
+            Principal.EscribirConfiguracion("<idioma>es-ES</idioma><usaCitacion>false</usaCitacion>");
+            frmPrincipal principal = new frmPrincipal();
+            // Application.Exit in Load disposes the window before Show can finish.
+            List<string> mensajes = Principal.CerrandoMensajes(() => Assert.Throws<ObjectDisposedException>(() => principal.Show()));
+
+            Assert.Equal(new[] { "El usuario no tiene licencia para utilizar este producto. Comuniquese con soporte@proveedor.example." }, mensajes);
+            // The company code comes from the web API, usaCitacion from the server's parameters.
+            Assert.Equal("501", Principal.Leer("codigoEntidadQgood"));
+            Assert.Equal("True", Principal.Leer("usaCitacion"));
+            Assert.Equal("Principal Despacho - Usuario: 10 - Empresa: Transportes del Sur", principal.Text);
+        }
+    }
+}
