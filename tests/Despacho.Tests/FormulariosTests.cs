@@ -39,6 +39,21 @@ namespace Despacho.Tests
             return (T)form.Controls.Find(nombre, true)[0];
         }
 
+        /// <summary>
+        /// Closes every message box (a form under Mono) while the returned timer runs.
+        /// </summary>
+        private static Timer CerrarMensajes()
+        {
+            Timer cerrarMensajes = new Timer { Interval = 200 };
+            cerrarMensajes.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                    f.Close();
+            };
+            cerrarMensajes.Start();
+            return cerrarMensajes;
+        }
+
         private static void EscribirConfiguracion()
         {
             File.WriteAllText(RecuperarRuta.VerRuta(), "<ConfiguracionDespacho><codigoEmpresa>7</codigoEmpresa><codigoGrupo>1</codigoGrupo>" +
@@ -83,6 +98,25 @@ namespace Despacho.Tests
         }
 
         [Fact]
+        public void UnCodigoNoNumericoNoSeAceptaNiSeEscribe()
+        {
+            frmConfiguracionDespacho conf = new frmConfiguracionDespacho();
+            Timer cerrarMensajes = CerrarMensajes();
+            conf.Shown += (s, e) =>
+            {
+                Control<TextBox>(conf, "txtCodigoEmpresa").Text = "siete";
+                Control<TextBox>(conf, "txtCodigoGrupo").Text = "3";
+                Control<TextBox>(conf, "txtUsuario").Text = "123";
+                Control<Button>(conf, "btnAceptar").PerformClick();
+                Assert.True(conf.Visible);
+                Control<Button>(conf, "btnCancelar").PerformClick();
+            };
+            Assert.Equal(DialogResult.Cancel, conf.ShowDialog());
+            cerrarMensajes.Stop();
+            Assert.False(File.Exists(RecuperarRuta.VerRuta()));
+        }
+
+        [Fact]
         public void LasVistasDesconectadasListanLaVistaYAbrenElDespacho()
         {
             EscribirConfiguracion();
@@ -106,14 +140,8 @@ namespace Despacho.Tests
             Assert.Equal("Vista Centro", grilla.Rows[0].Cells["descripcionVista"].Value);
             Assert.Equal("IDA A,IDA B", grilla.Rows[0].Cells["abreviaturaBanderasIda"].Value);
 
-            // Without the server the dispatch screen's Load reports it in a message box; close it.
-            Timer cerrarMensajes = new Timer { Interval = 200 };
-            cerrarMensajes.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                    f.Close();
-            };
-            cerrarMensajes.Start();
+            // Without the server the dispatch screen's Load reports it in a message box.
+            Timer cerrarMensajes = CerrarMensajes();
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grilla, new object[] { EventArgs.Empty });
             cerrarMensajes.Stop();
 
