@@ -185,4 +185,19 @@ namespace Despacho.Tests
             test.Close();
         }
     }
+
+    [Collection("Servidor")]
+    public class TestVelocidadConServidorTests
+    {
+        [Fact]
+        public void ElTestDeVelocidadConServidorMuestraLosTiempos()
+        {
+            frmTestVelocidad test = new frmTestVelocidad();
+            test.Show();
+            ((Button)test.Controls.Find("btnIniciar", true)[0]).PerformClick();
+            Assert.Equal(5, ((ListBox)test.Controls.Find("lstIntentos", true)[0]).Items.Count);
+            Assert.Matches("^Tiempo promedio de respuesta: [0-9]+ ms$", ((Label)test.Controls.Find("lblResultado", true)[0]).Text);
+            test.Close();
+        }
+    }
 }
