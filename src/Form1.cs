@@ -1,3 +1,5 @@
+using System;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace Despacho
@@ -12,6 +14,27 @@ namespace Despacho
         public Form1()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Once shown, the splash pumps its own messages here, so the caller's Abort lands inside
+        /// this loop and the finally removes the window. Under Mono the window of an aborted thread
+        /// would otherwise stay on screen.
+        /// </summary>
+        private void Form1_Shown(object sender, EventArgs e)
+        {
+            try
+            {
+                while (!IsDisposed)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+            }
+            finally
+            {
+                Dispose();
+            }
         }
     }
 }
