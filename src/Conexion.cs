@@ -20,8 +20,8 @@ namespace Despacho
             {
                 lock (bloqueo)
                 {
-                    if (ChannelServices.GetChannel("tcp") == null)
-                        ChannelServices.RegisterChannel(new TcpClientChannel(), false);
+                    if (ChannelServices.GetChannel("ConexionDespacho") == null)
+                        ChannelServices.RegisterChannel(new TcpClientChannel("ConexionDespacho", null), false);
                 }
                 return (ControladorDespachoNuevo)Activator.GetObject(typeof(ControladorDespachoNuevo), ConfigurationManager.AppSettings["urlServidorDespacho"]);
             }

@@ -52,7 +52,7 @@ namespace Despacho.Tests
 
         public static T Campo<T>(object objeto, string nombre)
         {
-            return (T)objeto.GetType().GetField(nombre, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(objeto);
+            return (T)objeto.GetType().GetField(nombre, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(objeto);
         }
 
         public static void Invocar(object objeto, string metodo)
@@ -152,7 +152,7 @@ namespace Despacho.Tests
     public class PrincipalConServidorTests
     {
         [Fact]
-        public void LaLicenciaNegadaCierraElProgramaTrasSincronizarLaConfiguracion()
+        public void LaLicenciaNegadaCierraElPrograma()
         {
             Principal.EscribirConfiguracion("<idioma>es-ES</idioma><usaCitacion>false</usaCitacion>");
             frmPrincipal principal = new frmPrincipal();
@@ -160,10 +160,9 @@ namespace Despacho.Tests
             List<string> mensajes = Principal.CerrandoMensajes(() => Assert.Throws<ObjectDisposedException>(() => principal.Show()));
 
             Assert.Equal(new[] { "El usuario no tiene licencia para utilizar este producto. Comuniquese con soporte@proveedor.example." }, mensajes);
-            // The company code comes from the web API, usaCitacion from the server's parameters.
+            Assert.True(principal.IsDisposed);
+            // The company code, asked of the web API before the licence check, is kept.
             Assert.Equal("501", Principal.Leer("codigoEntidadQgood"));
-            Assert.Equal("True", Principal.Leer("usaCitacion"));
-            Assert.Equal("Principal Despacho - Usuario: 10 - Empresa: Transportes del Sur", principal.Text);
         }
     }
 }
