@@ -129,6 +129,15 @@ namespace Despacho.Tests
             return Directory.GetFiles("C:/local", patron);
         }
 
+        // Calls the send timer's handler. Mono's XmlDocument.Load reads "C:/local/x.xml" as a Windows drive path and
+        // opens the file named "C:\local\x.xml" in the current directory, so each pending file is also put there.
+        private static void Enviar(Form f)
+        {
+            foreach (string archivo in Directory.GetFiles("C:/local", "*.xml"))
+                File.Copy(archivo, "C:\\local\\" + Path.GetFileName(archivo), true);
+            Invocar(f, "timerADespachar_Tick", null, EventArgs.Empty);
+        }
+
         private IEnumerable<XElement> DespachosEnServidor(string codigoVehiculo)
         {
             return XDocument.Load(servidor.RutaDatos).Root.Elements("despachos").Where(d => (string)d.Attribute("codigoVehiculo") == codigoVehiculo);
@@ -155,6 +164,51 @@ namespace Despacho.Tests
             Assert.Single(Pendientes("vista1-*.xml"));
             Assert.Contains(Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").Rows.Cast<DataGridViewRow>(),
                 r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
+        }
+
+        [Fact]
+        public void J18_ElPendienteSeEnviaYLlegaAlServidor()
+        {
+            frmDespachoPrincipalNuevo f = AbrirNuevo();
+            int antes = DespachosEnServidor("2").Count();
+            Despachar(f, "15", "7", DateTime.Now.AddMinutes(20).ToString("HHmm"));
+            Assert.Single(Pendientes("vista1-*.xml"));
+
+            Enviar(f);
+
+            Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
+            Assert.Empty(Pendientes("vista1-*.xml"));
+            Assert.Equal(antes + 1, DespachosEnServidor("2").Count());
+        }
+
+        [Fact]
+        public void J19_ConImpresoraLocalElTicketQuedaEnUnArchivo()
+        {
+            frmDespachoPrincipalNuevo f = AbrirNuevo(imprimirTicket: true);
+            Despachar(f, "18", "11", DateTime.Now.AddMinutes(20).ToString("HHmm"));
+
+            string ticket = Directory.GetFiles("C:/tickets", "Ticket_Despacho*.txt").Single();
+            string[] lineas = File.ReadAllLines(ticket);
+            Assert.StartsWith("18, 11, Ida Centro, Linea 1,S1," + DateTime.Today.ToString("dd/MM/yyyy"), lineas[0]);
+            Assert.Contains(lineas, l => l.StartsWith("CEN - "));
+        }
+
+        [Fact]
+        public void J21_EliminarUnDespachoNoIniciadoLoBorraDelServidor()
+        {
+            frmDespachoPrincipalNuevo f = AbrirNuevo();
+            Despachar(f, "18", "11", DateTime.Now.AddMinutes(20).ToString("HHmm"));
+            Enviar(f);
+            Assert.Single(DespachosEnServidor("3"));
+
+            DataGridView grilla = Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
+            DataGridViewRow fila = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
+            grilla.CurrentCell = fila.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
+
+            Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
+            Assert.Empty(DespachosEnServidor("3"));
+            Assert.Single(Directory.GetFiles("C:/tickets", "Ticket_Despacho_Eliminado*.txt"));
         }
     }
 }
