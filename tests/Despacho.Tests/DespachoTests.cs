@@ -41,9 +41,9 @@ namespace Despacho.Tests
 
         public void Dispose()
         {
-            cerrador.Stop();
             foreach (Form f in new[] { tablero, vistas })
                 if (f != null) { f.Close(); f.Dispose(); }
+            cerrador.Stop();
         }
 
         private void Configurar(bool imprimirTicket)
@@ -197,9 +197,10 @@ namespace Despacho.Tests
         public void J21_EliminarUnDespachoNoIniciadoLoBorraDelServidor()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
+            int antes = DespachosEnServidor("3").Count();
             Despachar(f, "18", "11", DateTime.Now.AddMinutes(20).ToString("HHmm"));
             Enviar(f);
-            Assert.Single(DespachosEnServidor("3"));
+            Assert.Equal(antes + 1, DespachosEnServidor("3").Count());
 
             DataGridView grilla = Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
             DataGridViewRow fila = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
@@ -207,8 +208,32 @@ namespace Despacho.Tests
             Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
 
             Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
-            Assert.Empty(DespachosEnServidor("3"));
+            Assert.Equal(antes, DespachosEnServidor("3").Count());
             Assert.Single(Directory.GetFiles("C:/tickets", "Ticket_Despacho_Eliminado*.txt"));
+        }
+
+        [Fact]
+        public void J33_CrearDespachoVencidoEscribeElPendienteYLaFila()
+        {
+            frmDespachoVencido f = AbrirVencido();
+            Despachar(f, "18", "11", DateTime.Now.AddHours(-2).ToString("ddMMyyyyHHmm"));
+
+            Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
+            Assert.Single(Pendientes("vista1-Vencido-*.xml"));
+            Assert.Contains(Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").Rows.Cast<DataGridViewRow>(),
+                r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
+        }
+
+        [Fact]
+        public void J34_ElVencidoSeEnviaYQuedaEnElServidor()
+        {
+            frmDespachoVencido f = AbrirVencido();
+            Despachar(f, "18", "11", DateTime.Now.AddHours(-3).ToString("ddMMyyyyHHmm"));
+            Enviar(f);
+
+            Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
+            Assert.Empty(Pendientes("vista1-Vencido-*.xml"));
+            Assert.Contains(DespachosEnServidor("3"), d => (string)d.Attribute("esVencido") == "true");
         }
     }
 }
