@@ -27,9 +27,6 @@ namespace System.Speech.Synthesis
 
     public class SpeechSynthesizer
     {
-        /// <summary>The program that speaks; ESPEAK_NG names another one.</summary>
-        internal static string Programa = Environment.GetEnvironmentVariable("ESPEAK_NG") ?? "espeak-ng";
-
         private VoiceInfo voz;
 
         /// <summary>
@@ -83,7 +80,8 @@ namespace System.Speech.Synthesis
 
         private static string Ejecutar(params string[] argumentos)
         {
-            ProcessStartInfo inicio = new ProcessStartInfo(Programa)
+            // The program that speaks is espeak-ng, or the one ESPEAK_NG names when it is set.
+            ProcessStartInfo inicio = new ProcessStartInfo(Environment.GetEnvironmentVariable("ESPEAK_NG") ?? "espeak-ng")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
