@@ -147,7 +147,7 @@ namespace Despacho.Tests
             Func<string[]> listar = () => Directory.Exists(pdfs) ? Directory.GetFiles(pdfs, "*.pdf") : new string[0];
             string[] antes = listar();
             using (TicketDespacho.TicketDespacho ticket = new TicketDespacho.TicketDespacho(20, 600, 0, "Ida Centro", "12",
-                new List<string> { "12:30", "12:52", "13:10" }, "ZDesigner_2824", true, true))
+                new List<string> { "12:30", "12:52", "13:10" }, "Zebra_2824", true, true))
             {
                 ticket.Show();
             }
