@@ -146,11 +146,28 @@ namespace Despacho.Tests
             string pdfs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             Func<string[]> listar = () => Directory.Exists(pdfs) ? Directory.GetFiles(pdfs, "*.pdf") : new string[0];
             string[] antes = listar();
-            using (TicketDespacho.TicketDespacho ticket = new TicketDespacho.TicketDespacho(20, 600, 0, "Ida Centro", "12",
-                new List<string> { "12:30", "12:52", "13:10" }, "Zebra_2824", true, true))
+            // On a thread of its own: the label window (top-most, re-created in its Load under Mono)
+            // would otherwise upset the dialogs that later tests open on the test thread.
+            Exception fallo = null;
+            Thread hilo = new Thread(() =>
             {
-                ticket.Show();
-            }
+                try
+                {
+                    using (TicketDespacho.TicketDespacho ticket = new TicketDespacho.TicketDespacho(20, 600, 0, "Ida Centro", "12",
+                        new List<string> { "12:30", "12:52", "13:10" }, "Zebra_2824", true, true))
+                    {
+                        ticket.Show();
+                    }
+                }
+                catch (Exception e)
+                {
+                    fallo = e;
+                }
+            });
+            hilo.SetApartmentState(ApartmentState.STA);
+            hilo.Start();
+            hilo.Join();
+            Assert.Null(fallo);
             string[] nuevos = new string[0];
             for (int intento = 0; intento < 60 && nuevos.Length == 0; intento++)
             {
