@@ -65,7 +65,7 @@ namespace ServidorDespacho
                     return null;
                 var filas = Filas(tabla, "codigoEntidadQgood", p[4]);
                 return "[" + string.Join(",", filas.Select(f => "{" + string.Join(",", f.Table.Columns.Cast<DataColumn>()
-                    .Where(c => c.ColumnName != "codigoEntidadQgood")
+                    .Where(c => c.ColumnName != "codigoEntidadQgood" && c.ColumnName != "codigoGrupo")
                     .Select(c => "\"" + c.ColumnName + "\":\"" + Json(f[c].ToString()) + "\"")) + "}")) + "]";
             }
             return null;

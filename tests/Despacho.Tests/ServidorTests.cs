@@ -1,4 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using BibliotecaDespacho;
 using Xunit;
 
@@ -7,6 +15,41 @@ namespace Despacho.Tests
     [Collection("Servidor")]
     public class ServidorTests
     {
+        private static T Campo<T>(object objeto, string nombre)
+        {
+            return (T)objeto.GetType().GetField(nombre, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(objeto);
+        }
+
+        private static List<string> Columna(DataGridView grilla, string columna)
+        {
+            return grilla.Rows.Cast<DataGridViewRow>().Select(f => f.Cells[columna].Value.ToString()).ToList();
+        }
+
+        /// <summary>Runs accion, closing any message box it shows; gives the texts of the closed boxes.</summary>
+        private static List<string> CerrandoMensajes(Action accion)
+        {
+            var textos = new List<string>();
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    FieldInfo texto = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    textos.Add(texto == null ? f.Text : (string)texto.GetValue(f));
+                    f.Close();
+                }
+            };
+            timer.Start();
+            try { accion(); Application.DoEvents(); }
+            finally { timer.Stop(); timer.Dispose(); }
+            return textos;
+        }
+
+        private static ControladorDespachoNuevo Proxy()
+        {
+            return new Conexion().ConexionesDespachoDinamicoGIT();
+        }
+
         [Fact]
         public void LaLicenciaSiempreSeNiega()
         {
@@ -14,6 +57,193 @@ namespace Despacho.Tests
             ControladorDespachoNuevo ctrl = conexion.ConexionesDespachoDinamicoGIT();
             Assert.True(conexion.ExisteConexion(ctrl));
             Assert.False(ctrl.ValidarUsuarioAplicacionDespacho(1, "Despacho", 1, 1));
+        }
+
+        [Fact]
+        public void HorariosListaLosHorariosDeLaLineaElegida()
+        {
+            using (var form = new frmHorarios(1, "1", "es-ES"))
+            {
+                form.Show();
+                Application.DoEvents();
+                DataGridView grilla = Campo<DataGridView>(form, "dgvHorarios");
+                Assert.Equal(new[] { "Hábil", "Sábado" }, Columna(grilla, "descripcion"));
+                Campo<ComboBox>(form, "cboLineas").SelectedIndex = 1;
+                Assert.Equal(new[] { "Hábil Norte" }, Columna(grilla, "descripcion"));
+            }
+        }
+
+        [Fact]
+        public void DistribucionesMuestraLasDuracionesDeLaBanderaYElTipo()
+        {
+            // The arguments frmHorarios passes for schedule "Hábil" (100) of line 1 (10).
+            using (var form = new frmDistribucionesHorarias(100, 10, 1, "1"))
+            {
+                form.Show();
+                Application.DoEvents();
+                DataGridView grilla = Campo<DataGridView>(form, "dgvDistribucionesHorarias");
+                Assert.Equal("IC", Campo<ComboBox>(form, "cboBandera").Text);
+                Assert.Equal("Valle", Campo<ComboBox>(form, "cboTipoDeDistribucionesHorarias").Text);
+                Assert.Equal(new[] { "55", "60", "80" }, Columna(grilla, "duracion"));
+                Assert.Equal(new[] { "20", "22", "30" }, Columna(grilla, "CEN"));
+                Assert.False(grilla.Columns["codigoDistribucionHoraria"].Visible);
+            }
+        }
+
+        private static void EnCitaciones(Action<frmCitaciones> accion)
+        {
+            CultureInfo cultura = Thread.CurrentThread.CurrentCulture;
+            // Day-first dates, and times without seconds: Mono's DateTimePicker.Text setter parses with the
+            // picker's own format (dd/MM/yyyy HH:mm), where .NET's parses freely, and the form assigns DateTime.ToString().
+            CultureInfo sinSegundos = (CultureInfo)new CultureInfo("es-ES").Clone();
+            sinSegundos.DateTimeFormat.LongTimePattern = "HH:mm";
+            Thread.CurrentThread.CurrentCulture = sinSegundos;
+            try
+            {
+                using (var form = new frmCitaciones(1, 1, "Transportes del Sur", "1"))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    // Driver "5" has the open call-up 06:00 of today; its last trip not cut arrives 13:40.
+                    ComboBox choferes = Campo<ComboBox>(form, "cboChoferes");
+                    choferes.SelectedIndex = -1;
+                    choferes.SelectedIndex = choferes.FindStringExact("5");
+                    Application.DoEvents();
+                    accion(form);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
+            }
+        }
+
+        [Fact]
+        public void CitacionSeCierraConLaHoraElegida()
+        {
+            EnCitaciones(form =>
+            {
+                DateTimePicker fin = Campo<DateTimePicker>(form, "dtpFinalizacion");
+                Assert.Equal(DateTime.Today.AddHours(13).AddMinutes(40), fin.Value);
+                fin.Value = DateTime.Today.AddHours(14);
+                Assert.Empty(CerrandoMensajes(() => Campo<Button>(form, "btnGuardar").PerformClick()));
+                Assert.False(Campo<ComboBox>(form, "cboCitaciones").Enabled);
+            });
+            DataRow citacion = Proxy().RecuperarCitacionPorCodigo(1, 1).Tables["tablaCitacionActiva"].Rows[0];
+            Assert.Equal(DateTime.Today.AddHours(14), citacion["fechaHoraFin"]);
+        }
+
+        [Fact]
+        public void CitacionNoSeCierraAntesDeLaUltimaLlegada()
+        {
+            object finAntes = Proxy().RecuperarCitacionPorCodigo(1, 1).Tables["tablaCitacionActiva"].Rows[0]["fechaHoraFin"];
+            EnCitaciones(form =>
+            {
+                Campo<DateTimePicker>(form, "dtpFinalizacion").Value = DateTime.Today.AddHours(13).AddMinutes(30);
+                var mensajes = CerrandoMensajes(() => Campo<Button>(form, "btnGuardar").PerformClick());
+                Assert.Contains(mensajes, m => m.Contains("debe ser mayor a la ultima media vuelta"));
+            });
+            Assert.Equal(finAntes, Proxy().RecuperarCitacionPorCodigo(1, 1).Tables["tablaCitacionActiva"].Rows[0]["fechaHoraFin"]);
+        }
+
+        private static frmVistas AbrirVistas()
+        {
+            Thread splash = new Thread(() => { });
+            var form = new frmVistas(1, "1", "Transportes del Sur", "1", ref splash, true, 501);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        [Fact]
+        public void VistasReescribeLosArchivosDesconectados()
+        {
+            string banderasIda = "C:/DespachoDesconectado/Vistas/Vista1/BandeIda.txt";
+            using (AbrirVistas()) { }
+            File.Delete(banderasIda);
+            using (AbrirVistas()) { }
+            Assert.Contains("IC", File.ReadAllText(banderasIda));
+            Assert.True(File.Exists("C:/DespachoDesconectado/Vistas/Vista4/TiDisHoR.txt"));
+        }
+
+        [Fact]
+        public void VistasListaSoloLasVistasDelHorario()
+        {
+            using (frmVistas form = AbrirVistas())
+            {
+                Campo<ComboBox>(form, "cboLineas").SelectedIndex = 0;
+                ComboBox horarios = Campo<ComboBox>(form, "cboHorarios");
+                horarios.SelectedIndex = horarios.FindStringExact("Hábil");
+                Application.DoEvents();
+                DataGridView grilla = Campo<DataGridView>(form, "dgvVistas");
+                Assert.Equal(new[] { "Centro mañana", "Centro tarde" }, Columna(grilla, "descripcionVista"));
+                Assert.Equal(new[] { "IC", "IC" }, Columna(grilla, "abreviaturaBanderasIda"));
+            }
+        }
+
+        [Fact]
+        public void DespachoEnviadoApareceEnLasMediasVueltasDeLaVista()
+        {
+            // The half-trip table as the board builds it: text columns, dates in its es-ES culture.
+            DateTime salida = DateTime.Now.AddMinutes(20);
+            salida = new DateTime(salida.Year, salida.Month, salida.Day, salida.Hour, salida.Minute, 0);
+            DataTable mediasVueltas = new DataTable();
+            foreach (string c in new[] { "codigoMediaVueltaDespacho", "codigoMediaVueltaPlantilla", "fechaHoraDesde", "codigoBanderaGenerada", "codigoTipoDistribucionHorariaGenerada", "duracion", "fechaHoraHasta", "orden" })
+                mediasVueltas.Columns.Add(c);
+            CultureInfo es = new CultureInfo("es-ES");
+            mediasVueltas.Rows.Add("0", "0", salida.ToString(es), "1001", "2001", "55", salida.AddMinutes(55).ToString(es), "1");
+            mediasVueltas.Rows.Add("0", "0", salida.AddMinutes(60).ToString(es), "1002", "2001", "50", salida.AddMinutes(110).ToString(es), "2");
+            ControladorDespachoNuevo ctrl = Proxy();
+            string resultado = ctrl.InsertarActualizarDespachoYCitacion(1, 1, 0, 1100, 4003, 3, 4, mediasVueltas, 0, 3, 1, salida.AddMinutes(-30));
+            Assert.Equal("ok", resultado.Split('|')[1]);
+
+            DataSet ds = ctrl.RecuperarMediasVueltasDespachoEscritorio2(1, 1, 1100, 1, false, false);
+            DataRow ida = ds.Tables[0].Select("codigoDespacho=" + resultado.Split('|')[0]).Single();
+            Assert.Equal(salida, ida["fechaHoraSalida"]);
+            Assert.Equal(3001, ida["codigoDistribucionHorariaGenerada"]);
+            Assert.Equal("Ida Centro - Valle", ida["banderaDistribucionHoraria"]);
+            Assert.Equal(20, ida["minutosSectorComun"]);
+            Assert.Equal(1, ida["codigoEstadoDespacho"]);
+            Assert.Equal(3004, ds.Tables[1].Select("codigoDespacho=" + resultado.Split('|')[0]).Single()["codigoDistribucionHorariaGenerada"]);
+            // Driver 4 had no call-up: one is opened at the given start and holds the trip.
+            DataSet citacion = ctrl.RecuperarCitacionActivaYMediasVueltasPorChofer(1, 4);
+            Assert.Equal(salida.AddMinutes(-30), citacion.Tables["tablaCitacionActiva"].Rows[0]["fechaHoraInicio"]);
+            Assert.Contains(salida.AddMinutes(110), citacion.Tables["tablaMediasVueltas"].AsEnumerable().Select(r => (DateTime)r["fechaHoraLlegada"]));
+        }
+
+        [Fact]
+        public void DespachoConDuracionSinDistribucionNoSeGuarda()
+        {
+            DataTable mediasVueltas = new DataTable();
+            foreach (string c in new[] { "fechaHoraDesde", "codigoBanderaGenerada", "codigoTipoDistribucionHorariaGenerada", "duracion", "fechaHoraHasta", "orden" })
+                mediasVueltas.Columns.Add(c);
+            mediasVueltas.Rows.Add(DateTime.Now.ToString(new CultureInfo("es-ES")), "1001", "2001", "57", DateTime.Now.AddMinutes(57).ToString(new CultureInfo("es-ES")), "1");
+            Assert.NotEqual("ok", Proxy().InsertarActualizarDespachoYCitacion(1, 1, 0, 1100, 4003, 2, 3, mediasVueltas, 0, 3, 1, DateTime.MinValue).Split('|')[1]);
+        }
+
+        [Fact]
+        public void TableroRecibeCheckInsYNovedadesDeLaEntidad()
+        {
+            Thread splash = new Thread(() => { });
+            // As frmVistas opens the board for view 1 with the entity code 501 of company 1.
+            using (var form = new frmDespachoPrincipalNuevo(1, 1100, "Centro mañana", 2, "Linea 1", "Hábil", "CEN", 110, 100, 1, "1", "Transportes del Sur", "1", ref splash, 2, "CEN", true, 501))
+            {
+                // The constructor loads the notices; only the one still in force is kept.
+                Assert.Equal(new[] { "9" }, Campo<List<NovedadChofer>>(form, "listaNovedadesChoferes").Select(n => n.Chofer));
+                form.GetType().GetMethod("ActualizarListadoCheckIn", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                var checkIns = Campo<List<CheckIn>>(form, "listaCheckIn");
+                Assert.Equal(new[] { "5/12", "7/15" }, checkIns.Select(c => c.Chofer + "/" + c.Vehiculo));
+            }
+        }
+
+        [Fact]
+        public void PrincipalObtieneElCodigoDeEntidadDeLaEmpresa()
+        {
+            using (var form = new frmPrincipal())
+            {
+                typeof(frmPrincipal).GetProperty("CodigoEmpresa", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, 1);
+                Assert.Equal(501, typeof(frmPrincipal).GetMethod("ObtenerCodigoQGood", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { 1 }));
+            }
         }
     }
 }
