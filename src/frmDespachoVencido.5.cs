@@ -203,8 +203,7 @@ namespace Despacho
                         tablaMVDespachadas.DefaultView.RowFilter = "codigoEstadoDespacho <> 3";
 
                     dgvMediasVueltasDespachadas.DataSource = tablaMVDespachadas.DefaultView;
-                    // This tests the table's row count, while Rows[0] refers to the first grid row
-                    // in the sorted and filtered view.
+                    // Rows[0] refers to the first grid row in the sorted and filtered view.
                     if (dgvMediasVueltasDespachadas.Rows.Count > 0)
                         dgvMediasVueltasDespachadas.Rows[0].Selected = true;
                     for (int i = 0; i < tablaMVDespachadas.Rows.Count; i++)
