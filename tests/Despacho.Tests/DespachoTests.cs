@@ -124,6 +124,12 @@ namespace Despacho.Tests
             Application.DoEvents();
         }
 
+        // Departure for coach 18 / driver 11, clear of the trip ServidorTests sends for them (now+20 to now+130).
+        private static string Luego()
+        {
+            return DateTime.Now.AddMinutes(150).ToString("HHmm");
+        }
+
         private static string[] Pendientes(string patron)
         {
             return Directory.GetFiles("C:/local", patron);
@@ -158,7 +164,7 @@ namespace Despacho.Tests
         public void J17_CrearDespachoEscribeElPendienteYLaFila()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
-            Despachar(f, "18", "11", DateTime.Now.AddMinutes(20).ToString("HHmm"));
+            Despachar(f, "18", "11", Luego());
 
             Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
             Assert.Single(Pendientes("vista1-*.xml"));
@@ -185,7 +191,7 @@ namespace Despacho.Tests
         public void J19_ConImpresoraLocalElTicketQuedaEnUnArchivo()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo(imprimirTicket: true);
-            Despachar(f, "18", "11", DateTime.Now.AddMinutes(20).ToString("HHmm"));
+            Despachar(f, "18", "11", Luego());
 
             string ticket = Directory.GetFiles("C:/tickets", "Ticket_Despacho*.txt").Single();
             string[] lineas = File.ReadAllLines(ticket);
@@ -198,12 +204,13 @@ namespace Despacho.Tests
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
             int antes = DespachosEnServidor("3").Count();
-            Despachar(f, "18", "11", DateTime.Now.AddMinutes(20).ToString("HHmm"));
+            Despachar(f, "18", "11", Luego());
             Enviar(f);
             Assert.Equal(antes + 1, DespachosEnServidor("3").Count());
 
             DataGridView grilla = Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
-            DataGridViewRow fila = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
+            DataGridViewRow fila = grilla.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18")
+                .OrderBy(r => Convert.ToDateTime(r.Cells["fechaHoraSalida"].Value)).Last();
             grilla.CurrentCell = fila.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
             Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
 
