@@ -150,7 +150,7 @@ namespace Despacho
                     dgvMediasVueltas.Columns["codigoEstadoDespacho"].Visible = false;
                 }
                 dtpInicio.Text = ("01/01/2000 00:00");
-                dtpFinalizacion.Text = DateTime.Now.ToString();
+                dtpFinalizacion.Value = DateTime.Now;
                 cboCitaciones.Text = "";
             }
         }
@@ -279,7 +279,7 @@ namespace Despacho
                     {
                         dgvMediasVueltas.DataSource = rsMediaVueltas;
                         dgvMediasVueltas.Columns["codigoEstadoDespacho"].Visible = false;
-                        dtpInicio.Text = rsCitaciones.Rows[0]["fechaHoraInicio"].ToString();
+                        dtpInicio.Value = Convert.ToDateTime(rsCitaciones.Rows[0]["fechaHoraInicio"]);
                         // An empty end means the call is still open, so the proposed end is the
                         // latest arrival among trips not in state 3.
                         if (rsCitaciones.Rows[0]["fechaHoraFin"].ToString() == "")
@@ -287,11 +287,11 @@ namespace Despacho
                             var maximoFechaLlegada = (from d in rsMediaVueltas.AsEnumerable()
                                                   where Convert.ToInt32(d["codigoEstadoDespacho"]) != 3
                                                   select Convert.ToDateTime(d["fechaHoraLlegada"])).Max();
-                            dtpFinalizacion.Text = maximoFechaLlegada.ToString();
+                            dtpFinalizacion.Value = maximoFechaLlegada;
                         }
                         else
                         {
-                            dtpFinalizacion.Text = rsCitaciones.Rows[0]["fechaHoraFin"].ToString();
+                            dtpFinalizacion.Value = Convert.ToDateTime(rsCitaciones.Rows[0]["fechaHoraFin"]);
                         }
                     }
                     // This is set only after the trips and times are shown. A value of 0 means no

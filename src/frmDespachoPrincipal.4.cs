@@ -55,7 +55,7 @@ namespace Despacho
                 {
                     XmlDocument document = new XmlDocument();
                     document.XmlResolver = null;
-                    document.Load(fileName);
+                    document.Load(Path.GetFullPath(fileName));
                     MediaVueltaDespacho mv = procesarArchivo(fileName);
                     // -1 or 0 marks a file with no return leg. Only its outbound window (SalidaIda
                     // to LlegadaIda) is compared.

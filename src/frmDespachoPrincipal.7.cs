@@ -816,7 +816,7 @@ namespace Despacho
 					
 					                    try
 					                    {
-						                        mediaVueltaXML.Load(archivoActual);
+						                        mediaVueltaXML.Load(Path.GetFullPath(archivoActual));
 						
 						                        // Estado is compared lowercased with trailing
 						                        // whitespace removed. Both "pendiente" and

@@ -111,13 +111,13 @@ namespace Despacho
                         // past.
                         if (Convert.ToDateTime(dtpFinCitacion.Text) > DateTime.Now)
                         {
-                            dtpInicioCitacion.Text = Convert.ToDateTime(dtpFinCitacion.Text).AddMinutes(1).ToString();
-                            dtpFinCitacion.Text = Convert.ToDateTime(dtpFinCitacion.Text).AddMinutes(1).ToString();
+                            dtpInicioCitacion.Value = Convert.ToDateTime(dtpFinCitacion.Text).AddMinutes(1);
+                            dtpFinCitacion.Value = Convert.ToDateTime(dtpFinCitacion.Text).AddMinutes(1);
                         }
                         else
                         {
-                            dtpInicioCitacion.Text = DateTime.Now.ToString();
-                            dtpFinCitacion.Text = DateTime.Now.ToString();
+                            dtpInicioCitacion.Value = DateTime.Now;
+                            dtpFinCitacion.Value = DateTime.Now;
                         }
                     }
                     else

@@ -458,7 +458,7 @@ namespace Despacho
                         {
                             //Tiene una citación con mediasVueltas
                             dtpInicioCitacion.Enabled = false;
-                            dtpInicioCitacion.Text = dtsCitacion.Rows[0]["fechaHoraInicio"].ToString();
+                            dtpInicioCitacion.Value = Convert.ToDateTime(dtsCitacion.Rows[0]["fechaHoraInicio"]);
 
                             System.Data.DataTable dtsMediasVueltas = dtsCitacionYMediasVueltas.Tables["tablaMediasVueltas"];
 
@@ -468,22 +468,22 @@ namespace Despacho
                             // call with no half-trips ends up like having no call: the picker is
                             // re-enabled and both times are set to now.
                             DateTime llegadaMaxima = dtsMediasVueltas.AsEnumerable().Max(x => Convert.ToDateTime(x["fechaHoraLlegada"]));
-                            dtpFinCitacion.Text = llegadaMaxima.ToString();
+                            dtpFinCitacion.Value = llegadaMaxima;
                         }
                         else
                         {
                             //No tiene citación o no tiene mediasVueltas    
                             dtpInicioCitacion.Enabled = true;
-                            dtpInicioCitacion.Text = DateTime.Now.ToString();
-                            dtpFinCitacion.Text = DateTime.Now.ToString();
+                            dtpInicioCitacion.Value = DateTime.Now;
+                            dtpFinCitacion.Value = DateTime.Now;
                         }
                     }
                     catch (Exception)
                     {
                         //No tiene citación o ninguna media vuelta
                         dtpInicioCitacion.Enabled = true;
-                        dtpInicioCitacion.Text = DateTime.Now.ToString();
-                        dtpFinCitacion.Text = DateTime.Now.ToString();
+                        dtpInicioCitacion.Value = DateTime.Now;
+                        dtpFinCitacion.Value = DateTime.Now;
                     }
                 }
 

@@ -834,7 +834,7 @@ namespace Despacho
                     XmlDocument oD = new XmlDocument();
                     try
                     {
-                        oD.Load(file);
+                        oD.Load(Path.GetFullPath(file));
                         // Estado is compared lower-cased with trailing spaces trimmed. Any other
                         // state leaves the file untouched.
                         if (oD.GetElementsByTagName("Estado").Item(0).InnerText.ToString().ToLower().TrimEnd() == "pendiente" || oD.GetElementsByTagName("Estado").Item(0).InnerText.ToString().ToLower().TrimEnd() == "eliminar")

@@ -315,11 +315,11 @@ namespace Despacho
                 this.dtpInicioCitacion.CustomFormat = "dd/MM/yyyy HH:mm";
                 this.dtpInicioCitacion.Visible = usaCitacion;
                 this.lblInicioCitacion.Visible = usaCitacion;
-                this.dtpInicioCitacion.Text = System.DateTime.Now.ToString();
+                this.dtpInicioCitacion.Value = System.DateTime.Now;
 
                 this.dtpFinCitacion.Format = DateTimePickerFormat.Custom;
                 this.dtpFinCitacion.CustomFormat = "dd/MM/yyyy HH:mm";
-                this.dtpFinCitacion.Text = System.DateTime.Now.ToString();
+                this.dtpFinCitacion.Value = System.DateTime.Now;
 
                 this.lbFinCitacion.Visible = usaCitacion;
                 this.dtpFinCitacion.Visible = usaCitacion;

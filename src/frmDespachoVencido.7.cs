@@ -601,7 +601,7 @@ namespace Despacho
                     System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
                     try
                     {
-                        xmlDocument.Load(fichero);
+                        xmlDocument.Load(Path.GetFullPath(fichero));
                         // Only files whose Estado reads "pendiente" or "eliminar" are sent. The
                         // text is lower-cased and trailing white space is removed before
                         // comparing. Any other state leaves the file where it is.

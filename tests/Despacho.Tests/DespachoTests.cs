@@ -16,8 +16,7 @@ namespace Despacho.Tests
     public class DespachoTests : IDisposable
     {
         private readonly ServidorFixture servidor;
-        private readonly List<string> mensajes = new List<string>();
-        private readonly System.Windows.Forms.Timer cerrador = new System.Windows.Forms.Timer { Interval = 300 };
+        private readonly Mensajes cerrador = new Mensajes();
         private Form vistas;
         private Form tablero;
 
@@ -27,23 +26,13 @@ namespace Despacho.Tests
             foreach (string carpeta in new[] { "C:/local", "C:/tickets", "C:/DespachoDesconectado" })
                 if (Directory.Exists(carpeta)) Directory.Delete(carpeta, true);
             Directory.CreateDirectory("C:/local");
-            // A message box would block: note its text and close it.
-            cerrador.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
-                {
-                    mensajes.Add(f.Text + ": " + f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f));
-                    f.Close();
-                }
-            };
-            cerrador.Start();
         }
 
         public void Dispose()
         {
             foreach (Form f in new[] { tablero, vistas })
                 if (f != null) { f.Close(); f.Dispose(); }
-            cerrador.Stop();
+            cerrador.Dispose();
         }
 
         private void Configurar(bool imprimirTicket)
@@ -81,12 +70,8 @@ namespace Despacho.Tests
         private frmDespachoPrincipalNuevo AbrirNuevo(bool imprimirTicket = false)
         {
             Configurar(imprimirTicket);
-            // Mono's DateTimePicker parses Text with its custom format ("dd/MM/yyyy HH:mm"), not freely as .NET does:
-            // the board's constructor sets DateTime.Now.ToString(), so the culture must print dates that way.
-            var cultura = (System.Globalization.CultureInfo)new System.Globalization.CultureInfo("es-ES").Clone();
-            cultura.DateTimeFormat.ShortDatePattern = "dd/MM/yyyy";
-            cultura.DateTimeFormat.LongTimePattern = "HH:mm";
-            Thread.CurrentThread.CurrentCulture = cultura;
+            // The dispatcher's culture, as the README's start command sets it: day-first dates.
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
             Thread t = null;
             return Abrir<frmDespachoPrincipalNuevo>(new frmVistas(1, "1", "Transportes del Sur", "1", ref t, false, 501));
         }
@@ -135,12 +120,9 @@ namespace Despacho.Tests
             return Directory.GetFiles("C:/local", patron);
         }
 
-        // Calls the send timer's handler. Mono's XmlDocument.Load reads "C:/local/x.xml" as a Windows drive path and
-        // opens the file named "C:\local\x.xml" in the current directory, so each pending file is also put there.
+        // Calls the send timer's handler.
         private static void Enviar(Form f)
         {
-            foreach (string archivo in Directory.GetFiles("C:/local", "*.xml"))
-                File.Copy(archivo, "C:\\local\\" + Path.GetFileName(archivo), true);
             Invocar(f, "timerADespachar_Tick", null, EventArgs.Empty);
         }
 
@@ -157,7 +139,7 @@ namespace Despacho.Tests
             Assert.True(File.Exists("C:/DespachoDesconectado/Vistas/Vista1/RangHor.txt"));
             Assert.True(File.Exists("C:/DespachoDesconectado/Choferes/Choferes.txt"));
             Assert.Equal("Ida Centro", Campo<ComboBox>(f, "cboBanderaPorVista").GetItemText(Campo<ComboBox>(f, "cboBanderaPorVista").SelectedItem));
-            Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
+            Assert.Empty(cerrador.Textos);
         }
 
         [Fact]
@@ -166,7 +148,7 @@ namespace Despacho.Tests
             frmDespachoPrincipalNuevo f = AbrirNuevo();
             Despachar(f, "18", "11", Luego());
 
-            Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
+            Assert.Empty(cerrador.Textos);
             Assert.Single(Pendientes("vista1-*.xml"));
             Assert.Contains(Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").Rows.Cast<DataGridViewRow>(),
                 r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
@@ -182,7 +164,7 @@ namespace Despacho.Tests
 
             Enviar(f);
 
-            Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
+            Assert.Empty(cerrador.Textos);
             Assert.Empty(Pendientes("vista1-*.xml"));
             Assert.Equal(antes + 1, DespachosEnServidor("2").Count());
         }
@@ -214,7 +196,7 @@ namespace Despacho.Tests
             grilla.CurrentCell = fila.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
             Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
 
-            Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
+            Assert.Empty(cerrador.Textos);
             Assert.Equal(antes, DespachosEnServidor("3").Count());
             Assert.Single(Directory.GetFiles("C:/tickets", "Ticket_Despacho_Eliminado*.txt"));
         }
@@ -225,7 +207,7 @@ namespace Despacho.Tests
             frmDespachoVencido f = AbrirVencido();
             Despachar(f, "18", "11", DateTime.Now.AddHours(-2).ToString("ddMMyyyyHHmm"));
 
-            Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
+            Assert.Empty(cerrador.Textos);
             Assert.Single(Pendientes("vista1-Vencido-*.xml"));
             Assert.Contains(Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").Rows.Cast<DataGridViewRow>(),
                 r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
@@ -238,7 +220,7 @@ namespace Despacho.Tests
             Despachar(f, "18", "11", DateTime.Now.AddHours(-3).ToString("ddMMyyyyHHmm"));
             Enviar(f);
 
-            Assert.True(mensajes.Count == 0, string.Join("|", mensajes));
+            Assert.Empty(cerrador.Textos);
             Assert.Empty(Pendientes("vista1-Vencido-*.xml"));
             Assert.Contains(DespachosEnServidor("3"), d => (string)d.Attribute("esVencido") == "true");
         }

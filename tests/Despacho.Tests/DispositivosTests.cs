@@ -47,26 +47,6 @@ namespace Despacho.Tests
             return (T)formulario.Controls.Find(nombre, true)[0];
         }
 
-        /// <summary>Runs accion, closing each message box it shows; gives how many it closed.</summary>
-        private static int CerrandoAvisos(Action accion)
-        {
-            int avisos = 0;
-            using (System.Windows.Forms.Timer cerrar = new System.Windows.Forms.Timer { Interval = 200 })
-            {
-                cerrar.Tick += (s, e) =>
-                {
-                    foreach (Form aviso in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        avisos++;
-                        aviso.Close();
-                    }
-                };
-                cerrar.Start();
-                accion();
-            }
-            return avisos;
-        }
-
         private static object Llamar(object objeto, string metodo, params object[] argumentos)
         {
             return objeto.GetType().GetMethod(metodo, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objeto, argumentos);
@@ -101,8 +81,8 @@ namespace Despacho.Tests
             Environment.SetEnvironmentVariable("ESPEAK_NG", programa);
             GuardarConfiguracion("Spanish (Spain)");
 
-            // Under Mono the board's constructor shows a message (its date pickers reject the date text).
-            CerrandoAvisos(() =>
+            // A message box of the board would block: it is closed.
+            Mensajes.Durante(() =>
             {
                 Thread vista = null;
                 using (frmDespachoPrincipalNuevo tablero = new frmDespachoPrincipalNuevo(1, 1, "Vista 1", 0, "Linea 1", "Horario 1", "", 1, 1, 1, "1", "Empresa", "usuario", ref vista, 0, "", false, 0))
@@ -128,14 +108,14 @@ namespace Despacho.Tests
             // Nothing listens on the tests' port: Mono's Remoting throws RemotingException
             // ("Connection refused"), the form shows mensaje3G and calls conecta().
             int reconexiones = Conexion3g.Reconexiones;
-            int avisos = CerrandoAvisos(() =>
+            List<string> avisos = Mensajes.Durante(() =>
             {
                 using (frmHorarios horarios = new frmHorarios(1, "1", "es-ES"))
                 {
                     horarios.Show();
                 }
             });
-            Assert.Equal(1, avisos);
+            Assert.Single(avisos);
             Assert.Equal(reconexiones + 1, Conexion3g.Reconexiones);
         }
 

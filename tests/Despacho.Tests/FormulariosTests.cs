@@ -39,21 +39,6 @@ namespace Despacho.Tests
             return (T)form.Controls.Find(nombre, true)[0];
         }
 
-        /// <summary>
-        /// Closes every message box (a form under Mono) while the returned timer runs.
-        /// </summary>
-        private static Timer CerrarMensajes()
-        {
-            Timer cerrarMensajes = new Timer { Interval = 200 };
-            cerrarMensajes.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                    f.Close();
-            };
-            cerrarMensajes.Start();
-            return cerrarMensajes;
-        }
-
         private static void EscribirConfiguracion()
         {
             File.WriteAllText(RecuperarRuta.VerRuta(), "<ConfiguracionDespacho><codigoEmpresa>7</codigoEmpresa><codigoGrupo>1</codigoGrupo>" +
@@ -101,7 +86,7 @@ namespace Despacho.Tests
         public void UnCodigoNoNumericoNoSeAceptaNiSeEscribe()
         {
             frmConfiguracionDespacho conf = new frmConfiguracionDespacho();
-            Timer cerrarMensajes = CerrarMensajes();
+            Mensajes cerrarMensajes = new Mensajes();
             conf.Shown += (s, e) =>
             {
                 Control<TextBox>(conf, "txtCodigoEmpresa").Text = "siete";
@@ -112,7 +97,7 @@ namespace Despacho.Tests
                 Control<Button>(conf, "btnCancelar").PerformClick();
             };
             Assert.Equal(DialogResult.Cancel, conf.ShowDialog());
-            cerrarMensajes.Stop();
+            cerrarMensajes.Dispose();
             Assert.False(File.Exists(RecuperarRuta.VerRuta()));
         }
 
@@ -141,9 +126,9 @@ namespace Despacho.Tests
             Assert.Equal("IDA A,IDA B", grilla.Rows[0].Cells["abreviaturaBanderasIda"].Value);
 
             // Without the server the dispatch screen's Load reports it in a message box.
-            Timer cerrarMensajes = CerrarMensajes();
+            Mensajes cerrarMensajes = new Mensajes();
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grilla, new object[] { EventArgs.Empty });
-            cerrarMensajes.Stop();
+            cerrarMensajes.Dispose();
 
             Form despacho = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is frmDespachoPrincipal);
             Assert.NotNull(despacho);

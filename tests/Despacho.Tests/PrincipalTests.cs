@@ -16,26 +16,6 @@ namespace Despacho.Tests
     /// </summary>
     public static class Principal
     {
-        /// <summary>
-        /// Closes every message box as it appears and keeps its text, while the action runs on this thread.
-        /// </summary>
-        public static List<string> CerrandoMensajes(Action accion)
-        {
-            List<string> mensajes = new List<string>();
-            System.Windows.Forms.Timer cerrar = new System.Windows.Forms.Timer { Interval = 100 };
-            cerrar.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    mensajes.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
-                    f.Close();
-                }
-            };
-            cerrar.Start();
-            try { accion(); } finally { cerrar.Stop(); }
-            return mensajes;
-        }
-
         public static void EscribirConfiguracion(string elementos)
         {
             File.WriteAllText(RecuperarRuta.VerRuta(), "<ConfiguracionDespacho><codigoEmpresa>1</codigoEmpresa><codigoGrupo>1</codigoGrupo>" +
@@ -89,19 +69,7 @@ namespace Despacho.Tests
         {
             Principal.EscribirConfiguracion("");
             MethodInfo main = typeof(frmPrincipal).Assembly.EntryPoint;
-            List<string> mensajes = Principal.CerrandoMensajes(() =>
-            {
-                // Closes the main window once it is shown, so that Application.Run returns.
-                System.Windows.Forms.Timer cerrar = new System.Windows.Forms.Timer { Interval = 500 };
-                cerrar.Tick += (s, e) =>
-                {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is frmPrincipal && f.Visible).ToList())
-                        f.Close();
-                };
-                cerrar.Start();
-                main.Invoke(null, null);
-                cerrar.Stop();
-            });
+            List<string> mensajes = Mensajes.Durante(() => main.Invoke(null, null), cerrarVentanas: true);
 
             Assert.Equal("5", Principal.Leer("minutosDespacho"));
             Assert.Equal("es-ES", Principal.Leer("idioma"));
@@ -116,14 +84,7 @@ namespace Despacho.Tests
         {
             Principal.EscribirConfiguracion("<idioma>en-US</idioma>");
             MethodInfo main = typeof(frmPrincipal).Assembly.EntryPoint;
-            Principal.CerrandoMensajes(() =>
-            {
-                System.Windows.Forms.Timer cerrar = new System.Windows.Forms.Timer { Interval = 500 };
-                cerrar.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
-                cerrar.Start();
-                main.Invoke(null, null);
-                cerrar.Stop();
-            });
+            Mensajes.Durante(() => main.Invoke(null, null), cerrarVentanas: true);
             Assert.Equal("en-US", Thread.CurrentThread.CurrentUICulture.Name);
         }
 
@@ -132,7 +93,7 @@ namespace Despacho.Tests
         {
             Principal.EscribirConfiguracion("<idioma>es-ES</idioma><codigoEntidadQgood>501</codigoEntidadQgood>");
             frmPrincipal principal = new frmPrincipal();
-            List<string> mensajes = Principal.CerrandoMensajes(principal.Show);
+            List<string> mensajes = Mensajes.Durante(principal.Show);
 
             Assert.Equal(new[] { "No existe conexión. Debe trabajar en modo desconectado." }, mensajes);
             Assert.False(Principal.Campo<ToolStripMenuItem>(principal, "horariosToolStripMenuItem").Enabled);
@@ -140,7 +101,7 @@ namespace Despacho.Tests
             Assert.True(Principal.Campo<ToolStripMenuItem>(principal, "despacharToolStripMenuItem1").Enabled);
 
             // Acerca de shows the version; Salir hangs up the 3G link and closes the window.
-            Assert.Equal(new[] { "Versión número: 1.0.0.0" }, Principal.CerrandoMensajes(() => Principal.Invocar(principal, "acercaDeToolStripMenuItem1_Click")));
+            Assert.Equal(new[] { "Versión número: 1.0.0.0" }, Mensajes.Durante(() => Principal.Invocar(principal, "acercaDeToolStripMenuItem1_Click")));
             new Conexion3g().conecta();
             Principal.Invocar(principal, "salirToolStripMenuItem_Click");
             Assert.False(Conexion3g.Conectado);
@@ -157,7 +118,7 @@ namespace Despacho.Tests
             Principal.EscribirConfiguracion("<idioma>es-ES</idioma><usaCitacion>false</usaCitacion>");
             frmPrincipal principal = new frmPrincipal();
             // Application.Exit in Load disposes the window before Show can finish.
-            List<string> mensajes = Principal.CerrandoMensajes(() => Assert.Throws<ObjectDisposedException>(() => principal.Show()));
+            List<string> mensajes = Mensajes.Durante(() => Assert.Throws<ObjectDisposedException>(() => principal.Show()));
 
             Assert.Equal(new[] { "El usuario no tiene licencia para utilizar este producto. Comuniquese con soporte@proveedor.example." }, mensajes);
             Assert.True(principal.IsDisposed);

@@ -25,26 +25,6 @@ namespace Despacho.Tests
             return grilla.Rows.Cast<DataGridViewRow>().Select(f => f.Cells[columna].Value.ToString()).ToList();
         }
 
-        /// <summary>Runs accion, closing any message box it shows; gives the texts of the closed boxes.</summary>
-        private static List<string> CerrandoMensajes(Action accion)
-        {
-            var textos = new List<string>();
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    FieldInfo texto = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    textos.Add(texto == null ? f.Text : (string)texto.GetValue(f));
-                    f.Close();
-                }
-            };
-            timer.Start();
-            try { accion(); Application.DoEvents(); }
-            finally { timer.Stop(); timer.Dispose(); }
-            return textos;
-        }
-
         private static ControladorDespachoNuevo Proxy()
         {
             return new Conexion().ConexionesDespachoDinamicoGIT();
@@ -93,11 +73,8 @@ namespace Despacho.Tests
         private static void EnCitaciones(Action<frmCitaciones> accion)
         {
             CultureInfo cultura = Thread.CurrentThread.CurrentCulture;
-            // Day-first dates, and times without seconds: Mono's DateTimePicker.Text setter parses with the
-            // picker's own format (dd/MM/yyyy HH:mm), where .NET's parses freely, and the form assigns DateTime.ToString().
-            CultureInfo sinSegundos = (CultureInfo)new CultureInfo("es-ES").Clone();
-            sinSegundos.DateTimeFormat.LongTimePattern = "HH:mm";
-            Thread.CurrentThread.CurrentCulture = sinSegundos;
+            // The dispatcher's culture, as the README's start command sets it: day-first dates.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("es-ES");
             try
             {
                 using (var form = new frmCitaciones(1, 1, "Transportes del Sur", "1"))
@@ -126,7 +103,7 @@ namespace Despacho.Tests
                 DateTimePicker fin = Campo<DateTimePicker>(form, "dtpFinalizacion");
                 Assert.Equal(DateTime.Today.AddHours(13).AddMinutes(40), fin.Value);
                 fin.Value = DateTime.Today.AddHours(14);
-                Assert.Empty(CerrandoMensajes(() => Campo<Button>(form, "btnGuardar").PerformClick()));
+                Assert.Empty(Mensajes.Durante(() => Campo<Button>(form, "btnGuardar").PerformClick()));
                 Assert.False(Campo<ComboBox>(form, "cboCitaciones").Enabled);
             });
             DataRow citacion = Proxy().RecuperarCitacionPorCodigo(1, 1).Tables["tablaCitacionActiva"].Rows[0];
@@ -140,7 +117,7 @@ namespace Despacho.Tests
             EnCitaciones(form =>
             {
                 Campo<DateTimePicker>(form, "dtpFinalizacion").Value = DateTime.Today.AddHours(13).AddMinutes(30);
-                var mensajes = CerrandoMensajes(() => Campo<Button>(form, "btnGuardar").PerformClick());
+                var mensajes = Mensajes.Durante(() => Campo<Button>(form, "btnGuardar").PerformClick());
                 Assert.Contains(mensajes, m => m.Contains("debe ser mayor a la ultima media vuelta"));
             });
             Assert.Equal(finAntes, Proxy().RecuperarCitacionPorCodigo(1, 1).Tables["tablaCitacionActiva"].Rows[0]["fechaHoraFin"]);
