@@ -182,6 +182,16 @@ namespace Despacho.Tests
         }
 
         [Fact]
+        public void J30_UnChoferConNovedadVigenteNoSePuedeDespachar()
+        {
+            frmDespachoPrincipalNuevo f = AbrirNuevo();
+            Despachar(f, "21", "9", Luego());
+
+            Assert.Equal(new[] { "No se permite despachar al chofer 9 porque tiene una novedad con motivo Licencia medica" }, cerrador.Textos);
+            Assert.Empty(Pendientes("vista1-*.xml"));
+        }
+
+        [Fact]
         public void J21_EliminarUnDespachoNoIniciadoLoBorraDelServidor()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
