@@ -35,16 +35,16 @@ namespace Despacho.Tests
             cerrador.Dispose();
         }
 
-        private void Configurar(bool imprimirTicket)
+        private void Configurar(bool imprimirTicket, string impresora = "local", bool mostrarPantalla = false)
         {
             var opciones = new Dictionary<string, string>
             {
                 { "codigoEmpresa", "1" }, { "codigoGrupo", "1" }, { "usuario", "1" }, { "idioma", "es-ES" },
-                { "nombreImpresora", "local" }, { "minutosDespacho", "5" }, { "membreteImpresionTitulo", "Transportes del Sur" },
+                { "nombreImpresora", impresora }, { "minutosDespacho", "5" }, { "membreteImpresionTitulo", "Transportes del Sur" },
                 { "membreteImpresionSubTitulo1", "-" }, { "membreteImpresionSubTitulo2", "-" }, { "duracionAutomatica", "false" },
                 { "sectorComun", "false" }, { "imprimirTicket", imprimirTicket ? "true" : "false" }, { "validarDiaProximo", "false" },
                 { "completarSalida", "false" }, { "validarFrecuenciaMaxima", "false" }, { "imprimirIdaVuelta", "false" },
-                { "mostrarPantalla", "false" }, { "imprimirCabecera", "false" }, { "vozDespacho", "Sin voz" },
+                { "mostrarPantalla", mostrarPantalla ? "true" : "false" }, { "imprimirCabecera", "false" }, { "vozDespacho", "Sin voz" },
                 { "verDespachosCortados", "false" }, { "audioDespacho", "0" }, { "soloIdas", "false" }, { "horaProxima", "false" },
             };
             new XDocument(new XElement("ConfiguracionDespacho", opciones.Select(o => new XElement(o.Key, o.Value)))).Save(RecuperarRuta.VerRuta());
@@ -67,9 +67,9 @@ namespace Despacho.Tests
             return (T)tablero;
         }
 
-        private frmDespachoPrincipalNuevo AbrirNuevo(bool imprimirTicket = false)
+        private frmDespachoPrincipalNuevo AbrirNuevo(bool imprimirTicket = false, string impresora = "local", bool mostrarPantalla = false)
         {
-            Configurar(imprimirTicket);
+            Configurar(imprimirTicket, impresora, mostrarPantalla);
             // The dispatcher's culture, as the README's start command sets it: day-first dates.
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
             Thread t = null;
@@ -179,6 +179,22 @@ namespace Despacho.Tests
             string[] lineas = File.ReadAllLines(ticket);
             Assert.StartsWith("18, 11, Ida Centro, Linea 1,S1," + DateTime.Today.ToString("dd/MM/yyyy"), lineas[0]);
             Assert.Contains(lineas, l => l.StartsWith("CEN - "));
+        }
+
+        [Fact]
+        public void J19_ConImpresoraT88ElTicketMuestraLasHorasDelDespacho()
+        {
+            frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88", mostrarPantalla: true);
+            string sale = Luego();
+            Despachar(f, "12", "5", sale);
+
+            Assert.Empty(cerrador.Textos);
+            frmImpresionT88 ticket = Application.OpenForms.OfType<frmImpresionT88>().Single();
+            string texto = ticket.Controls.Find("lblTicket", true)[0].Text;
+            ticket.Close();
+            Assert.Contains("Ida Centro", texto);
+            // The departure is the time of the first checkpoint.
+            Assert.Matches("Chofer: 5\\s+TER +" + sale.Insert(2, ":"), texto);
         }
 
         [Fact]
