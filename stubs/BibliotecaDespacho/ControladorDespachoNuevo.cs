@@ -1,5 +1,5 @@
-// STAND-IN for the dispatch server object (the real server is not available). Its data are the tables of
-// the client reads kept in a DataSet loaded from an XML data file (rows as elements,
+// STAND-IN for the dispatch server object (the real server is not available). Its data are the tables
+// the client reads, kept in a DataSet loaded from an XML data file (rows as elements,
 // columns as attributes) and saved after each write. Dates in the file are moved to today on load (by the
 // days between table general's fechaBase and today), so the seed works any day. The licence check
 // ValidarUsuarioAplicacionDespacho always answers false.
