@@ -15,11 +15,6 @@ namespace Despacho.Tests
     [Collection("Servidor")]
     public class ServidorTests
     {
-        private static T Campo<T>(object objeto, string nombre)
-        {
-            return (T)objeto.GetType().GetField(nombre, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(objeto);
-        }
-
         private static List<string> Columna(DataGridView grilla, string columna)
         {
             return grilla.Rows.Cast<DataGridViewRow>().Select(f => f.Cells[columna].Value.ToString()).ToList();
@@ -46,9 +41,9 @@ namespace Despacho.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                DataGridView grilla = Campo<DataGridView>(form, "dgvHorarios");
+                DataGridView grilla = Principal.Campo<DataGridView>(form, "dgvHorarios");
                 Assert.Equal(new[] { "Hábil", "Sábado" }, Columna(grilla, "descripcion"));
-                Campo<ComboBox>(form, "cboLineas").SelectedIndex = 1;
+                Principal.Campo<ComboBox>(form, "cboLineas").SelectedIndex = 1;
                 Assert.Equal(new[] { "Hábil Norte" }, Columna(grilla, "descripcion"));
             }
         }
@@ -61,9 +56,9 @@ namespace Despacho.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                DataGridView grilla = Campo<DataGridView>(form, "dgvDistribucionesHorarias");
-                Assert.Equal("IC", Campo<ComboBox>(form, "cboBandera").Text);
-                Assert.Equal("Valle", Campo<ComboBox>(form, "cboTipoDeDistribucionesHorarias").Text);
+                DataGridView grilla = Principal.Campo<DataGridView>(form, "dgvDistribucionesHorarias");
+                Assert.Equal("IC", Principal.Campo<ComboBox>(form, "cboBandera").Text);
+                Assert.Equal("Valle", Principal.Campo<ComboBox>(form, "cboTipoDeDistribucionesHorarias").Text);
                 Assert.Equal(new[] { "55", "60", "80" }, Columna(grilla, "duracion"));
                 Assert.Equal(new[] { "20", "22", "30" }, Columna(grilla, "CEN"));
                 Assert.False(grilla.Columns["codigoDistribucionHoraria"].Visible);
@@ -82,7 +77,7 @@ namespace Despacho.Tests
                     form.Show();
                     Application.DoEvents();
                     // Driver "5" has the open call-up 06:00 of today; its last trip not cut arrives 13:40.
-                    ComboBox choferes = Campo<ComboBox>(form, "cboChoferes");
+                    ComboBox choferes = Principal.Campo<ComboBox>(form, "cboChoferes");
                     choferes.SelectedIndex = -1;
                     choferes.SelectedIndex = choferes.FindStringExact("5");
                     Application.DoEvents();
@@ -100,11 +95,11 @@ namespace Despacho.Tests
         {
             EnCitaciones(form =>
             {
-                DateTimePicker fin = Campo<DateTimePicker>(form, "dtpFinalizacion");
+                DateTimePicker fin = Principal.Campo<DateTimePicker>(form, "dtpFinalizacion");
                 Assert.Equal(DateTime.Today.AddHours(13).AddMinutes(40), fin.Value);
                 fin.Value = DateTime.Today.AddHours(14);
-                Assert.Empty(Mensajes.Durante(() => Campo<Button>(form, "btnGuardar").PerformClick()));
-                Assert.False(Campo<ComboBox>(form, "cboCitaciones").Enabled);
+                Assert.Empty(Mensajes.Durante(() => Principal.Campo<Button>(form, "btnGuardar").PerformClick()));
+                Assert.False(Principal.Campo<ComboBox>(form, "cboCitaciones").Enabled);
             });
             DataRow citacion = Proxy().RecuperarCitacionPorCodigo(1, 1).Tables["tablaCitacionActiva"].Rows[0];
             Assert.Equal(DateTime.Today.AddHours(14), citacion["fechaHoraFin"]);
@@ -116,8 +111,8 @@ namespace Despacho.Tests
             object finAntes = Proxy().RecuperarCitacionPorCodigo(1, 1).Tables["tablaCitacionActiva"].Rows[0]["fechaHoraFin"];
             EnCitaciones(form =>
             {
-                Campo<DateTimePicker>(form, "dtpFinalizacion").Value = DateTime.Today.AddHours(13).AddMinutes(30);
-                var mensajes = Mensajes.Durante(() => Campo<Button>(form, "btnGuardar").PerformClick());
+                Principal.Campo<DateTimePicker>(form, "dtpFinalizacion").Value = DateTime.Today.AddHours(13).AddMinutes(30);
+                var mensajes = Mensajes.Durante(() => Principal.Campo<Button>(form, "btnGuardar").PerformClick());
                 Assert.Contains(mensajes, m => m.Contains("debe ser mayor a la ultima media vuelta"));
             });
             Assert.Equal(finAntes, Proxy().RecuperarCitacionPorCodigo(1, 1).Tables["tablaCitacionActiva"].Rows[0]["fechaHoraFin"]);
@@ -148,11 +143,11 @@ namespace Despacho.Tests
         {
             using (frmVistas form = AbrirVistas())
             {
-                Campo<ComboBox>(form, "cboLineas").SelectedIndex = 0;
-                ComboBox horarios = Campo<ComboBox>(form, "cboHorarios");
+                Principal.Campo<ComboBox>(form, "cboLineas").SelectedIndex = 0;
+                ComboBox horarios = Principal.Campo<ComboBox>(form, "cboHorarios");
                 horarios.SelectedIndex = horarios.FindStringExact("Hábil");
                 Application.DoEvents();
-                DataGridView grilla = Campo<DataGridView>(form, "dgvVistas");
+                DataGridView grilla = Principal.Campo<DataGridView>(form, "dgvVistas");
                 Assert.Equal(new[] { "Centro mañana", "Centro tarde" }, Columna(grilla, "descripcionVista"));
                 Assert.Equal(new[] { "IC", "IC" }, Columna(grilla, "abreviaturaBanderasIda"));
             }
@@ -168,24 +163,25 @@ namespace Despacho.Tests
             foreach (string c in new[] { "codigoMediaVueltaDespacho", "codigoMediaVueltaPlantilla", "fechaHoraDesde", "codigoBanderaGenerada", "codigoTipoDistribucionHorariaGenerada", "duracion", "fechaHoraHasta", "orden" })
                 mediasVueltas.Columns.Add(c);
             CultureInfo es = new CultureInfo("es-ES");
-            mediasVueltas.Rows.Add("0", "0", salida.ToString(es), "1001", "2001", "55", salida.AddMinutes(55).ToString(es), "1");
-            mediasVueltas.Rows.Add("0", "0", salida.AddMinutes(60).ToString(es), "1002", "2001", "50", salida.AddMinutes(110).ToString(es), "2");
+            // View 4 (line 2) with vehicle 24 and driver 15, which no other test uses.
+            mediasVueltas.Rows.Add("0", "0", salida.ToString(es), "1003", "2004", "40", salida.AddMinutes(40).ToString(es), "1");
+            mediasVueltas.Rows.Add("0", "0", salida.AddMinutes(45).ToString(es), "1004", "2004", "40", salida.AddMinutes(85).ToString(es), "2");
             ControladorDespachoNuevo ctrl = Proxy();
-            string resultado = ctrl.InsertarActualizarDespachoYCitacion(1, 1, 0, 1100, 4003, 3, 4, mediasVueltas, 0, 3, 1, salida.AddMinutes(-30));
+            string resultado = ctrl.InsertarActualizarDespachoYCitacion(1, 1, 0, 1200, 4005, 6, 6, mediasVueltas, 0, 3, 4, salida.AddMinutes(-30));
             Assert.Equal("ok", resultado.Split('|')[1]);
 
-            DataSet ds = ctrl.RecuperarMediasVueltasDespachoEscritorio2(1, 1, 1100, 1, false, false);
+            DataSet ds = ctrl.RecuperarMediasVueltasDespachoEscritorio2(1, 1, 1200, 4, false, false);
             DataRow ida = ds.Tables[0].Select("codigoDespacho=" + resultado.Split('|')[0]).Single();
             Assert.Equal(salida, ida["fechaHoraSalida"]);
-            Assert.Equal(3001, ida["codigoDistribucionHorariaGenerada"]);
-            Assert.Equal("Ida Centro - Valle", ida["banderaDistribucionHoraria"]);
-            Assert.Equal(20, ida["minutosSectorComun"]);
+            Assert.Equal(3008, ida["codigoDistribucionHorariaGenerada"]);
+            Assert.Equal("Ida Norte - Normal", ida["banderaDistribucionHoraria"]);
+            Assert.Equal(15, ida["minutosSectorComun"]);
             Assert.Equal(1, ida["codigoEstadoDespacho"]);
-            Assert.Equal(3004, ds.Tables[1].Select("codigoDespacho=" + resultado.Split('|')[0]).Single()["codigoDistribucionHorariaGenerada"]);
-            // Driver 4 had no call-up: one is opened at the given start and holds the trip.
-            DataSet citacion = ctrl.RecuperarCitacionActivaYMediasVueltasPorChofer(1, 4);
+            Assert.Equal(3009, ds.Tables[1].Select("codigoDespacho=" + resultado.Split('|')[0]).Single()["codigoDistribucionHorariaGenerada"]);
+            // Driver 15 had no call-up: one is opened at the given start and holds the trip.
+            DataSet citacion = ctrl.RecuperarCitacionActivaYMediasVueltasPorChofer(1, 6);
             Assert.Equal(salida.AddMinutes(-30), citacion.Tables["tablaCitacionActiva"].Rows[0]["fechaHoraInicio"]);
-            Assert.Contains(salida.AddMinutes(110), citacion.Tables["tablaMediasVueltas"].AsEnumerable().Select(r => (DateTime)r["fechaHoraLlegada"]));
+            Assert.Contains(salida.AddMinutes(85), citacion.Tables["tablaMediasVueltas"].AsEnumerable().Select(r => (DateTime)r["fechaHoraLlegada"]));
         }
 
         [Fact]
@@ -194,8 +190,8 @@ namespace Despacho.Tests
             DataTable mediasVueltas = new DataTable();
             foreach (string c in new[] { "fechaHoraDesde", "codigoBanderaGenerada", "codigoTipoDistribucionHorariaGenerada", "duracion", "fechaHoraHasta", "orden" })
                 mediasVueltas.Columns.Add(c);
-            mediasVueltas.Rows.Add(DateTime.Now.ToString(new CultureInfo("es-ES")), "1001", "2001", "57", DateTime.Now.AddMinutes(57).ToString(new CultureInfo("es-ES")), "1");
-            Assert.NotEqual("ok", Proxy().InsertarActualizarDespachoYCitacion(1, 1, 0, 1100, 4003, 2, 3, mediasVueltas, 0, 3, 1, DateTime.MinValue).Split('|')[1]);
+            mediasVueltas.Rows.Add(DateTime.Now.ToString(new CultureInfo("es-ES")), "1003", "2004", "57", DateTime.Now.AddMinutes(57).ToString(new CultureInfo("es-ES")), "1");
+            Assert.NotEqual("ok", Proxy().InsertarActualizarDespachoYCitacion(1, 1, 0, 1200, 4006, 6, 6, mediasVueltas, 0, 3, 1, DateTime.MinValue).Split('|')[1]);
         }
 
         [Fact]
@@ -206,20 +202,10 @@ namespace Despacho.Tests
             using (var form = new frmDespachoPrincipalNuevo(1, 1100, "Centro mañana", 2, "Linea 1", "Hábil", "CEN", 110, 100, 1, "1", "Transportes del Sur", "1", ref splash, 2, "CEN", true, 501))
             {
                 // The constructor loads the notices; only the one still in force is kept.
-                Assert.Equal(new[] { "9" }, Campo<List<NovedadChofer>>(form, "listaNovedadesChoferes").Select(n => n.Chofer));
+                Assert.Equal(new[] { "9" }, Principal.Campo<List<NovedadChofer>>(form, "listaNovedadesChoferes").Select(n => n.Chofer));
                 form.GetType().GetMethod("ActualizarListadoCheckIn", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
-                var checkIns = Campo<List<CheckIn>>(form, "listaCheckIn");
+                var checkIns = Principal.Campo<List<CheckIn>>(form, "listaCheckIn");
                 Assert.Equal(new[] { "5/12", "7/15" }, checkIns.Select(c => c.Chofer + "/" + c.Vehiculo));
-            }
-        }
-
-        [Fact]
-        public void PrincipalObtieneElCodigoDeEntidadDeLaEmpresa()
-        {
-            using (var form = new frmPrincipal())
-            {
-                typeof(frmPrincipal).GetProperty("CodigoEmpresa", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, 1);
-                Assert.Equal(501, typeof(frmPrincipal).GetMethod("ObtenerCodigoQGood", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { 1 }));
             }
         }
     }
