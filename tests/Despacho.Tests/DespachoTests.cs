@@ -56,9 +56,9 @@ namespace Despacho.Tests
             vistas = picker;
             vistas.Show();
             Application.DoEvents();
-            Campo<ComboBox>(vistas, "cboLineas").Text = "Linea 1";
-            Campo<ComboBox>(vistas, "cboHorarios").Text = "Hábil";
-            DataGridView grilla = Campo<DataGridView>(vistas, "dgvVistas");
+            Principal.Campo<ComboBox>(vistas, "cboLineas").Text = "Linea 1";
+            Principal.Campo<ComboBox>(vistas, "cboHorarios").Text = "Hábil";
+            DataGridView grilla = Principal.Campo<DataGridView>(vistas, "dgvVistas");
             DataGridViewRow fila = grilla.Rows.Cast<DataGridViewRow>().First(r => r.Cells["codigoVista"].Value.ToString() == "1");
             grilla.CurrentCell = fila.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
             Invocar(vistas, "dataGridView1_DoubleClick", null, EventArgs.Empty);
@@ -83,11 +83,6 @@ namespace Despacho.Tests
             return Abrir<frmDespachoVencido>(new frmVistasDespachoVencido(1, "1", "Transportes del Sur", "1", ref t));
         }
 
-        private static T Campo<T>(object o, string nombre)
-        {
-            return (T)o.GetType().GetField(nombre, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-        }
-
         private static object Invocar(object o, string nombre, params object[] args)
         {
             FieldInfo campo = o.GetType().GetField(nombre, BindingFlags.NonPublic | BindingFlags.Instance);
@@ -99,11 +94,11 @@ namespace Despacho.Tests
         // Fills vehicle, driver, service and departure as the user types them (Validating runs on Tab) and presses Crear.
         private void Despachar(Form f, string coche, string chofer, string sale)
         {
-            Campo<TextBox>(f, "txtIdentificador").Text = coche;
+            Principal.Campo<TextBox>(f, "txtIdentificador").Text = coche;
             Invocar(f, "txtIdentificador_Validating", null, new System.ComponentModel.CancelEventArgs());
-            Campo<ComboBox>(f, "cboChofer").Text = chofer;
-            Campo<ComboBox>(f, "cboServicios").SelectedIndex = 0;
-            Campo<MaskedTextBox>(f, "txtSale").Text = sale;
+            Principal.Campo<ComboBox>(f, "cboChofer").Text = chofer;
+            Principal.Campo<ComboBox>(f, "cboServicios").SelectedIndex = 0;
+            Principal.Campo<MaskedTextBox>(f, "txtSale").Text = sale;
             Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
             Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
             Application.DoEvents();
@@ -138,7 +133,7 @@ namespace Despacho.Tests
 
             Assert.True(File.Exists("C:/DespachoDesconectado/Vistas/Vista1/RangHor.txt"));
             Assert.True(File.Exists("C:/DespachoDesconectado/Choferes/Choferes.txt"));
-            Assert.Equal("Ida Centro", Campo<ComboBox>(f, "cboBanderaPorVista").GetItemText(Campo<ComboBox>(f, "cboBanderaPorVista").SelectedItem));
+            Assert.Equal("Ida Centro", Principal.Campo<ComboBox>(f, "cboBanderaPorVista").GetItemText(Principal.Campo<ComboBox>(f, "cboBanderaPorVista").SelectedItem));
             Assert.Empty(cerrador.Textos);
         }
 
@@ -150,7 +145,7 @@ namespace Despacho.Tests
 
             Assert.Empty(cerrador.Textos);
             Assert.Single(Pendientes("vista1-*.xml"));
-            Assert.Contains(Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").Rows.Cast<DataGridViewRow>(),
+            Assert.Contains(Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").Rows.Cast<DataGridViewRow>(),
                 r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
         }
 
@@ -216,7 +211,7 @@ namespace Despacho.Tests
             Enviar(f);
             Assert.Equal(antes + 1, DespachosEnServidor("3").Count());
 
-            DataGridView grilla = Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
+            DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
             DataGridViewRow fila = grilla.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18")
                 .OrderBy(r => Convert.ToDateTime(r.Cells["fechaHoraSalida"].Value)).Last();
             grilla.CurrentCell = fila.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
@@ -235,7 +230,7 @@ namespace Despacho.Tests
 
             Assert.Empty(cerrador.Textos);
             Assert.Single(Pendientes("vista1-Vencido-*.xml"));
-            Assert.Contains(Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").Rows.Cast<DataGridViewRow>(),
+            Assert.Contains(Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").Rows.Cast<DataGridViewRow>(),
                 r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
         }
 

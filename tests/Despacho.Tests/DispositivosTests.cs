@@ -16,23 +16,17 @@ namespace Despacho.Tests
     /// The program with what stands in for the devices this machine lacks: espeak-ng for the voices,
     /// the 3G link stand-in, and a CUPS queue of cups-pdf for the label printer (added by .ci/run).
     /// </summary>
-    public class DispositivosTests : IDisposable
+    public class DispositivosTests : EnCarpetaPropia
     {
-        private readonly string carpeta = Path.Combine(Path.GetTempPath(), "dispositivos-" + Guid.NewGuid().ToString("N"));
-        private readonly string datosAnteriores = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-
         public DispositivosTests()
         {
-            Directory.CreateDirectory(carpeta);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", carpeta);
             GuardarConfiguracion("Sin voz");
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", datosAnteriores);
             Environment.SetEnvironmentVariable("ESPEAK_NG", null);
-            Directory.Delete(carpeta, true);
+            base.Dispose();
         }
 
         private static void GuardarConfiguracion(string voz)

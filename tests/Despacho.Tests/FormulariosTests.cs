@@ -14,26 +14,8 @@ namespace Despacho.Tests
     /// Each test gets its own settings folder (XDG_DATA_HOME) and working folder, where the
     /// offline files live under C:/DespachoDesconectado/.
     /// </summary>
-    public class FormulariosTests : IDisposable
+    public class FormulariosTests : EnCarpetaPropia
     {
-        private readonly string carpeta = Path.Combine(Path.GetTempPath(), "formularios-" + Guid.NewGuid().ToString("N"));
-        private readonly string xdgAnterior = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-        private readonly string directorioAnterior = Directory.GetCurrentDirectory();
-
-        public FormulariosTests()
-        {
-            Directory.CreateDirectory(carpeta);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", carpeta);
-            Directory.SetCurrentDirectory(carpeta);
-        }
-
-        public void Dispose()
-        {
-            Directory.SetCurrentDirectory(directorioAnterior);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", xdgAnterior);
-            try { Directory.Delete(carpeta, true); } catch (IOException) { }
-        }
-
         private static T Control<T>(Form form, string nombre) where T : Control
         {
             return (T)form.Controls.Find(nombre, true)[0];

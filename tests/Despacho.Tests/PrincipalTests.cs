@@ -42,26 +42,14 @@ namespace Despacho.Tests
     }
 
     /// <summary>Without a server: each test in its own settings and working folder.</summary>
-    public class PrincipalSinServidorTests : IDisposable
+    public class PrincipalSinServidorTests : EnCarpetaPropia
     {
-        private readonly string carpeta = Path.Combine(Path.GetTempPath(), "principal-" + Guid.NewGuid().ToString("N"));
-        private readonly string xdgAnterior = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-        private readonly string directorioAnterior = Directory.GetCurrentDirectory();
         private readonly CultureInfo culturaAnterior = Thread.CurrentThread.CurrentUICulture;
 
-        public PrincipalSinServidorTests()
-        {
-            Directory.CreateDirectory(carpeta);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", carpeta);
-            Directory.SetCurrentDirectory(carpeta);
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             Thread.CurrentThread.CurrentUICulture = culturaAnterior;
-            Directory.SetCurrentDirectory(directorioAnterior);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", xdgAnterior);
-            try { Directory.Delete(carpeta, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         [Fact]
