@@ -430,7 +430,7 @@ namespace Despacho
             // Every handler writes all seven options from the CK fields, so each field must
             // already hold the current value of its own option, not only the one that just
             // changed.
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
         private void ckCargaDuracionAutomatica__CheckedChanged(object sender, EventArgs e)
         {
@@ -442,7 +442,7 @@ namespace Despacho
             {
                 CKduracionAutomatica = False;
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
         private void checkSeleccionFecha_CheckedChanged(object sender, EventArgs e)
         {
@@ -454,7 +454,7 @@ namespace Despacho
             {
                 CKvalidarDiaProximo = False;
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
         private void ckValidacionMediaVuelta_CheckedChanged(object sender, EventArgs e)
         {
@@ -466,7 +466,7 @@ namespace Despacho
             {
                 CKsectorComun = False;
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
         private void checkCompletarSalida_CheckedChanged(object sender, EventArgs e)
         {
@@ -478,7 +478,7 @@ namespace Despacho
             {
                 CKcompletarSalida = False;
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
         private void checkFrecuenciaMaxima_CheckedChanged(object sender, EventArgs e)
         {
@@ -490,7 +490,7 @@ namespace Despacho
             {
                 CKvalidarFrecuenciaMaxima = False;
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
         private void checkHoraProxima_CheckedChanged(object sender, EventArgs e)
         {
@@ -509,13 +509,11 @@ namespace Despacho
             }
             catch (Exception)
             { }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
         /// <summary>
-        /// _soloIda defaults to "false" and none of the CheckedChanged handlers pass it, so every
-        /// save from those handlers writes "false" into each soloIdas element. Only nombreEmpresa
-        /// and horaProxima are created when missing; the other options are updated only if their
-        /// element already exists.
+        /// Only nombreEmpresa and horaProxima are created when missing; the other options are
+        /// updated only if their element already exists.
         /// </summary>
         void guardarDatosEnAppConfig(string _duracionAutomatica, string _sectorComun, string _imprimirTicket, string _validarDiaProximo, string _completarSalida, string _validarFrecuencia, string _horaProxima, string _soloIda = "false")
         {

@@ -20,14 +20,6 @@ namespace Despacho
     {
         private void chkVerDiaCompleto_CheckedChanged(object sender, EventArgs e)
         {
-            if (chkVerDiaCompleto.Checked)
-            {
-                CKsectorComun = True;
-            }
-            else
-            {
-                CKsectorComun = False;
-            }
             // The row-count guard is needed because setting the scroll index on an empty grid
             // throws. When both grids have rows, focus ends on the dispatched grid.
             if (dgvMediasVueltasADespachar.RowCount > 0)
@@ -42,7 +34,7 @@ namespace Despacho
             }
             // Settings are saved before the reload, and reload errors are swallowed, so a failed
             // reload does not lose the setting.
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, "false");
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
             try
             {
                 CargarGrillaMVDespachadas();
@@ -78,7 +70,7 @@ namespace Despacho
             {                
             }
             // Here the save runs after the reload, and a failed reload still reaches it.
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, "false");
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
         private void btnFinalizarCitacion_Click(object sender, EventArgs e)
         {

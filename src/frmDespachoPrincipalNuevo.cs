@@ -73,13 +73,13 @@ namespace Despacho
         /// </summary>
         private string True = "true";
         private string False = "false";
-        private string CKduracionAutomatica = "true";
+        private string CKduracionAutomatica = "false";
         private string CKsectorComun = "false";
-        private string CKimprimirTicket = "true";
+        private string CKimprimirTicket = "false";
         private string CKvalidarDiaProximo = "false";
         private string CKcompletarSalida = "false";
         private string CKvalidarFrecuenciaMaxima = "false";
-        private string CKhoraProxima = "true";
+        private string CKhoraProxima = "false";
         private string CKsoloIdas = "false";
         private string CKaudioDespacho = "";
         private string CKvozDespacho = "";

@@ -502,22 +502,13 @@ namespace Despacho {
         }
 
         private void chkVerDiaCompleto_CheckedChanged(object sender, EventArgs e) {
-            if (chkVerDiaCompleto.Checked) {
-                // CKsectorComun stores the text "true" or "false" for guardarDatosEnAppConfig, not
-                // a bool.
-                CKsectorComun = "true";
-            }
-            else {
-                CKsectorComun = "false";
-
-            }
             if (dgvMediasVueltasDespachadas.RowCount > 0) {
                 // Scrolls back to the first row before the grid is reloaded. Errors from the
                 // reload are ignored.
                 dgvMediasVueltasDespachadas.FirstDisplayedScrollingRowIndex = 0;
                 dgvMediasVueltasDespachadas.Focus();
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, "false");
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
             try { CargarGrillaMVDespachadas(); }
             catch (Exception) {
             }
@@ -544,7 +535,7 @@ namespace Despacho {
             try { CargarGrillaMVDespachadas(); }
             catch (Exception) {
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, "false");
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
 
         protected override void Dispose(bool disposing) {

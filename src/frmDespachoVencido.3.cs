@@ -161,7 +161,7 @@ namespace Despacho
                         // Checked only for a new dispatch. A trip loaded from a local file skips
                         // this check and the return check, and is admitted by the condition
                         // further down.
-                        isSuperposicion = ValidarSuperposicionMediavuelta(txtIdentificador.Text, Convert.ToInt32(cboChofer.SelectedValue), fechaHoraSalida, sale);
+                        isSuperposicion = ValidarSuperposicionMediavuelta(txtIdentificador.Text, Convert.ToInt32(cboChofer.SelectedValue), fechaHoraSalida, llega);
 
                         // ValidarSuperposicionMediavuelta returns true when there is no clash, so
                         // true here means the trip may go ahead, despite the variable name. A
@@ -238,7 +238,7 @@ namespace Despacho
                             {
 
                                 //valida superposición de medias vueltas
-                                isSuperposicion = ValidarSuperposicionMediavuelta(txtIdentificador.Text, Convert.ToInt32(cboChofer.SelectedValue), fechaHoraSalida, sale);
+                                isSuperposicion = ValidarSuperposicionMediavuelta(txtIdentificador.Text, Convert.ToInt32(cboChofer.SelectedValue), fechaHoraSalida, llega);
 
                                 if (isSuperposicion == true)
                                 {

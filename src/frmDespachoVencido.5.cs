@@ -420,11 +420,10 @@ namespace Despacho
                 this.cboBanderaPorVista.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["banderaDistribucionHoraria"].Value.ToString().Split('-')[0].Trim();
                 this.txtIdentificador.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["identificadorVehiculo"].Value.ToString();
                 cboChofer.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["identificadorChofer"].Value.ToString();
-                // The departure is written as four digits with no separator, for example 07:05
-                // becomes "0705".
-                this.txtSale.Text = System.DateTime.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["salida"].Value.ToString()).Hour.ToString("00") + System.DateTime.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["salida"].Value.ToString()).Minute.ToString("00");
+                // The departure box takes the trip's whole date and time, as the late board fills it elsewhere.
+                this.txtSale.Text = System.DateTime.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraSalida"].Value.ToString()).ToString();
                 this.txtDuracion.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["duracion"].Value.ToString();
-                this.txtLlegada.Text = TimeSpan.Parse(System.DateTime.Parse(System.DateTime.Parse(this.txtSale.Text).AddMinutes(double.Parse(this.txtDuracion.Text)).ToString()).ToShortTimeString()).ToString();
+                this.txtLlegada.Text = System.DateTime.Parse(this.txtSale.Text).AddMinutes(double.Parse(this.txtDuracion.Text)).ToString();
                 this.cboTipoDeDistribucionHorariaVista.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["banderaDistribucionHoraria"].Value.ToString().Split('-')[1].Trim();
                 this.cboServicios.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoServicioGenerado"].Value.ToString();
 
@@ -432,9 +431,7 @@ namespace Despacho
                 // form's codigoDistribucionHoraria, not from a value in the selected row.
                 int tiempoSectorComun = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
                 
-                TimeSpan cantidadMinutosQueSeSumaran = new TimeSpan();
-                cantidadMinutosQueSeSumaran = TimeSpan.Parse(txtSale.Text);
-                this.txtSectorComun.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(cantidadMinutosQueSeSumaran.ToString()).AddMinutes(double.Parse(tiempoSectorComun.ToString())).ToString()).ToShortTimeString()).ToString();
+                this.txtSectorComun.Text = DateTime.Parse(txtSale.Text).AddMinutes(double.Parse(tiempoSectorComun.ToString())).ToString();
                 // Cyan marks the duration as the field the user may edit for this dispatch.
                 txtDuracion.BackColor = Color.Cyan;
             }

@@ -28,11 +28,8 @@ namespace Despacho
                 cboBanderaPorVista.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["banderaDistribucionHoraria"].Value.ToString().Split('-')[0].Trim();
                 txtIdentificador.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["identificadorVehiculo"].Value.ToString();
                 cboChofer.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["identificadorChofer"].Value.ToString();
-                // Builds the departure as HHmm from the grid's date-time cell. For example, 07:05
-                // becomes "0705".
-                txtSale.Text = DateTime.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["salida"].Value.ToString()).Hour.ToString("00") +
-                    DateTime.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["salida"].Value.ToString()).Minute.ToString("00");
-                txtLlegada.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(txtSale.Text).AddMinutes(System.Convert.ToDouble(txtDuracion.Text)).ToString()).ToShortTimeString()).ToString();
+                // The departure box takes the trip's whole date and time, as the late board fills it elsewhere.
+                txtSale.Text = DateTime.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraSalida"].Value.ToString()).ToString();
                 // A cell without '-' makes index 1 throw, which ends in the generic catch (Error
                 // 35) and leaves the fields filled so far.
                 cboTipoDeDistribucionHorariaVista.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["banderaDistribucionHoraria"].Value.ToString().Split('-')[1].Trim();
@@ -44,17 +41,12 @@ namespace Despacho
                 // refreshes it, so the shared-segment minutes belong to whichever schedule that
                 // handler chose last.
                 int sectorComun = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
-                TimeSpan hora = new TimeSpan();
-                hora = TimeSpan.Parse(txtSale.Text);
-                // Recomputed here because txtDuracion now holds the duration of the selected row.
-                // ToShortTimeString drops the date and seconds, so the arrival wraps past
-                // midnight. For example, a 07:05 departure with 50 minutes gives 07:55:00, and
-                // 23:30 with 45 minutes gives 00:15:00.
-                txtLlegada.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(hora.ToString()).AddMinutes(System.Convert.ToDouble(txtDuracion.Text)).ToString()).ToShortTimeString()).ToString();
-                // The shared-segment time is the departure plus the minutes from SumarMinutos,
-                // wrapped to a time of day the same way as the arrival. For example, a 07:05
-                // departure with 20 minutes gives 07:25:00.
-                txtSectorComun.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(hora.ToString()).AddMinutes(System.Convert.ToDouble(sectorComun)).ToString()).ToShortTimeString()).ToString();
+                DateTime hora = new DateTime();
+                hora = DateTime.Parse(txtSale.Text);
+                // Arrival and shared-segment time are the departure plus the row's duration and
+                // the minutes from SumarMinutos, whole dates as the boxes take them.
+                txtLlegada.Text = hora.AddMinutes(System.Convert.ToDouble(txtDuracion.Text)).ToString();
+                txtSectorComun.Text = hora.AddMinutes(System.Convert.ToDouble(sectorComun)).ToString();
                 txtDuracion.BackColor = Color.Cyan;
             }
             catch (RemotingTimeoutException)

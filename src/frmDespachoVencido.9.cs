@@ -658,7 +658,7 @@ namespace Despacho
             }
             // Every checkbox saves all seven values together. A CK field not yet set by its own
             // handler is written as it currently stands.
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
 
         private void ckCargaDuracionAutomatica__CheckedChanged(object sender, EventArgs e)
@@ -671,7 +671,7 @@ namespace Despacho
             {
                 CKduracionAutomatica = False;
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
 
         /// <summary>
@@ -688,7 +688,7 @@ namespace Despacho
             {
                 CKvalidarDiaProximo = False;
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
 
         private void ckValidacionMediaVuelta_CheckedChanged(object sender, EventArgs e)
@@ -702,7 +702,7 @@ namespace Despacho
                 CKsectorComun = False;
                 
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
 
         private void checkCompletarSalida_CheckedChanged(object sender, EventArgs e)
@@ -715,7 +715,7 @@ namespace Despacho
             {
                 CKcompletarSalida = False;
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
 
         private void checkFrecuenciaMaxima_CheckedChanged(object sender, EventArgs e)
@@ -728,7 +728,7 @@ namespace Despacho
             {
                 CKvalidarFrecuenciaMaxima = False;
             }
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
 
         private void checkHoraProxima_CheckedChanged(object sender, EventArgs e)
@@ -751,7 +751,7 @@ namespace Despacho
             {
             }
             
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKhoraProxima, CKsoloIdas);
         }
         /// <summary>
         /// Only nombreEmpresa and horaProxima are created when missing. The other settings are

@@ -78,13 +78,13 @@ namespace Despacho
         string True = "true";
         string False = "false";
 
-        string CKduracionAutomatica = "true";
+        string CKduracionAutomatica = "false";
         string CKsectorComun = "false";
-        string CKimprimirTicket = "true";
+        string CKimprimirTicket = "false";
         string CKvalidarDiaProximo = "false";
         string CKcompletarSalida = "false";
         string CKvalidarFrecuenciaMaxima = "false";
-        string CKhoraProxima = "true";
+        string CKhoraProxima = "false";
         string CKsoloIdas = "false";
         /// <summary>
         /// These two start empty, so they match neither True nor False until they are given a

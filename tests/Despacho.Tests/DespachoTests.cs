@@ -222,6 +222,23 @@ namespace Despacho.Tests
             Assert.Single(Directory.GetFiles("C:/tickets", "Ticket_Despacho_Eliminado*.txt"));
         }
 
+        // The option boxes store what they show: "ver día completo" leaves sectorComun alone, "solo idas" is kept,
+        // and options stored false stay false when another option is ticked.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void OpcionesDelTableroSeGuardanComoSeMarcan(bool vencido)
+        {
+            Form f = vencido ? (Form)AbrirVencido() : AbrirNuevo();
+            Principal.Campo<CheckBox>(f, "chkVerDiaCompleto").Checked = true;
+            Principal.Campo<CheckBox>(f, "checkSoloIdas").Checked = true;
+            Principal.Campo<CheckBox>(f, "checkCompletarSalida").Checked = true;
+
+            XElement opciones = XDocument.Load(RecuperarRuta.VerRuta()).Root;
+            Assert.Equal(new[] { "false", "true", "false", "false", "false" },
+                new[] { "sectorComun", "soloIdas", "duracionAutomatica", "imprimirTicket", "horaProxima" }.Select(o => (string)opciones.Element(o)));
+        }
+
         [Fact]
         public void J33_CrearDespachoVencidoEscribeElPendienteYLaFila()
         {
@@ -244,6 +261,38 @@ namespace Despacho.Tests
             Assert.Empty(cerrador.Textos);
             Assert.Empty(Pendientes("vista1-Vencido-*.xml"));
             Assert.Contains(DespachosEnServidor("3"), d => (string)d.Attribute("esVencido") == "true");
+        }
+    
+        [Fact]
+        public void J33_UnVencidoQueSeSuperponeConOtroDelMismoCocheNoSeCrea()
+        {
+            frmDespachoVencido f = AbrirVencido();
+            DateTime sale = DateTime.Now.AddHours(-4);
+            Despachar(f, "18", "11", sale.ToString("ddMMyyyyHHmm"));
+            Despachar(f, "18", "11", sale.AddMinutes(15).ToString("ddMMyyyyHHmm"));
+
+            Assert.Equal(new[] { "El coche o el chofer ya tiene una vuelta vigente que se superpone con este horario." }, cerrador.Textos);
+            Assert.Single(Pendientes("vista1-Vencido-*.xml"));
+        }
+
+        // Editar fills the departure box in its own format, from a trip not started (state 1) and from one under way (state 2).
+        [Fact]
+        public void J35_EditarUnVencidoCargaSuSalida()
+        {
+            frmDespachoVencido f = AbrirVencido();
+            Despachar(f, "18", "11", DateTime.Now.AddHours(-5).ToString("ddMMyyyyHHmm"));
+            Enviar(f);
+            DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
+            foreach (string estado in new[] { "1", "2" })
+            {
+                DataGridViewRow fila = grilla.Rows.Cast<DataGridViewRow>().First(r => r.Cells["codigoEstadoDespacho"].Value.ToString() == estado);
+                string sale = Convert.ToDateTime(fila.Cells["fechaHoraSalida"].Value).ToString("dd/MM/yyyy HH:mm");
+                grilla.CurrentCell = fila.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                Invocar(f, "btnEditar_Click", null, EventArgs.Empty);
+
+                Assert.Empty(cerrador.Textos);
+                Assert.Equal(sale, Principal.Campo<MaskedTextBox>(f, "txtSale").Text);
+            }
         }
     }
 }
