@@ -49,6 +49,7 @@ namespace Despacho
             agregarElemento(doc, "completarSalida", "false");
             agregarElemento(doc, "validarFrecuenciaMaxima", "false");
             agregarElemento(doc, "mostrarPantalla", "false");
+            agregarElemento(doc, "soloIdas", "false");
             doc.Save(RecuperarRuta.VerRuta());
 
             this.DialogResult = DialogResult.OK;
