@@ -208,19 +208,22 @@ namespace Despacho
         {
             try
             {
-                // Reloads the grid for the new flag with the current type. The type list itself is
-                // not fetched again.
+                // Reloads the type list for the new flag, then the grid for the new flag and the
+                // selected type.
                 if (!Inicio)
                 {
                     ctrlDespachoDinamicoGIT = conexion.ConexionesDespachoDinamicoGIT();
                     // Both combos must hold a value; if either is empty, the grid keeps its
                     // previous rows.
                     if (cboBandera.SelectedValue != null)
+                    {
+                        cboTipoDeDistribucionesHorarias.DataSource = ctrlDespachoDinamicoGIT.RecuperarTiposDistribucionesHorariasPorHorarioYBanderas(Convert.ToInt32(CodigoGrupoEmpresa), codigoHorario, int.Parse(cboBandera.SelectedValue.ToString()));
                         if (cboTipoDeDistribucionesHorarias.SelectedValue != null)
                         {
                             DataSet ds = ctrlDespachoDinamicoGIT.RecuperarTodasDistribucionesHorariasPorBanderaYTipoDistribucionHoraria(Convert.ToInt32(CodigoGrupoEmpresa), CodigoEmpresa, int.Parse(cboBandera.SelectedValue.ToString()), int.Parse(cboTipoDeDistribucionesHorarias.SelectedValue.ToString()));
                             cargarGrilla(ds.Tables[0]);
                         }
+                    }
                 }
             }
             catch (RemotingTimeoutException)

@@ -156,14 +156,23 @@ namespace Despacho
             }
 
             XmlNodeList _audioDespachoVal = doc.SelectNodes("//audioDespacho");
-            foreach (XmlNode node in _audioDespachoVal)
+            if (_audioDespachoVal.Count == 0)
             {
-                node.FirstChild.Value = _audioDespacho;
+                XmlNode _newIndex = doc.CreateNode(XmlNodeType.Element, "audioDespacho", null);
+                _newIndex.InnerText = _audioDespacho;
+                doc.DocumentElement.AppendChild(_newIndex);
+            }
+            else
+            {
+                foreach (XmlNode node in _audioDespachoVal)
+                {
+                    node.FirstChild.Value = _audioDespacho;
+                }
             }
 
             XmlNodeList _verDespachosCortadosVal = doc.SelectNodes("//verDespachosCortados");
-            // Only these last three settings are created under the root element when missing. The
-            // first four are only updated, so if they are absent they stay absent.
+            // Only audioDespacho and these last three settings are created under the root element
+            // when missing. The first three are only updated, so if they are absent they stay absent.
             if (_verDespachosCortadosVal.Count == 0)
             {
                 XmlNode _newIndex = doc.CreateNode(XmlNodeType.Element, "verDespachosCortados", null);

@@ -228,17 +228,23 @@ namespace Despacho
                 }
 
                 // A stored 0 means the code is still unresolved. It is looked up again on each
-                // start and saved only once it is positive.
+                // start and saved only once it is positive; a failed lookup leaves it 0.
                 if (doc.GetElementsByTagName("codigoEntidadQgood").Count > 0)
                 {
                     CodigoEntidadQGood = Convert.ToInt32(doc.GetElementsByTagName("codigoEntidadQgood")[0].InnerText);
                     if (CodigoEntidadQGood == 0)
                     {
-                        CodigoEntidadQGood = ObtenerCodigoQGood(CodigoEmpresa);
-                        if (CodigoEntidadQGood > 0)
+                        try
                         {
-                            doc.GetElementsByTagName("codigoEntidadQgood")[0].InnerText = CodigoEntidadQGood.ToString();
-                            doc.Save(RecuperarRuta.VerRuta());
+                            CodigoEntidadQGood = ObtenerCodigoQGood(CodigoEmpresa);
+                            if (CodigoEntidadQGood > 0)
+                            {
+                                doc.GetElementsByTagName("codigoEntidadQgood")[0].InnerText = CodigoEntidadQGood.ToString();
+                                doc.Save(RecuperarRuta.VerRuta());
+                            }
+                        }
+                        catch (Exception)
+                        {
                         }
                     }
                 }

@@ -135,7 +135,11 @@ namespace Despacho
                 }
                 else
                 {
-                    cboHorarios.DataSource = tablaHorarios;
+                    // The line combo starts on row 0 and its handler was skipped while inicio was
+                    // true, so only that first line's schedules are bound here.
+                    DataTable tHorarios = tablaHorarios.Clone();
+                    tablaHorarios.Select("codigoLinea='" + tablaLineas.Rows[0]["codigoLinea"].ToString() + "'").CopyToDataTable(tHorarios, LoadOption.OverwriteChanges);
+                    cboHorarios.DataSource = tHorarios;
                     cboHorarios.DisplayMember = tablaHorarios.Columns["descripcion"].ColumnName;
                     cboHorarios.ValueMember = tablaHorarios.Columns["codigoHorario"].ColumnName;
                     // Cleared only once both combos are bound, so cargarGrilla can read

@@ -66,6 +66,20 @@ namespace Despacho.Tests
         }
 
         [Fact]
+        public void MinutosDespachoGuardaElAudioEnUnaConfiguracionNueva()
+        {
+            Principal.EscribirConfiguracion("");
+            using (frmMinutosDespacho formulario = new frmMinutosDespacho())
+            {
+                formulario.Show();
+                Buscar<CheckBox>(formulario, "chkAudio").Checked = true;
+                Buscar<CheckBox>(formulario, "chkTresMinutos").Checked = true;
+                Buscar<Button>(formulario, "btnAceptar").PerformClick();
+            }
+            Assert.Equal("3", Principal.Leer("audioDespacho"));
+        }
+
+        [Fact]
         public void ElTableroAnunciaLaSalidaConEspeakNg()
         {
             // espeak-ng through a wrapper that notes its arguments and speaks to a file.

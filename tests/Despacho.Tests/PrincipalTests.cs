@@ -79,7 +79,8 @@ namespace Despacho.Tests
         [Fact]
         public void SinServidorSeTrabajaDesconectadoConLosMenusDeConsultaApagados()
         {
-            Principal.EscribirConfiguracion("<idioma>es-ES</idioma><codigoEntidadQgood>501</codigoEntidadQgood>");
+            // A stored company code 0 is looked up again; without the web API that fails and the start goes on.
+            Principal.EscribirConfiguracion("<idioma>es-ES</idioma><codigoEntidadQgood>0</codigoEntidadQgood>");
             frmPrincipal principal = new frmPrincipal();
             List<string> mensajes = Mensajes.Durante(principal.Show);
 

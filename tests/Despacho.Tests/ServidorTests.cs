@@ -62,6 +62,14 @@ namespace Despacho.Tests
                 Assert.Equal(new[] { "55", "60", "80" }, Columna(grilla, "duracion"));
                 Assert.Equal(new[] { "20", "22", "30" }, Columna(grilla, "CEN"));
                 Assert.False(grilla.Columns["codigoDistribucionHoraria"].Visible);
+                // Type "Nocturno" only has trips of flag IC: switching to VC offers VC's types.
+                ComboBox tipos = Principal.Campo<ComboBox>(form, "cboTipoDeDistribucionesHorarias");
+                ComboBox banderas = Principal.Campo<ComboBox>(form, "cboBandera");
+                tipos.SelectedIndex = tipos.FindStringExact("Nocturno");
+                Assert.Equal(new[] { "90" }, Columna(grilla, "duracion"));
+                banderas.SelectedIndex = banderas.FindStringExact("VC");
+                Assert.Equal(-1, tipos.FindStringExact("Nocturno"));
+                Assert.Equal(new[] { "50" }, Columna(grilla, "duracion"));
             }
         }
 
@@ -145,6 +153,8 @@ namespace Despacho.Tests
             {
                 Principal.Campo<ComboBox>(form, "cboLineas").SelectedIndex = 0;
                 ComboBox horarios = Principal.Campo<ComboBox>(form, "cboHorarios");
+                // Line 1 is shown from the start: only its schedules are offered.
+                Assert.Equal(new[] { "Hábil", "Sábado" }, horarios.Items.Cast<object>().Select(horarios.GetItemText));
                 horarios.SelectedIndex = horarios.FindStringExact("Hábil");
                 Application.DoEvents();
                 DataGridView grilla = Principal.Campo<DataGridView>(form, "dgvVistas");
