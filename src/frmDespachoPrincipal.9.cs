@@ -275,7 +275,7 @@ namespace Despacho
                 dgvMediasVueltasDespachadas.Columns["estado"].HeaderText = "Estado";
                 dgvMediasVueltasDespachadas.Columns["salida"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["llegada"].Visible = false;
-                dgvMediasVueltasDespachadas.Columns["fechaHoraCreacion"].Visible = false;
+                dgvMediasVueltasDespachadas.Columns["FechaHoraCreacion"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoDespacho"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoMediaVueltaDespacho"].Visible = false;
                 dgvMediasVueltasDespachadas.Columns["codigoBanderaGenerada"].Visible = false;

@@ -593,16 +593,24 @@ namespace BibliotecaDespacho
             lock (datos) return DespachosDeVista(codigoGrupo, codigoEmpresa, codigoHorarioGenerado, codigoVista, (salida, llegada) => salida.Date == DateTime.Today, soloIdas);
         }
 
-        /// <summary>Dispatches of the view leaving today whose trip has already ended.</summary>
+        /// <summary>Dispatches of the view leaving today whose trip has already ended; no tables when there are none (the late board then shows its pending files).</summary>
         public DataSet RecuperarMediasVueltasDespachoEscritorioVencidos(int codigoGrupo, int codigoEmpresa, int codigoHorarioGenerado, int codigoVista)
         {
             DateTime ahora = DateTime.Now;
-            lock (datos) return DespachosDeVista(codigoGrupo, codigoEmpresa, codigoHorarioGenerado, codigoVista, (salida, llegada) => salida.Date == DateTime.Today && llegada <= ahora, false);
+            DataSet resultado;
+            lock (datos) resultado = DespachosDeVista(codigoGrupo, codigoEmpresa, codigoHorarioGenerado, codigoVista, (salida, llegada) => salida.Date == DateTime.Today && llegada <= ahora, false);
+            if (resultado.Tables[0].Rows.Count == 0)
+                resultado.Tables.Clear();
+            return resultado;
         }
 
+        /// <summary>The older board's call: the same tables, less the two columns only the current board reads (the older one computes the common sector itself).</summary>
         public DataSet RecuperarMediasVueltasDespachoEscritorio(int codigoGrupo, int codigoEmpresa, int codigoHorarioGenerado, int codigoVista, bool horaProxima)
         {
-            return RecuperarMediasVueltasDespachoEscritorio2(codigoGrupo, codigoEmpresa, codigoHorarioGenerado, codigoVista, horaProxima, false);
+            DataSet resultado = RecuperarMediasVueltasDespachoEscritorio2(codigoGrupo, codigoEmpresa, codigoHorarioGenerado, codigoVista, horaProxima, false);
+            resultado.Tables[0].Columns.Remove("codigoVistaEscritorio");
+            resultado.Tables[0].Columns.Remove("minutosSectorComun");
+            return resultado;
         }
 
         /// <summary>

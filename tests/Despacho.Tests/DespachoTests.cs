@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Despacho.Tests
 {
-    // Jobs of the current dispatch board (frmDespachoPrincipalNuevo) and of the late board (frmDespachoVencido),
-    // opened on view 1 the way the view pickers open them (double-click on the view row).
+    // Jobs of the current dispatch board (frmDespachoPrincipalNuevo), of the late board (frmDespachoVencido) and of
+    // the older board (frmDespachoPrincipal), opened the way the view pickers open them (double-click on the view row).
     [Collection("Servidor")]
     public class DespachoTests : IDisposable
     {
@@ -50,8 +50,8 @@ namespace Despacho.Tests
             new XDocument(new XElement("ConfiguracionDespacho", opciones.Select(o => new XElement(o.Key, o.Value)))).Save(RecuperarRuta.VerRuta());
         }
 
-        // Opens the picker, selects view 1 of "Linea 1" / "Hábil" and double-clicks it, as the user does.
-        private T Abrir<T>(Form picker) where T : Form
+        // Opens the picker, selects the view (1 unless given) of "Linea 1" / "Hábil" and double-clicks it, as the user does.
+        private T Abrir<T>(Form picker, string vista = "1") where T : Form
         {
             vistas = picker;
             vistas.Show();
@@ -59,9 +59,9 @@ namespace Despacho.Tests
             Principal.Campo<ComboBox>(vistas, "cboLineas").Text = "Linea 1";
             Principal.Campo<ComboBox>(vistas, "cboHorarios").Text = "Hábil";
             DataGridView grilla = Principal.Campo<DataGridView>(vistas, "dgvVistas");
-            DataGridViewRow fila = grilla.Rows.Cast<DataGridViewRow>().First(r => r.Cells["codigoVista"].Value.ToString() == "1");
+            DataGridViewRow fila = grilla.Rows.Cast<DataGridViewRow>().First(r => r.Cells["codigoVista"].Value.ToString() == vista);
             grilla.CurrentCell = fila.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
-            Invocar(vistas, "dataGridView1_DoubleClick", null, EventArgs.Empty);
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grilla, new object[] { EventArgs.Empty });
             Application.DoEvents();
             tablero = Application.OpenForms.OfType<T>().Single();
             return (T)tablero;
@@ -76,11 +76,11 @@ namespace Despacho.Tests
             return Abrir<frmDespachoPrincipalNuevo>(new frmVistas(1, "1", "Transportes del Sur", "1", ref t, false, 501));
         }
 
-        private frmDespachoVencido AbrirVencido()
+        private frmDespachoVencido AbrirVencido(string vista = "1")
         {
             Configurar(false);
             Thread t = null;
-            return Abrir<frmDespachoVencido>(new frmVistasDespachoVencido(1, "1", "Transportes del Sur", "1", ref t));
+            return Abrir<frmDespachoVencido>(new frmVistasDespachoVencido(1, "1", "Transportes del Sur", "1", ref t), vista);
         }
 
         private static object Invocar(object o, string nombre, params object[] args)
@@ -244,6 +244,36 @@ namespace Despacho.Tests
             Assert.Empty(cerrador.Textos);
             Assert.Empty(Pendientes("vista1-Vencido-*.xml"));
             Assert.Contains(DespachosEnServidor("3"), d => (string)d.Attribute("esVencido") == "true");
+        }
+
+        [Fact]
+        public void J35_UnVencidoPendienteSigueEnLaGrillaSiElServidorNoTieneVencidosDeLaVista()
+        {
+            // No test dispatches on view 2, so the server has no late dispatches for it.
+            frmDespachoVencido f = AbrirVencido("2");
+            Despachar(f, "18", "11", DateTime.Now.AddHours(-2).ToString("ddMMyyyyHHmm"));
+            Invocar(f, "btnNuevo_Click", null, EventArgs.Empty);
+
+            Assert.Empty(cerrador.Textos);
+            Assert.Single(Pendientes("vista2-Vencido-*.xml"));
+            Assert.Contains(Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").Rows.Cast<DataGridViewRow>(),
+                r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
+        }
+
+        [Fact]
+        public void J40_ElTableroAnteriorCargaLasDespachadasDelServidor()
+        {
+            Configurar(false);
+            Thread t = null;
+            // "Despachar" (frmVistas) writes the offline files that "Despachar desconectado" lists.
+            using (Form conectado = new frmVistas(1, "1", "Transportes del Sur", "1", ref t, false, 501)) { conectado.Show(); Application.DoEvents(); }
+            frmDespachoPrincipal f = Abrir<frmDespachoPrincipal>(new frmVistasDesconectado());
+
+            DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
+            Assert.Empty(cerrador.Textos);
+            Assert.Equal("Servicio", grilla.Columns["descripcionServicio"].HeaderText);
+            // Every column left visible has its header renamed; the rest are hidden.
+            Assert.All(grilla.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible), c => Assert.NotEqual(c.DataPropertyName, c.HeaderText));
         }
     }
 }
