@@ -8,6 +8,7 @@ namespace Despacho
     /// </summary>
     public class MediaVueltaDespacho
     {
+        public int IDServer { get; set; }
         public int CodigoServicio { get; set; }
         public string IdentificadorServicio { get; set; }
         public int CodigoLinea { get; set; }

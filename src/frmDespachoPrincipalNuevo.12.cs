@@ -611,6 +611,7 @@ namespace Despacho
                         // they are read from it.
                         varSale = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraSalida"].Value.ToString();
                         varLlega = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraLLegada"].Value.ToString();
+                        codigoMediaVueltaModificada = int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString());
                         codigoMediaVueltaDespacho = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString();
                         dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
                         dgvMediasVueltasDespachadas.Refresh();

@@ -366,7 +366,7 @@ namespace Despacho
 											// Outbound values come first, then return values, then
 											// display texts. The return common-section time
 											// salidaReg is passed in two positions.
-											EscribirArchivoMediaVuelta(0,
+											EscribirArchivoMediaVuelta(codigoMediaVueltaModificada,
 															  int.Parse(cboChofer.SelectedValue.ToString()),
 															  codigoVehiculo,
 			                                                  int.Parse(((DataRowView)cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString()),
@@ -419,7 +419,7 @@ namespace Despacho
 											// Without a return, the return codes are passed as -1,
 											// the return texts as empty strings and the return
 											// times as DateTime.Now.
-											EscribirArchivoMediaVuelta(0,
+											EscribirArchivoMediaVuelta(codigoMediaVueltaModificada,
 															  int.Parse(cboChofer.SelectedValue.ToString()),
 															  codigoVehiculo,
 			                                                  int.Parse(((DataRowView)cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString()),

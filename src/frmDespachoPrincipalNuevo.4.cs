@@ -68,8 +68,8 @@ namespace Despacho
                     /*cargamos el server id*/
                     if (codigoMediaVuelta != 0)
                     {
-                        // Written only for a non-zero code. procesarArchivo has no case for
-                        // IDServer, so this value does not reach the record it builds.
+                        // Written only for a non-zero code: the dispatch being edited, which
+                        // the send then updates instead of adding another.
                         w.WriteStartElement(null, "IDServer", null);
                         w.WriteString(codigoMediaVuelta.ToString());
                         w.WriteEndElement();
@@ -574,6 +574,11 @@ namespace Despacho
                 string nodeName = xmlReader.LocalName;
                 switch (nodeName)
                 {
+                    case "IDServer":
+                        xmlReader.Read();
+                        mediaVueltaLocalDespachada.IDServer = int.Parse(xmlReader.ReadString().TrimEnd());
+                        break;
+
                     case "CodigoServicio":
                         xmlReader.Read();
                         nodeName = xmlReader.ReadString();

@@ -120,7 +120,7 @@ namespace Despacho
                             if (conexion.ExisteConexion(ctrlDespachoDinamicoGIT))
                             {
                                 resultado = ctrlDespachoDinamicoGIT.InsertarActualizarDespachoYCitacion(int.Parse(codigoGrupo), codigoEmpresa,
-                                0, mediaVueltaPorDespachar.CodigoHorario, mediaVueltaPorDespachar.CodigoServicio, mediaVueltaPorDespachar.CodigoCoche,
+                                mediaVueltaPorDespachar.IDServer, mediaVueltaPorDespachar.CodigoHorario, mediaVueltaPorDespachar.CodigoServicio, mediaVueltaPorDespachar.CodigoCoche,
                                 mediaVueltaPorDespachar.codigoChofer, mediasVueltasGeneradas, idUsuario, origen, mediaVueltaPorDespachar.CodigoVista, mediaVueltaPorDespachar.FechaHoraInicioCitacion);
                             }
                             else
@@ -162,7 +162,7 @@ namespace Despacho
                             if (conexion.ExisteConexion(ctrlDespachoDinamicoGIT))
                             {
                                 resultado = ctrlDespachoDinamicoGIT.InsertarActualizarDespachoYCitacion(int.Parse(codigoGrupo), codigoEmpresa,
-                                0, mediaVueltaPorDespachar.CodigoHorario, mediaVueltaPorDespachar.CodigoServicio, mediaVueltaPorDespachar.CodigoCoche,
+                                mediaVueltaPorDespachar.IDServer, mediaVueltaPorDespachar.CodigoHorario, mediaVueltaPorDespachar.CodigoServicio, mediaVueltaPorDespachar.CodigoCoche,
                                 mediaVueltaPorDespachar.codigoChofer, mediasVueltasGeneradas, idUsuario, origen, mediaVueltaPorDespachar.CodigoVista, mediaVueltaPorDespachar.FechaHoraInicioCitacion);
                             }
                             else
@@ -437,6 +437,7 @@ namespace Despacho
                         newRow["fechahoraSectorComun"] = mediaVueltaDespacho.FechaHoraSectorComun;
                         newRow["fechaSalida"] = Convert.ToDateTime(mediaVueltaDespacho.SalidaIda).ToShortDateString();
                         newRow["codigoBanderaGeneradaRegreso"] = mediaVueltaDespacho.CodigoBanderaRegreso;
+                        newRow["codigoVistaEscritorio"] = mediaVueltaDespacho.CodigoVista;
                         dataTable.Rows.Add(newRow);
                         ((DataView)dgvMediasVueltasDespachadas.DataSource).Sort = "fechaHoraSectorComun DESC";
                         dgvMediasVueltasDespachadas.Refresh();

@@ -205,11 +205,16 @@ namespace Despacho
                         // The code is captured here because the selected row may be removed from
                         // the grid below. The log line at the end uses this copy.
                         string codigoDespachoEliminado = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString();
-                        // A dispatch code of 0 skips the server call, but the row is still removed
-                        // or marked as cut locally.
+                        // A dispatch code of 0 (not sent yet) skips the server call and deletes
+                        // its pending file instead, named after its creation time, so the send
+                        // does not dispatch it. The row is still removed or marked as cut locally.
                         if (int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString()) != 0)
                         {
                             string respuesta = ctrlDespachoDinamicoGIT.EliminarMediaVueltaDespacho(Convert.ToInt32(codigoGrupo), int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString()));
+                        }
+                        else
+                        {
+                            eliminarArchivo("vista" + codigoVista + "-" + Convert.ToDateTime(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["FechaHoraCreacion"].Value).ToString("yyyyMMddHHmmss"));
                         }
                         if (!cargarCheckVerCortadas())//si estoy viendo solo despachos activos
                         {

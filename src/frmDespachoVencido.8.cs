@@ -137,11 +137,17 @@ namespace Despacho
                 {
                     if (dgvMediasVueltasDespachadas.RowCount > 0)
                     {   
-                        // A code of 0 skips the server call, but the row is still removed or
-                        // marked below and a log line is still written.
+                        // A code of 0 (not sent yet) skips the server call and deletes its
+                        // pending file instead, named after its creation time, so the send does
+                        // not dispatch it. The row is still removed or marked below and a log
+                        // line is still written.
                         if (int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString()) != 0)
                         {
                             String msgEliminado = ctrlDespachoDinamicoGIT.EliminarMediaVueltaDespacho(Convert.ToInt32(this.codigoGrupo),int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString()));
+                        }
+                        else
+                        {
+                            eliminarArchivo("vista" + codigoVista + "-Vencido-" + Convert.ToDateTime(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["FechaHoraCreacion"].Value).ToString("yyyyMMddHHmmss"));
                         }
 
                         // The code is read before the row may be removed, since SelectedRows[0]

@@ -234,7 +234,7 @@ namespace BibliotecaDespacho
             else
             {
                 foreach (DataRow mv in MediasVueltas(codigoGrupo, codigoDespacho).ToList())
-                    mv.Delete();
+                    datos.Tables["mediasVueltasDespacho"].Rows.Remove(mv);
             }
             object[] valores = { codigoGrupo, codigoEmpresa, codigoHorario, codigoVista, codigoServicio, codigoVehiculo, codigoChofer, codigoCitacion, codigoUsuario, codigoOrigen, esVencido, 1 };
             string[] columnas = { "codigoGrupo", "codigoEmpresa", "codigoHorarioGenerado", "codigoVistaEscritorio", "codigoServicioGenerado", "codigoVehiculo", "codigoChofer", "codigoCitacion", "codigoUsuario", "codigoOrigen", "esVencido", "codigoEstadoDespacho" };

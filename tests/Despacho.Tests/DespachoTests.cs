@@ -222,6 +222,78 @@ namespace Despacho.Tests
             Assert.Single(Directory.GetFiles("C:/tickets", "Ticket_Despacho_Eliminado*.txt"));
         }
 
+        // Selects the vehicle's row leaving at sale (HHmm) on the board's grid.
+        private static void Seleccionar(Form f, string coche, string sale)
+        {
+            DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
+            grilla.CurrentCell = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == coche
+                && r.Cells["salida"].Value.ToString() == sale.Insert(2, ":")).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+        }
+
+        [Fact]
+        public void J22_EditarYCrearActualizaElDespachoEnElServidor()
+        {
+            frmDespachoPrincipalNuevo f = AbrirNuevo();
+            Func<IEnumerable<XElement>> enVista1 = () => DespachosEnServidor("6").Where(d => (string)d.Attribute("codigoVistaEscritorio") == "1");
+            int antes = enVista1().Count();
+            string sale = DateTime.Now.AddMinutes(200).ToString("HHmm");
+            Despachar(f, "24", "15", sale);
+            Enviar(f);
+            Seleccionar(f, "24", sale);
+            Invocar(f, "btnEditar_Click", null, EventArgs.Empty);
+            DateTime nueva = DateTime.Today.Add(TimeSpan.Parse(DateTime.Now.AddMinutes(210).ToString("HH:mm")));
+            Principal.Campo<MaskedTextBox>(f, "txtSale").Text = nueva.ToString("HHmm");
+            Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
+            Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
+            Enviar(f);
+
+            Assert.Empty(cerrador.Textos);
+            Assert.Equal(antes + 1, enVista1().Count());
+            string codigo = (string)enVista1().Last().Attribute("codigoDespacho");
+            Assert.Contains(XDocument.Load(servidor.RutaDatos).Root.Elements("mediasVueltasDespacho"),
+                m => (string)m.Attribute("codigoDespacho") == codigo && (DateTime)m.Attribute("fechaHoraDesde") == nueva);
+        }
+
+        [Fact]
+        public void J21_EliminarUnPendienteNoLoEnvia()
+        {
+            // Not the "local" printer: its deletion ticket reads the other grid when the board is left empty.
+            frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88");
+            int antes = DespachosEnServidor("6").Count();
+            string sale = DateTime.Now.AddMinutes(100).ToString("HHmm");
+            Despachar(f, "24", "15", sale);
+            Seleccionar(f, "24", sale);
+            Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
+            Enviar(f);
+
+            Assert.Empty(cerrador.Textos);
+            Assert.Empty(Pendientes("vista1-*.xml"));
+            Assert.Equal(antes, DespachosEnServidor("6").Count());
+        }
+
+        [Fact]
+        public void J27_UnPendienteSeAnunciaConEspeakNg()
+        {
+            // espeak-ng through a wrapper that notes its arguments (as in DispositivosTests).
+            string programa = Path.Combine(servidor.Carpeta, "espeak-ng");
+            File.WriteAllText(programa, "#!/bin/sh\necho \"$@\" >> \"$0.txt\"\nexec espeak-ng -w \"$0.wav\" \"$@\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + programa).WaitForExit();
+            frmDespachoPrincipalNuevo f = AbrirNuevo();
+            DateTime sale = DateTime.Now.AddMinutes(5);
+            Despachar(f, "24", "15", sale.ToString("HHmm"));
+
+            // The announcement minutes that put the pending departure in the window of this tick.
+            int minutos = (int)(sale.Date.AddHours(sale.Hour).AddMinutes(sale.Minute) - DateTime.Now).TotalMinutes;
+            typeof(frmDespachoPrincipalNuevo).GetField("CKaudioDespacho", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, minutos.ToString());
+            typeof(frmDespachoPrincipalNuevo).GetField("CKvozDespacho", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, "Spanish (Spain)");
+            Environment.SetEnvironmentVariable("ESPEAK_NG", programa);
+            Invocar(f, "timerSonido_Tick", null, EventArgs.Empty);
+            Environment.SetEnvironmentVariable("ESPEAK_NG", null);
+
+            Assert.Empty(cerrador.Textos);
+            Assert.Contains("ATENCION, Coche 24, saliendo a trabajar en, " + minutos + " minutos", File.ReadAllText(programa + ".txt"));
+        }
+
         [Fact]
         public void J33_CrearDespachoVencidoEscribeElPendienteYLaFila()
         {
@@ -232,6 +304,19 @@ namespace Despacho.Tests
             Assert.Single(Pendientes("vista1-Vencido-*.xml"));
             Assert.Contains(Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").Rows.Cast<DataGridViewRow>(),
                 r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
+        }
+
+        [Fact]
+        public void J21_EliminarUnVencidoPendienteBorraSuArchivo()
+        {
+            frmDespachoVencido f = AbrirVencido();
+            DateTime sale = DateTime.Now.AddHours(-2);
+            Despachar(f, "18", "11", sale.ToString("ddMMyyyyHHmm"));
+            Seleccionar(f, "18", sale.ToString("HHmm"));
+            Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
+
+            Assert.Empty(cerrador.Textos);
+            Assert.Empty(Pendientes("vista1-Vencido-*.xml"));
         }
 
         [Fact]
