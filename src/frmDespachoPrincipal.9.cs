@@ -319,7 +319,7 @@ namespace Despacho
                             codigoMediaVueltaModificada = int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString());
                             // The row being edited is taken out of the grid while it sits in the
                             // form.
-                            dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                            ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                         }
                         txtIdentificador.Enabled = false;
                     }
@@ -347,7 +347,7 @@ namespace Despacho
                             varSale = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraSalida"].Value.ToString();
                             varLlega = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraLLegada"].Value.ToString();
                             codigoMediaVueltaDespacho = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString();
-                            dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                            ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                         }
                     }
                 }

@@ -578,7 +578,7 @@ namespace Despacho
                         // again. Removing it has to come last.
                         cargarDatosDespachadas();
                         codigoMediaVueltaModificada = int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString());
-                        dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                        ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                         dgvMediasVueltasDespachadas.Refresh();
                     }
                     txtIdentificador.Enabled = false;
@@ -612,7 +612,7 @@ namespace Despacho
                         varSale = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraSalida"].Value.ToString();
                         varLlega = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraLLegada"].Value.ToString();
                         codigoMediaVueltaDespacho = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString();
-                        dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                        ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                         dgvMediasVueltasDespachadas.Refresh();
                     }
 

@@ -183,7 +183,7 @@ namespace Despacho
                             {
                                 // When cut dispatches are hidden, the row is dropped. Otherwise it
                                 // stays and shows state 3, "Cortada".
-                                dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                                ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                                 dgvMediasVueltasDespachadas.Refresh();
                             }
                             else
@@ -213,7 +213,7 @@ namespace Despacho
                         }
                         if (!cargarCheckVerCortadas())//si estoy viendo solo despachos activos
                         {
-                            dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                            ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                             dgvMediasVueltasDespachadas.Refresh();
                         }
                         else

@@ -344,10 +344,10 @@ namespace Despacho {
                     codigoDistribucionHoraria = Int32.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDistribucionHorariaGenerada"].Value.ToString());
                     if (dgvMediasVueltasDespachadas.RowCount != 0) {
                         cargarDatosDespachadas();
-                        // The code is read again before Remove, because SelectedRows[0] refers to
+                        // The code is read again before the delete, because SelectedRows[0] refers to
                         // another row or none once the selected row is gone.
                         codigoMediaVueltaModificada = Int32.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString());
-                        dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                        ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                         dgvMediasVueltasDespachadas.Refresh();
                     }
                     txtIdentificador.Enabled = false;
@@ -373,7 +373,7 @@ namespace Despacho {
                         varSale = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraSalida"].Value.ToString();
                         varLlega = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraLLegada"].Value.ToString();
                         codigoMediaVueltaDespacho = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString();
-                        dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                        ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                         dgvMediasVueltasDespachadas.Refresh();
                     }
                 }

@@ -118,7 +118,7 @@ namespace Despacho
                             // are being shown.
                             if (!cargarCheckVerCortadas())
                             {
-                                dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                                ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                                 dgvMediasVueltasDespachadas.Refresh();
                             }
                             else
@@ -152,7 +152,7 @@ namespace Despacho
                         // "Cortada" instead of being removed.
                         if (!cargarCheckVerCortadas())
                         {
-                            dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                            ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                             dgvMediasVueltasDespachadas.Refresh();
                         }
                         else

@@ -103,7 +103,6 @@ namespace Despacho
                 // the grid width.
                 dgvHorarios.Columns["codigoHorario"].Visible = false;
                 dgvHorarios.Columns["descripcion"].Visible = true;
-                dgvHorarios.Columns["descripcion"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
                 dgvHorarios.Columns["abreviatura"].Visible = false;
                 dgvHorarios.Columns["codigoLineaGenerada"].Visible = false;
                 dgvHorarios.Columns["fechaCreacion"].Visible = false;
@@ -111,6 +110,8 @@ namespace Despacho
                 dgvHorarios.Columns["fechaHoraBaja"].Visible = false;
                 dgvHorarios.Columns["codigoHorarioGenerado"].Visible = false;
                 dgvHorarios.Columns["codigoGeneracionHorario"].Visible = false;
+                // Fill after the hiding: Mono sizes a Fill column when it is set, not when others are hidden.
+                dgvHorarios.Columns["descripcion"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
                 // Load sets this shorter header. A later line change sets "Schedules Description"
                 // or "Descripcion Horario" instead.
                 if (this.Idioma == "en-US")
@@ -174,7 +175,6 @@ namespace Despacho
                     dgvHorarios.DataSource = tablaHorarios;
                     dgvHorarios.Columns["codigoHorario"].Visible = false;
                     dgvHorarios.Columns["descripcion"].Visible = true;
-                    dgvHorarios.Columns["descripcion"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
                     dgvHorarios.Columns["abreviatura"].Visible = false;
                     dgvHorarios.Columns["codigoLineaGenerada"].Visible = false;
                     dgvHorarios.Columns["fechaCreacion"].Visible = false;
@@ -182,6 +182,7 @@ namespace Despacho
                     dgvHorarios.Columns["fechaHoraBaja"].Visible = false;
                     dgvHorarios.Columns["codigoHorarioGenerado"].Visible = false;
                     dgvHorarios.Columns["codigoGeneracionHorario"].Visible = false;
+                    dgvHorarios.Columns["descripcion"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
                     if (this.Idioma == "en-US")
                     {
                         dgvHorarios.Columns["descripcion"].HeaderText = "Schedules Description";

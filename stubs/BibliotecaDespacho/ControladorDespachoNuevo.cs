@@ -361,7 +361,9 @@ namespace BibliotecaDespacho
 
         public DataTable RecuperarTodosHorariosGeneradosPorLineaGenerada(int codigoGrupo, int codigoLineaGenerada)
         {
-            lock (datos) return Copia("horarios", codigoGrupo, f => (int)f["codigoLineaGenerada"] == codigoLineaGenerada);
+            // The columns frmHorarios names and codigoLinea, which the view pickers filter on.
+            lock (datos) return new DataView(Copia("horarios", codigoGrupo, f => (int)f["codigoLineaGenerada"] == codigoLineaGenerada)).ToTable("horarios", false,
+                "codigoHorario", "descripcion", "abreviatura", "codigoLineaGenerada", "fechaCreacion", "inactivo", "fechaHoraBaja", "codigoHorarioGenerado", "codigoGeneracionHorario", "codigoLinea");
         }
 
         public DataTable RecuperarTodasVistasEscritorioPorHorarios(int codigoGrupo, int codigoHorario)

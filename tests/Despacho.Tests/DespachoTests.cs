@@ -193,6 +193,17 @@ namespace Despacho.Tests
         }
 
         [Fact]
+        public void J19_DosTicketsDeEtiquetaSeguidosDejanElTableroAbierto()
+        {
+            frmDespachoPrincipalNuevo f = AbrirNuevo(imprimirTicket: true, impresora: "Zebra_2824");
+            Despachar(f, "18", "11", Luego());
+            Despachar(f, "15", "7", DateTime.Now.AddMinutes(170).ToString("HHmm"));
+
+            Assert.Empty(cerrador.Textos);
+            Assert.False(f.IsDisposed);
+        }
+
+        [Fact]
         public void J30_UnChoferConNovedadVigenteNoSePuedeDespachar()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
@@ -220,6 +231,23 @@ namespace Despacho.Tests
             Assert.Empty(cerrador.Textos);
             Assert.Equal(antes, DespachosEnServidor("3").Count());
             Assert.Single(Directory.GetFiles("C:/tickets", "Ticket_Despacho_Eliminado*.txt"));
+        }
+
+        [Fact]
+        public void J21_EliminarQuitaLaFilaElegidaDeLaGrilla()
+        {
+            frmDespachoPrincipalNuevo f = AbrirNuevo();
+            Despachar(f, "18", "11", Luego());
+            Despachar(f, "15", "7", DateTime.Now.AddMinutes(170).ToString("HHmm"));
+            DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
+            Func<List<string>> filas = () => grilla.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["identificadorVehiculo"].Value + " " + r.Cells["fechaHoraSalida"].Value).ToList();
+            // The first of the two pending rows (code 0), so not the last row of the grid.
+            DataGridViewRow fila = grilla.Rows.Cast<DataGridViewRow>().First(r => r.Cells["codigoDespacho"].Value.ToString() == "0");
+            List<string> quedan = filas().Where((x, i) => i != fila.Index).ToList();
+            grilla.CurrentCell = fila.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
+
+            Assert.Equal(quedan, filas());
         }
 
         [Fact]

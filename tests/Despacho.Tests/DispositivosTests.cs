@@ -120,7 +120,7 @@ namespace Despacho.Tests
             string pdfs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             Func<string[]> listar = () => Directory.Exists(pdfs) ? Directory.GetFiles(pdfs, "*.pdf") : new string[0];
             string[] antes = listar();
-            // On a thread of its own: the label window (top-most, re-created in its Load under Mono)
+            // On a thread of its own: the label window (top-most)
             // would otherwise upset the dialogs that later tests open on the test thread.
             Exception fallo = null;
             Thread hilo = new Thread(() =>
@@ -148,8 +148,6 @@ namespace Despacho.Tests
                 Thread.Sleep(500);
                 nuevos = listar().Except(antes).ToArray();
             }
-            // Under Mono the ticket's Load runs twice (setting ShowInTaskbar there re-creates the
-            // window), so a second job follows; the first is the ticket as drawn.
             Assert.NotEmpty(nuevos);
             Thread.Sleep(1000);
             Assert.StartsWith("%PDF", File.ReadAllText(nuevos[0]));

@@ -43,8 +43,12 @@ namespace Despacho.Tests
                 Application.DoEvents();
                 DataGridView grilla = Principal.Campo<DataGridView>(form, "dgvHorarios");
                 Assert.Equal(new[] { "Hábil", "Sábado" }, Columna(grilla, "descripcion"));
+                // The form hides the other columns it names; codigoLinea (the view pickers filter on it) stays.
+                Assert.Equal(new[] { "descripcion", "codigoLinea" }, grilla.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name));
+                Assert.True(grilla.Columns["descripcion"].Width > grilla.Width / 2);
                 Principal.Campo<ComboBox>(form, "cboLineas").SelectedIndex = 1;
                 Assert.Equal(new[] { "Hábil Norte" }, Columna(grilla, "descripcion"));
+                Assert.True(grilla.Columns["descripcion"].Width > grilla.Width / 2);
             }
         }
 
