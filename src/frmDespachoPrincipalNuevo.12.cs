@@ -578,7 +578,7 @@ namespace Despacho
                         // again. Removing it has to come last.
                         cargarDatosDespachadas();
                         codigoMediaVueltaModificada = int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString());
-                        dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                        ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                         dgvMediasVueltasDespachadas.Refresh();
                     }
                     txtIdentificador.Enabled = false;
@@ -613,7 +613,7 @@ namespace Despacho
                         varLlega = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["fechaHoraLLegada"].Value.ToString();
                         codigoMediaVueltaModificada = int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString());
                         codigoMediaVueltaDespacho = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString();
-                        dgvMediasVueltasDespachadas.Rows.Remove(dgvMediasVueltasDespachadas.SelectedRows[0]);
+                        ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
                         dgvMediasVueltasDespachadas.Refresh();
                     }
 
