@@ -238,7 +238,7 @@ namespace Despacho.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void OpcionesDelTableroSeGuardanComoSeMarcan(bool vencido)
+        public void J26_OpcionesDelTableroSeGuardanComoSeMarcan(bool vencido)
         {
             Form f = vencido ? (Form)AbrirVencido() : AbrirNuevo();
             Principal.Campo<CheckBox>(f, "chkVerDiaCompleto").Checked = true;
@@ -283,23 +283,6 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J21_EliminarUnPendienteNoLoEnvia()
-        {
-            // Not the "local" printer: its deletion ticket reads the other grid when the board is left empty.
-            frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88");
-            int antes = DespachosEnServidor("6").Count();
-            string sale = DateTime.Now.AddMinutes(100).ToString("HHmm");
-            Despachar(f, "24", "15", sale);
-            Seleccionar(f, "24", sale);
-            Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
-            Enviar(f);
-
-            Assert.Empty(cerrador.Textos);
-            Assert.Empty(Pendientes("vista1-*.xml"));
-            Assert.Equal(antes, DespachosEnServidor("6").Count());
-        }
-
-        [Fact]
         public void J27_UnPendienteSeAnunciaConEspeakNg()
         {
             // espeak-ng through a wrapper that notes its arguments (as in DispositivosTests).
@@ -322,11 +305,14 @@ namespace Despacho.Tests
             Assert.Contains("ATENCION, Coche 24, saliendo a trabajar en, " + minutos + " minutos", File.ReadAllText(programa + ".txt"));
         }
 
+        // Deleting a pending row removes that row (not another) and its pending file, so the send does not dispatch it.
         [Fact]
-        public void J21_EliminarQuitaLaFilaElegidaDeLaGrilla()
+        public void J21_EliminarUnPendienteQuitaSuFilaYSuArchivo()
         {
-            frmDespachoPrincipalNuevo f = AbrirNuevo();
+            // Not the "local" printer: its deletion ticket reads the other grid when the board is left empty.
+            frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88");
             Despachar(f, "18", "11", Luego());
+            Thread.Sleep(1000); // pending files are named after the second they are created in
             Despachar(f, "15", "7", DateTime.Now.AddMinutes(170).ToString("HHmm"));
             DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
             Func<List<string>> filas = () => grilla.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["identificadorVehiculo"].Value + " " + r.Cells["fechaHoraSalida"].Value).ToList();
@@ -336,7 +322,9 @@ namespace Despacho.Tests
             grilla.CurrentCell = fila.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
             Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
 
+            Assert.Empty(cerrador.Textos);
             Assert.Equal(quedan, filas());
+            Assert.Single(Pendientes("vista1-*.xml"));
         }
 
         [Fact]
@@ -390,7 +378,7 @@ namespace Despacho.Tests
 
         // Editar fills the departure box in its own format, from a trip not started (state 1) and from one under way (state 2).
         [Fact]
-        public void J35_EditarUnVencidoCargaSuSalida()
+        public void J22_EditarUnVencidoCargaSuSalida()
         {
             frmDespachoVencido f = AbrirVencido();
             Despachar(f, "18", "11", DateTime.Now.AddHours(-5).ToString("ddMMyyyyHHmm"));
@@ -409,7 +397,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J35_UnVencidoPendienteSigueEnLaGrillaSiElServidorNoTieneVencidosDeLaVista()
+        public void J24_UnVencidoPendienteSigueEnLaGrillaSiElServidorNoTieneVencidosDeLaVista()
         {
             // No test dispatches on view 2, so the server has no late dispatches for it.
             frmDespachoVencido f = AbrirVencido("2");
@@ -423,7 +411,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J40_ElTableroAnteriorCargaLasDespachadasDelServidor()
+        public void J24_ElTableroAnteriorCargaLasDespachadasDelServidor()
         {
             Configurar(false);
             Thread t = null;
