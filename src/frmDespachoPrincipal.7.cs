@@ -236,7 +236,11 @@ namespace Despacho
 							                            if (dtDuracionBandera.Rows.Count != 0)
 							                            {
 								                                this.txtDuracion.Text = dtDuracionBandera.Rows[0]["duracion"].ToString();
+								                                this.cboTipoDeDistribucionHorariaVista.Text = dtDuracionBandera.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
 								                                
+								                                // The range's type is set first: its
+								                                // SelectedIndexChanged reloads the table below for
+								                                // that type, so the range's duration is found there.
 								                                // Rows are matched on duration as text, so the
 								                                // column must be typed string for Field<string>. If
 								                                // no row has that duration, FirstOrDefault returns
@@ -247,7 +251,6 @@ namespace Despacho
 								select dh;
 								
 								                                this.codigoDistribucionHoraria = Convert.ToInt32(query.FirstOrDefault<DataRow>().Field<string>("codigoDistribucionHorariaGenerada"));
-								                                this.cboTipoDeDistribucionHorariaVista.Text = dtDuracionBandera.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
 								                                this.txtDuracion.BackColor = System.Drawing.Color.Cyan;
 								                                rangoHorarioDuracionOK = true;
 								                                rangoHorarioOK = true;

@@ -300,6 +300,8 @@ namespace Despacho
         {
             if (dgvMediasVueltasDespachadas.SelectedRows.Count != 0)
             {
+                // The edit is written with the row's vehicle (the box is disabled, so no lookup sets it).
+                codigoVehiculo = int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoVehiculo"].Value.ToString());
                 // State 2 loads a dispatched half-trip back into the form for editing. State 1
                 // loads one still waiting to be dispatched. Rows in any other state are ignored.
                 if (int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoEstadoDespacho"].Value.ToString()) == 2)

@@ -422,20 +422,67 @@ namespace Despacho.Tests
                 r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
         }
 
-        [Fact]
-        public void J40_ElTableroAnteriorCargaLasDespachadasDelServidor()
+        private frmDespachoPrincipal AbrirAnterior()
         {
             Configurar(false);
             Thread t = null;
             // "Despachar" (frmVistas) writes the offline files that "Despachar desconectado" lists.
             using (Form conectado = new frmVistas(1, "1", "Transportes del Sur", "1", ref t, false, 501)) { conectado.Show(); Application.DoEvents(); }
-            frmDespachoPrincipal f = Abrir<frmDespachoPrincipal>(new frmVistasDesconectado());
+            return Abrir<frmDespachoPrincipal>(new frmVistasDesconectado());
+        }
+
+        [Fact]
+        public void J40_ElTableroAnteriorCargaLasDespachadasDelServidor()
+        {
+            frmDespachoPrincipal f = AbrirAnterior();
 
             DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
             Assert.Empty(cerrador.Textos);
             Assert.Equal("Servicio", grilla.Columns["descripcionServicio"].HeaderText);
             // Every column left visible has its header renamed; the rest are hidden.
             Assert.All(grilla.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible), c => Assert.NotEqual(c.DataPropertyName, c.HeaderText));
+        }
+
+        // With "duración automática" (on in a fresh settings file) a departure whose time range has another
+        // distribution type than the one shown takes the range's type and duration, and reaches the server.
+        [Fact]
+        public void J17_ElTableroAnteriorCreaConElTipoYLaDuracionDelRango()
+        {
+            frmDespachoPrincipal f = AbrirAnterior();
+            XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
+            opciones.Root.Element("duracionAutomatica").Value = "true";
+            opciones.Save(RecuperarRuta.VerRuta());
+            int antes = DespachosEnServidor("1").Count();
+            DateTime sale = DateTime.Now.AddMinutes(100);
+            if (sale.Date == DateTime.Today && sale.Hour < 5) sale = DateTime.Today.AddHours(5.5);
+            // View 1's ranges for Ida Centro: Pico 05-10 and 17-24, Valle 10-17; the other type is shown.
+            Principal.Campo<ComboBox>(f, "cboTipoDeDistribucionHorariaVista").Text = sale.Hour >= 10 && sale.Hour < 17 ? "Pico" : "Valle";
+            Despachar(f, "12", "7", sale.ToString("HHmm"));
+
+            Assert.Empty(cerrador.Textos);
+            Assert.Equal(antes + 1, DespachosEnServidor("1").Count());
+        }
+
+        // Double-click on a dispatch not started, new departure, Crear: the dispatch keeps its own vehicle.
+        [Fact]
+        public void J22_EditarEnElTableroAnteriorConservaElCoche()
+        {
+            frmDespachoPrincipal f = AbrirAnterior();
+            Despachar(f, "18", "5", DateTime.Now.AddMinutes(300).ToString("HHmm"));
+            Despachar(f, "15", "5", DateTime.Now.AddMinutes(400).ToString("HHmm"));
+            Invocar(f, "timerDespachadas_Tick", null, EventArgs.Empty);
+            DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
+            grilla.CurrentCell = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString() == "18").Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grilla, new object[] { EventArgs.Empty });
+            DateTime nueva = DateTime.Today.Add(TimeSpan.Parse(DateTime.Now.AddMinutes(310).ToString("HH:mm")));
+            Principal.Campo<MaskedTextBox>(f, "txtSale").Text = nueva.ToString("HHmm");
+            Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
+            Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
+
+            Assert.Empty(cerrador.Textos);
+            XElement datos = XDocument.Load(servidor.RutaDatos).Root;
+            string codigo = (string)datos.Elements("mediasVueltasDespacho").Single(m => (DateTime)m.Attribute("fechaHoraDesde") == nueva).Attribute("codigoDespacho");
+            Assert.Equal("3", (string)datos.Elements("despachos").Single(d => (string)d.Attribute("codigoDespacho") == codigo).Attribute("codigoVehiculo"));
         }
     }
 }
