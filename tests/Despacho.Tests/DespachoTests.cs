@@ -285,10 +285,8 @@ namespace Despacho.Tests
         [Fact]
         public void J27_UnPendienteSeAnunciaConEspeakNg()
         {
-            // espeak-ng through a wrapper that notes its arguments (as in DispositivosTests).
-            string programa = Path.Combine(servidor.Carpeta, "espeak-ng");
-            File.WriteAllText(programa, "#!/bin/sh\necho \"$@\" >> \"$0.txt\"\nexec espeak-ng -w \"$0.wav\" \"$@\"\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + programa).WaitForExit();
+            // espeak-ng through a wrapper that notes its arguments.
+            string programa = Principal.EspeakQueAnota(servidor.Carpeta);
             frmDespachoPrincipalNuevo f = AbrirNuevo();
             DateTime sale = DateTime.Now.AddMinutes(5);
             Despachar(f, "24", "15", sale.ToString("HHmm"));

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -83,9 +82,7 @@ namespace Despacho.Tests
         public void ElTableroAnunciaLaSalidaConEspeakNg()
         {
             // espeak-ng through a wrapper that notes its arguments and speaks to a file.
-            string programa = Path.Combine(carpeta, "espeak-ng");
-            File.WriteAllText(programa, "#!/bin/sh\necho \"$@\" >> \"$0.txt\"\nexec espeak-ng -w \"$0.wav\" \"$@\"\n");
-            Process.Start("chmod", "+x " + programa).WaitForExit();
+            string programa = Principal.EspeakQueAnota(carpeta);
             Environment.SetEnvironmentVariable("ESPEAK_NG", programa);
             GuardarConfiguracion("Spanish (Spain)");
 

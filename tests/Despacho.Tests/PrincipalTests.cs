@@ -35,6 +35,15 @@ namespace Despacho.Tests
             return (T)objeto.GetType().GetField(nombre, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(objeto);
         }
 
+        /// <summary>An espeak-ng in carpeta that notes its arguments in &lt;path&gt;.txt and speaks to &lt;path&gt;.wav; gives its path.</summary>
+        public static string EspeakQueAnota(string carpeta)
+        {
+            string programa = Path.Combine(carpeta, "espeak-ng");
+            File.WriteAllText(programa, "#!/bin/sh\necho \"$@\" >> \"$0.txt\"\nexec espeak-ng -w \"$0.wav\" \"$@\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + programa).WaitForExit();
+            return programa;
+        }
+
         public static void Invocar(object objeto, string metodo)
         {
             objeto.GetType().GetMethod(metodo, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objeto, new object[] { null, EventArgs.Empty });
