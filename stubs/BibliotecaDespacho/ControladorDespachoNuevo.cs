@@ -595,12 +595,13 @@ namespace BibliotecaDespacho
             lock (datos) return DespachosDeVista(codigoGrupo, codigoEmpresa, codigoHorarioGenerado, codigoVista, (salida, llegada) => salida.Date == DateTime.Today, soloIdas);
         }
 
-        /// <summary>Dispatches of the view leaving today whose trip has already ended; no tables when there are none (the late board then shows its pending files).</summary>
+        /// <summary>Dispatches of the view that left within the last day and whose trip has already ended (so after midnight the evening's
+        /// late trips stay on the late board); no tables when there are none (the late board then shows its pending files).</summary>
         public DataSet RecuperarMediasVueltasDespachoEscritorioVencidos(int codigoGrupo, int codigoEmpresa, int codigoHorarioGenerado, int codigoVista)
         {
             DateTime ahora = DateTime.Now;
             DataSet resultado;
-            lock (datos) resultado = DespachosDeVista(codigoGrupo, codigoEmpresa, codigoHorarioGenerado, codigoVista, (salida, llegada) => salida.Date == DateTime.Today && llegada <= ahora, false);
+            lock (datos) resultado = DespachosDeVista(codigoGrupo, codigoEmpresa, codigoHorarioGenerado, codigoVista, (salida, llegada) => salida > ahora.AddDays(-1) && llegada <= ahora, false);
             if (resultado.Tables[0].Rows.Count == 0)
                 resultado.Tables.Clear();
             return resultado;

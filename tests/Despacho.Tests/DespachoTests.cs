@@ -104,10 +104,24 @@ namespace Despacho.Tests
             Application.DoEvents();
         }
 
-        // Departure for coach 18 / driver 11, clear of the trip ServidorTests sends for them (now+20 to now+130).
-        private static string Luego()
+        // A departure typed as "HHmm"; one that falls tomorrow with "Seleccionar fecha" ticked, as the dispatcher types it near midnight.
+        private void Despachar(Form f, string coche, string chofer, DateTime sale)
         {
-            return DateTime.Now.AddMinutes(150).ToString("HHmm");
+            Principal.Campo<CheckBox>(f, "checkSeleccionFecha").Checked = sale.Date > DateTime.Today;
+            Despachar(f, coche, chofer, sale.ToString("HHmm"));
+        }
+
+        // The minute that is the given minutes from now.
+        private static DateTime Dentro(int minutos)
+        {
+            DateTime hora = DateTime.Now.AddMinutes(minutos);
+            return hora.Date.AddHours(hora.Hour).AddMinutes(hora.Minute);
+        }
+
+        // Departure for coach 18 / driver 11, clear of the trip ServidorTests sends for them (now+20 to now+130).
+        private static DateTime Luego()
+        {
+            return Dentro(150);
         }
 
         private static string[] Pendientes(string patron)
@@ -154,7 +168,7 @@ namespace Despacho.Tests
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
             int antes = DespachosEnServidor("2").Count();
-            Despachar(f, "15", "7", DateTime.Now.AddMinutes(20).ToString("HHmm"));
+            Despachar(f, "15", "7", Dentro(20));
             Assert.Single(Pendientes("vista1-*.xml"));
 
             Enviar(f);
@@ -172,7 +186,7 @@ namespace Despacho.Tests
 
             string ticket = Directory.GetFiles("C:/tickets", "Ticket_Despacho*.txt").Single();
             string[] lineas = File.ReadAllLines(ticket);
-            Assert.StartsWith("18, 11, Ida Centro, Linea 1,S1," + DateTime.Today.ToString("dd/MM/yyyy"), lineas[0]);
+            Assert.StartsWith("18, 11, Ida Centro, Linea 1,S1," + Luego().ToString("dd/MM/yyyy"), lineas[0]);
             Assert.Contains(lineas, l => l.StartsWith("CEN - "));
         }
 
@@ -180,7 +194,7 @@ namespace Despacho.Tests
         public void J19_ConImpresoraT88ElTicketMuestraLasHorasDelDespacho()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88", mostrarPantalla: true);
-            string sale = Luego();
+            DateTime sale = Luego();
             Despachar(f, "12", "5", sale);
 
             Assert.Empty(cerrador.Textos);
@@ -189,7 +203,7 @@ namespace Despacho.Tests
             ticket.Close();
             Assert.Contains("Ida Centro", texto);
             // The departure is the time of the first checkpoint.
-            Assert.Matches("Chofer: 5\\s+TER +" + sale.Insert(2, ":"), texto);
+            Assert.Matches("Chofer: 5\\s+TER +" + sale.ToString("HH:mm"), texto);
         }
 
         [Fact]
@@ -197,7 +211,7 @@ namespace Despacho.Tests
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo(imprimirTicket: true, impresora: "Zebra_2824");
             Despachar(f, "18", "11", Luego());
-            Despachar(f, "15", "7", DateTime.Now.AddMinutes(170).ToString("HHmm"));
+            Despachar(f, "15", "7", Dentro(170));
 
             Assert.Empty(cerrador.Textos);
             Assert.False(f.IsDisposed);
@@ -264,12 +278,13 @@ namespace Despacho.Tests
             frmDespachoPrincipalNuevo f = AbrirNuevo();
             Func<IEnumerable<XElement>> enVista1 = () => DespachosEnServidor("6").Where(d => (string)d.Attribute("codigoVistaEscritorio") == "1");
             int antes = enVista1().Count();
-            string sale = DateTime.Now.AddMinutes(200).ToString("HHmm");
+            DateTime sale = Dentro(200);
             Despachar(f, "24", "15", sale);
             Enviar(f);
-            Seleccionar(f, "24", sale);
+            Seleccionar(f, "24", sale.ToString("HHmm"));
             Invocar(f, "btnEditar_Click", null, EventArgs.Empty);
-            DateTime nueva = DateTime.Today.Add(TimeSpan.Parse(DateTime.Now.AddMinutes(210).ToString("HH:mm")));
+            DateTime nueva = Dentro(210);
+            Principal.Campo<CheckBox>(f, "checkSeleccionFecha").Checked = nueva.Date > DateTime.Today;
             Principal.Campo<MaskedTextBox>(f, "txtSale").Text = nueva.ToString("HHmm");
             Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
             Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
@@ -288,11 +303,11 @@ namespace Despacho.Tests
             // espeak-ng through a wrapper that notes its arguments.
             string programa = Principal.EspeakQueAnota(servidor.Carpeta);
             frmDespachoPrincipalNuevo f = AbrirNuevo();
-            DateTime sale = DateTime.Now.AddMinutes(5);
-            Despachar(f, "24", "15", sale.ToString("HHmm"));
+            DateTime sale = Dentro(5);
+            Despachar(f, "24", "15", sale);
 
             // The announcement minutes that put the pending departure in the window of this tick.
-            int minutos = (int)(sale.Date.AddHours(sale.Hour).AddMinutes(sale.Minute) - DateTime.Now).TotalMinutes;
+            int minutos = (int)(sale - DateTime.Now).TotalMinutes;
             typeof(frmDespachoPrincipalNuevo).GetField("CKaudioDespacho", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, minutos.ToString());
             typeof(frmDespachoPrincipalNuevo).GetField("CKvozDespacho", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, "Spanish (Spain)");
             Environment.SetEnvironmentVariable("ESPEAK_NG", programa);
@@ -311,7 +326,7 @@ namespace Despacho.Tests
             frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88");
             Despachar(f, "18", "11", Luego());
             Thread.Sleep(1000); // pending files are named after the second they are created in
-            Despachar(f, "15", "7", DateTime.Now.AddMinutes(170).ToString("HHmm"));
+            Despachar(f, "15", "7", Dentro(170));
             DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
             Func<List<string>> filas = () => grilla.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["identificadorVehiculo"].Value + " " + r.Cells["fechaHoraSalida"].Value).ToList();
             // The first of the two pending rows (code 0), so not the last row of the grid.
@@ -374,13 +389,16 @@ namespace Despacho.Tests
             Assert.Single(Pendientes("vista1-Vencido-*.xml"));
         }
 
-        // Editar fills the departure box in its own format, from a trip not started (state 1) and from one under way (state 2).
+        // Editar fills the departure box in its own format, from a trip not started (state 1: pending) and from one under way
+        // (state 2: sent, and back from the server on reload).
         [Fact]
         public void J22_EditarUnVencidoCargaSuSalida()
         {
             frmDespachoVencido f = AbrirVencido();
             Despachar(f, "18", "11", DateTime.Now.AddHours(-5).ToString("ddMMyyyyHHmm"));
             Enviar(f);
+            Invocar(f, "btnNuevo_Click", null, EventArgs.Empty);
+            Despachar(f, "24", "15", DateTime.Now.AddHours(-2).ToString("ddMMyyyyHHmm"));
             DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
             foreach (string estado in new[] { "1", "2" })
             {
@@ -438,15 +456,16 @@ namespace Despacho.Tests
             XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
             opciones.Root.Element("duracionAutomatica").Value = "true";
             opciones.Save(RecuperarRuta.VerRuta());
-            int antes = DespachosEnServidor("1").Count();
-            DateTime sale = DateTime.Now.AddMinutes(30);
-            if (sale.Date == DateTime.Today && sale.Hour < 5) sale = DateTime.Today.AddHours(5.5);
+            int antes = DespachosEnServidor("6").Count();
+            // No range starts before 05: the first departure of that day.
+            DateTime sale = Dentro(30);
+            if (sale.Hour < 5) sale = sale.Date.AddHours(5.5);
             // View 1's ranges for Ida Centro: Pico 05-10 and 17-24, Valle 10-17; the other type is shown.
             Principal.Campo<ComboBox>(f, "cboTipoDeDistribucionHorariaVista").Text = sale.Hour >= 10 && sale.Hour < 17 ? "Pico" : "Valle";
-            Despachar(f, "12", "9", sale.ToString("HHmm"));
+            Despachar(f, "24", "9", sale.ToString("HHmm"));
 
             Assert.Empty(cerrador.Textos);
-            Assert.Equal(antes + 1, DespachosEnServidor("1").Count());
+            Assert.Equal(antes + 1, DespachosEnServidor("6").Count());
         }
 
         // Double-click on a dispatch not started, new departure, Crear: the dispatch keeps its own vehicle.
@@ -454,15 +473,15 @@ namespace Despacho.Tests
         public void J22_EditarEnElTableroAnteriorConservaElCoche()
         {
             frmDespachoPrincipal f = AbrirAnterior();
-            string sale = DateTime.Now.AddMinutes(40).ToString("HHmm");
+            string sale = Dentro(40).ToString("HHmm");
             Despachar(f, "18", "5", sale);
-            Despachar(f, "15", "9", DateTime.Now.AddMinutes(110).ToString("HHmm"));
+            Despachar(f, "15", "9", Dentro(110).ToString("HHmm"));
             Invocar(f, "timerDespachadas_Tick", null, EventArgs.Empty);
             DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
             grilla.CurrentCell = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString() == "18"
                 && Convert.ToDateTime(r.Cells["fechaHoraSalida"].Value).ToString("HHmm") == sale).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grilla, new object[] { EventArgs.Empty });
-            DateTime nueva = DateTime.Today.Add(TimeSpan.Parse(DateTime.Now.AddMinutes(45).ToString("HH:mm")));
+            DateTime nueva = Dentro(45);
             Principal.Campo<MaskedTextBox>(f, "txtSale").Text = nueva.ToString("HHmm");
             Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
             Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
