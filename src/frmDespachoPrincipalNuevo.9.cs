@@ -216,16 +216,6 @@ namespace Despacho
                         {
                             eliminarArchivo("vista" + codigoVista + "-" + Convert.ToDateTime(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["FechaHoraCreacion"].Value).ToString("yyyyMMddHHmmss"));
                         }
-                        if (!cargarCheckVerCortadas())//si estoy viendo solo despachos activos
-                        {
-                            ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
-                            dgvMediasVueltasDespachadas.Refresh();
-                        }
-                        else
-                        {
-                            dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoEstadoDespacho"].Value = 3;
-                            dgvMediasVueltasDespachadas.SelectedRows[0].Cells["estado"].Value = "Cortada";
-                        }
                         log = DateTime.Now.ToString("HH:mm:ss") + ", Se eliminó un despacho. Empresa: " + codigoEmpresa.ToString() + ", Despacho: " + codigoDespachoEliminado;
 
                         if (nombreImpresora.ToLower() == "local")
@@ -246,8 +236,8 @@ namespace Despacho
                                 log = DateTime.Now.ToString("HH:mm:ss") + ", Error al crear el directorio " + carpetaTicket + " para guardar los tickets.";
                                 ctrlDespachoDinamicoGIT.EscribirLogDespacho(Convert.ToInt32(codigoGrupo), nombreArchivoLog, log);
                                 MessageBox.Show("Error al crear el directorio " + carpetaTicket + " para guardar los tickets.", "Error 61", MessageBoxButtons.OK);
-                                // This return skips only the action log. The grid was already
-                                // updated above, and the delete was already sent.
+                                // This return skips the grid update and the action log
+                                // below. The delete was already sent.
                                 return;
                             }
                             if (System.IO.File.Exists(carpetaTicket + nombreTicket))
@@ -292,6 +282,16 @@ namespace Despacho
 
                                 System.IO.File.WriteAllLines(carpetaTicket + nombreTicket, ticketData);
                             }//FIN SI NO EXISTE CREA EL TICKET
+                        }
+                        if (!cargarCheckVerCortadas())//si estoy viendo solo despachos activos
+                        {
+                            ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
+                            dgvMediasVueltasDespachadas.Refresh();
+                        }
+                        else
+                        {
+                            dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoEstadoDespacho"].Value = 3;
+                            dgvMediasVueltasDespachadas.SelectedRows[0].Cells["estado"].Value = "Cortada";
                         }
                     }
                 }

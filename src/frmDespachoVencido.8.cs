@@ -154,19 +154,6 @@ namespace Despacho
                         // then refers to another row.
                         String codigoDespachoEliminado = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString();
 
-                        // When cut rows are shown, the row stays in the grid and is marked
-                        // "Cortada" instead of being removed.
-                        if (!cargarCheckVerCortadas())
-                        {
-                            ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
-                            dgvMediasVueltasDespachadas.Refresh();
-                        }
-                        else
-                        {
-                            dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoEstadoDespacho"].Value = 3;
-                            dgvMediasVueltasDespachadas.SelectedRows[0].Cells["estado"].Value = "Cortada";
-                        }
-
                         mensajelog = DateTime.Now.ToString("HH:mm:ss") + ", Se eliminó un despacho. Empresa: " + codigoEmpresa + ", Despacho: " + codigoDespachoEliminado;
 
                         if (nombreImpresora.ToLower() == "local")
@@ -224,6 +211,19 @@ namespace Despacho
                                 }
                                 System.IO.File.WriteAllLines(rutaImpDespacho + nombrePlantilla, canaletaImpDespacho);
                             }
+                        }
+
+                        // When cut rows are shown, the row stays in the grid and is marked
+                        // "Cortada" instead of being removed.
+                        if (!cargarCheckVerCortadas())
+                        {
+                            ((DataRowView)dgvMediasVueltasDespachadas.SelectedRows[0].DataBoundItem).Delete();
+                            dgvMediasVueltasDespachadas.Refresh();
+                        }
+                        else
+                        {
+                            dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoEstadoDespacho"].Value = 3;
+                            dgvMediasVueltasDespachadas.SelectedRows[0].Cells["estado"].Value = "Cortada";
                         }
                     }
                 }

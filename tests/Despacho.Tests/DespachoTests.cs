@@ -233,6 +233,26 @@ namespace Despacho.Tests
             Assert.Single(Directory.GetFiles("C:/tickets", "Ticket_Despacho_Eliminado*.txt"));
         }
 
+        // The deletion ticket of a trip not started names that trip, not the row after it, and no error follows
+        // when it was the grid's last row: a sent trip on the current board, a pending one on the late board.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void J21_ElTicketDeEliminacionNombraElDespachoEliminado(bool vencido)
+        {
+            Form f = vencido ? (Form)AbrirVencido() : AbrirNuevo();
+            DateTime sale = vencido ? DateTime.Now.AddHours(-2) : DateTime.Now.AddMinutes(60);
+            Despachar(f, "24", "15", sale.ToString(vencido ? "ddMMyyyyHHmm" : "HHmm"));
+            if (!vencido) Enviar(f);
+            Seleccionar(f, "24", sale.ToString("HHmm"));
+            Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
+
+            Assert.Empty(cerrador.Textos);
+            string linea = File.ReadAllLines(Directory.GetFiles("C:/tickets", "Ticket_*Eliminado*.txt").Single())[0];
+            Assert.StartsWith("24, 15, ", linea);
+            Assert.Contains(sale.ToString("HH:mm"), linea);
+        }
+
         // The option boxes store what they show: "ver día completo" leaves sectorComun alone, "solo idas" is kept,
         // and options stored false stay false when another option is ticked.
         [Theory]
@@ -307,7 +327,6 @@ namespace Despacho.Tests
         [Fact]
         public void J21_EliminarUnPendienteQuitaSuFilaYSuArchivo()
         {
-            // Not the "local" printer: its deletion ticket reads the other grid when the board is left empty.
             frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88");
             Despachar(f, "18", "11", Luego());
             Thread.Sleep(1000); // pending files are named after the second they are created in
@@ -472,5 +491,6 @@ namespace Despacho.Tests
             string codigo = (string)datos.Elements("mediasVueltasDespacho").Single(m => (DateTime)m.Attribute("fechaHoraDesde") == nueva).Attribute("codigoDespacho");
             Assert.Equal("3", (string)datos.Elements("despachos").Single(d => (string)d.Attribute("codigoDespacho") == codigo).Attribute("codigoVehiculo"));
         }
+
     }
 }
