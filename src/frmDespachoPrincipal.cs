@@ -141,9 +141,9 @@ namespace Despacho
         /// </summary>
         private string True = "true";
         private string False = "false";
-        private string CKduracionAutomatica = "true";
+        private string CKduracionAutomatica = "false";
         private string CKsectorComun = "false";
-        private string CKimprimirTicket = "true";
+        private string CKimprimirTicket = "false";
         private string CKvalidarDiaProximo = "false";
         private string CKsoloIdas = "false";
         private string CKcompletarSalida = "false";

@@ -254,19 +254,23 @@ namespace Despacho.Tests
         }
 
         // The option boxes store what they show: "ver día completo" leaves sectorComun alone, "solo idas" is kept,
-        // and options stored false stay false when another option is ticked.
+        // and options stored false stay false when another option is ticked (the older board has only the last box).
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void J26_OpcionesDelTableroSeGuardanComoSeMarcan(bool vencido)
+        [InlineData("nuevo")]
+        [InlineData("vencido")]
+        [InlineData("anterior")]
+        public void J26_OpcionesDelTableroSeGuardanComoSeMarcan(string cual)
         {
-            Form f = vencido ? (Form)AbrirVencido() : AbrirNuevo();
-            Principal.Campo<CheckBox>(f, "chkVerDiaCompleto").Checked = true;
-            Principal.Campo<CheckBox>(f, "checkSoloIdas").Checked = true;
+            Form f = cual == "vencido" ? AbrirVencido() : cual == "anterior" ? (Form)AbrirAnterior() : AbrirNuevo();
+            if (cual != "anterior")
+            {
+                Principal.Campo<CheckBox>(f, "chkVerDiaCompleto").Checked = true;
+                Principal.Campo<CheckBox>(f, "checkSoloIdas").Checked = true;
+            }
             Principal.Campo<CheckBox>(f, "checkCompletarSalida").Checked = true;
 
             XElement opciones = XDocument.Load(RecuperarRuta.VerRuta()).Root;
-            Assert.Equal(new[] { "false", "true", "false", "false", "false" },
+            Assert.Equal(new[] { "false", cual == "anterior" ? "false" : "true", "false", "false", "false" },
                 new[] { "sectorComun", "soloIdas", "duracionAutomatica", "imprimirTicket", "horaProxima" }.Select(o => (string)opciones.Element(o)));
         }
 
