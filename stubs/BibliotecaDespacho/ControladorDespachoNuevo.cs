@@ -654,6 +654,7 @@ namespace BibliotecaDespacho
             }
         }
 
+        /// <summary>The older board's send: always a new dispatch (new code); an edit then deletes the old one by its code.</summary>
         public string InsertarActualizarDespacho(int codigoGrupo, int codigoEmpresa, int codigoMediaVuelta, int codigoHorario, int codigoServicio, int codigoVehiculo, int codigoChofer, DataTable mediasVueltas, int codigoUsuario, int codigoOrigen, int codigoVista)
         {
             lock (datos)
@@ -662,7 +663,7 @@ namespace BibliotecaDespacho
                 var lista = LeerMediasVueltas(codigoGrupo, mediasVueltas, out error);
                 if (lista == null)
                     return codigoMediaVuelta + "|" + error;
-                return GuardarDespacho(codigoGrupo, codigoEmpresa, codigoMediaVuelta, codigoHorario, codigoServicio, codigoVehiculo, codigoChofer, lista, codigoUsuario, codigoOrigen, codigoVista, DBNull.Value, false) + "|ok";
+                return GuardarDespacho(codigoGrupo, codigoEmpresa, 0, codigoHorario, codigoServicio, codigoVehiculo, codigoChofer, lista, codigoUsuario, codigoOrigen, codigoVista, DBNull.Value, false) + "|ok";
             }
         }
 

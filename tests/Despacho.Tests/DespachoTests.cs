@@ -496,5 +496,28 @@ namespace Despacho.Tests
             Assert.Equal("3", (string)datos.Elements("despachos").Single(d => (string)d.Attribute("codigoDespacho") == codigo).Attribute("codigoVehiculo"));
         }
 
+        // Double-click on a trip under way, new departure, Crear: the server keeps the edited trip, once, and not the old one.
+        [Fact]
+        public void J22_EditarEnElTableroAnteriorUnDespachoEnCursoLoConserva()
+        {
+            frmDespachoPrincipal f = AbrirAnterior();
+            DateTime sale = DateTime.Today.Add(TimeSpan.Parse(DateTime.Now.AddMinutes(-50).ToString("HH:mm")));
+            Despachar(f, "18", "11", sale.ToString("HHmm"));
+            Invocar(f, "timerDespachadas_Tick", null, EventArgs.Empty);
+            DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
+            grilla.CurrentCell = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString() == "18"
+                && Convert.ToDateTime(r.Cells["fechaHoraSalida"].Value) == sale).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grilla, new object[] { EventArgs.Empty });
+            DateTime nueva = sale.AddMinutes(5);
+            Principal.Campo<MaskedTextBox>(f, "txtSale").Text = nueva.ToString("HHmm");
+            Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
+            Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
+
+            Assert.Empty(cerrador.Textos);
+            XElement datos = XDocument.Load(servidor.RutaDatos).Root;
+            List<DateTime> salidas = DespachosEnServidor("3").SelectMany(d => datos.Elements("mediasVueltasDespacho")
+                .Where(m => (string)m.Attribute("codigoDespacho") == (string)d.Attribute("codigoDespacho"))).Select(m => (DateTime)m.Attribute("fechaHoraDesde")).ToList();
+            Assert.Equal(new[] { 0, 1 }, new[] { sale, nueva }.Select(s => salidas.Count(x => x == s)));
+        }
     }
 }
