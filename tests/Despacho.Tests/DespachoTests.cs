@@ -247,20 +247,44 @@ namespace Despacho.Tests
             Assert.Single(Directory.GetFiles("C:/tickets", "Ticket_Despacho_Eliminado*.txt"));
         }
 
-        // The option boxes store what they show: "ver día completo" leaves sectorComun alone, "solo idas" is kept,
-        // and options stored false stay false when another option is ticked.
+        // The deletion ticket of a trip not started names that trip, not the row after it, and no error follows
+        // when it was the grid's last row: a sent trip on the current board, a pending one on the late board.
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void J26_OpcionesDelTableroSeGuardanComoSeMarcan(bool vencido)
+        public void J21_ElTicketDeEliminacionNombraElDespachoEliminado(bool vencido)
         {
             Form f = vencido ? (Form)AbrirVencido() : AbrirNuevo();
-            Principal.Campo<CheckBox>(f, "chkVerDiaCompleto").Checked = true;
-            Principal.Campo<CheckBox>(f, "checkSoloIdas").Checked = true;
+            DateTime sale = vencido ? DateTime.Now.AddHours(-2) : DateTime.Now.AddMinutes(60);
+            Despachar(f, "24", "15", sale.ToString(vencido ? "ddMMyyyyHHmm" : "HHmm"));
+            if (!vencido) Enviar(f);
+            Seleccionar(f, "24", sale.ToString("HHmm"));
+            Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
+
+            Assert.Empty(cerrador.Textos);
+            string linea = File.ReadAllLines(Directory.GetFiles("C:/tickets", "Ticket_*Eliminado*.txt").Single())[0];
+            Assert.StartsWith("24, 15, ", linea);
+            Assert.Contains(sale.ToString("HH:mm"), linea);
+        }
+
+        // The option boxes store what they show: "ver día completo" leaves sectorComun alone, "solo idas" is kept,
+        // and options stored false stay false when another option is ticked (the older board has only the last box).
+        [Theory]
+        [InlineData("nuevo")]
+        [InlineData("vencido")]
+        [InlineData("anterior")]
+        public void J26_OpcionesDelTableroSeGuardanComoSeMarcan(string cual)
+        {
+            Form f = cual == "vencido" ? AbrirVencido() : cual == "anterior" ? (Form)AbrirAnterior() : AbrirNuevo();
+            if (cual != "anterior")
+            {
+                Principal.Campo<CheckBox>(f, "chkVerDiaCompleto").Checked = true;
+                Principal.Campo<CheckBox>(f, "checkSoloIdas").Checked = true;
+            }
             Principal.Campo<CheckBox>(f, "checkCompletarSalida").Checked = true;
 
             XElement opciones = XDocument.Load(RecuperarRuta.VerRuta()).Root;
-            Assert.Equal(new[] { "false", "true", "false", "false", "false" },
+            Assert.Equal(new[] { "false", cual == "anterior" ? "false" : "true", "false", "false", "false" },
                 new[] { "sectorComun", "soloIdas", "duracionAutomatica", "imprimirTicket", "horaProxima" }.Select(o => (string)opciones.Element(o)));
         }
 
@@ -322,7 +346,6 @@ namespace Despacho.Tests
         [Fact]
         public void J21_EliminarUnPendienteQuitaSuFilaYSuArchivo()
         {
-            // Not the "local" printer: its deletion ticket reads the other grid when the board is left empty.
             frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88");
             Despachar(f, "18", "11", Luego());
             Thread.Sleep(1000); // pending files are named after the second they are created in
@@ -490,6 +513,30 @@ namespace Despacho.Tests
             XElement datos = XDocument.Load(servidor.RutaDatos).Root;
             string codigo = (string)datos.Elements("mediasVueltasDespacho").Single(m => (DateTime)m.Attribute("fechaHoraDesde") == nueva).Attribute("codigoDespacho");
             Assert.Equal("3", (string)datos.Elements("despachos").Single(d => (string)d.Attribute("codigoDespacho") == codigo).Attribute("codigoVehiculo"));
+        }
+
+        // Double-click on a trip under way, new departure, Crear: the server keeps the edited trip, once, and not the old one.
+        [Fact]
+        public void J22_EditarEnElTableroAnteriorUnDespachoEnCursoLoConserva()
+        {
+            frmDespachoPrincipal f = AbrirAnterior();
+            DateTime sale = DateTime.Today.Add(TimeSpan.Parse(DateTime.Now.AddMinutes(-50).ToString("HH:mm")));
+            Despachar(f, "18", "11", sale.ToString("HHmm"));
+            Invocar(f, "timerDespachadas_Tick", null, EventArgs.Empty);
+            DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
+            grilla.CurrentCell = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString() == "18"
+                && Convert.ToDateTime(r.Cells["fechaHoraSalida"].Value) == sale).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grilla, new object[] { EventArgs.Empty });
+            DateTime nueva = sale.AddMinutes(5);
+            Principal.Campo<MaskedTextBox>(f, "txtSale").Text = nueva.ToString("HHmm");
+            Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
+            Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
+
+            Assert.Empty(cerrador.Textos);
+            XElement datos = XDocument.Load(servidor.RutaDatos).Root;
+            List<DateTime> salidas = DespachosEnServidor("3").SelectMany(d => datos.Elements("mediasVueltasDespacho")
+                .Where(m => (string)m.Attribute("codigoDespacho") == (string)d.Attribute("codigoDespacho"))).Select(m => (DateTime)m.Attribute("fechaHoraDesde")).ToList();
+            Assert.Equal(new[] { 0, 1 }, new[] { sale, nueva }.Select(s => salidas.Count(x => x == s)));
         }
     }
 }
