@@ -111,6 +111,8 @@ namespace Despacho.Tests
             Despachar(f, coche, chofer, sale.ToString("HHmm"));
         }
 
+        // The seed's trips (coach 12 with driver 5, 15 with 7, 06:30 to 14:55) would overlap the tests' at some hours of
+        // the day, so the boards' tests dispatch coaches 18, 24, 27 and 33 with drivers 9, 11, 15, 17 and 19.
         // The minute that is the given minutes from now.
         private static DateTime Dentro(int minutos)
         {
@@ -167,15 +169,15 @@ namespace Despacho.Tests
         public void J18_ElPendienteSeEnviaYLlegaAlServidor()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
-            int antes = DespachosEnServidor("2").Count();
-            Despachar(f, "15", "7", Dentro(20));
+            int antes = DespachosEnServidor("8").Count();
+            Despachar(f, "33", "19", Dentro(20));
             Assert.Single(Pendientes("vista1-*.xml"));
 
             Enviar(f);
 
             Assert.Empty(cerrador.Textos);
             Assert.Empty(Pendientes("vista1-*.xml"));
-            Assert.Equal(antes + 1, DespachosEnServidor("2").Count());
+            Assert.Equal(antes + 1, DespachosEnServidor("8").Count());
         }
 
         [Fact]
@@ -195,7 +197,7 @@ namespace Despacho.Tests
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88", mostrarPantalla: true);
             DateTime sale = Luego();
-            Despachar(f, "12", "5", sale);
+            Despachar(f, "27", "17", sale);
 
             Assert.Empty(cerrador.Textos);
             frmImpresionT88 ticket = Application.OpenForms.OfType<frmImpresionT88>().Single();
@@ -203,7 +205,7 @@ namespace Despacho.Tests
             ticket.Close();
             Assert.Contains("Ida Centro", texto);
             // The departure is the time of the first checkpoint.
-            Assert.Matches("Chofer: 5\\s+TER +" + sale.ToString("HH:mm"), texto);
+            Assert.Matches("Chofer: 17\\s+TER +" + sale.ToString("HH:mm"), texto);
         }
 
         [Fact]
@@ -211,7 +213,7 @@ namespace Despacho.Tests
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo(imprimirTicket: true, impresora: "Zebra_2824");
             Despachar(f, "18", "11", Luego());
-            Despachar(f, "15", "7", Dentro(170));
+            Despachar(f, "33", "19", Dentro(170));
 
             Assert.Empty(cerrador.Textos);
             Assert.False(f.IsDisposed);
@@ -349,7 +351,7 @@ namespace Despacho.Tests
             frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88");
             Despachar(f, "18", "11", Luego());
             Thread.Sleep(1000); // pending files are named after the second they are created in
-            Despachar(f, "15", "7", Dentro(170));
+            Despachar(f, "33", "19", Dentro(170));
             DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
             Func<List<string>> filas = () => grilla.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["identificadorVehiculo"].Value + " " + r.Cells["fechaHoraSalida"].Value).ToList();
             // The first of the two pending rows (code 0), so not the last row of the grid.
@@ -470,41 +472,46 @@ namespace Despacho.Tests
             Assert.All(grilla.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible), c => Assert.NotEqual(c.DataPropertyName, c.HeaderText));
         }
 
+        // The older board checks a departure against every trip on its grid and on the server, so its tests dispatch
+        // tomorrow ("Sel. fecha" ticked), where neither the seed's trips nor the other tests' are.
+        private static frmDespachoPrincipal Manana(frmDespachoPrincipal f)
+        {
+            Principal.Campo<CheckBox>(f, "checkSeleccionFecha").Checked = true;
+            return f;
+        }
+
         // With "duración automática" (on in a fresh settings file) a departure whose time range has another
         // distribution type than the one shown takes the range's type and duration, and reaches the server.
         [Fact]
         public void J17_ElTableroAnteriorCreaConElTipoYLaDuracionDelRango()
         {
-            frmDespachoPrincipal f = AbrirAnterior();
+            frmDespachoPrincipal f = Manana(AbrirAnterior());
             XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
             opciones.Root.Element("duracionAutomatica").Value = "true";
             opciones.Save(RecuperarRuta.VerRuta());
-            int antes = DespachosEnServidor("6").Count();
-            // No range starts before 05: the first departure of that day.
-            DateTime sale = Dentro(30);
-            if (sale.Hour < 5) sale = sale.Date.AddHours(5.5);
+            int antes = DespachosEnServidor("7").Count();
             // View 1's ranges for Ida Centro: Pico 05-10 and 17-24, Valle 10-17; the other type is shown.
-            Principal.Campo<ComboBox>(f, "cboTipoDeDistribucionHorariaVista").Text = sale.Hour >= 10 && sale.Hour < 17 ? "Pico" : "Valle";
-            Despachar(f, "24", "9", sale.ToString("HHmm"));
+            Principal.Campo<ComboBox>(f, "cboTipoDeDistribucionHorariaVista").Text = "Pico";
+            Despachar(f, "27", "9", "1530");
 
             Assert.Empty(cerrador.Textos);
-            Assert.Equal(antes + 1, DespachosEnServidor("6").Count());
+            Assert.Equal(antes + 1, DespachosEnServidor("7").Count());
         }
 
         // Double-click on a dispatch not started, new departure, Crear: the dispatch keeps its own vehicle.
         [Fact]
         public void J22_EditarEnElTableroAnteriorConservaElCoche()
         {
-            frmDespachoPrincipal f = AbrirAnterior();
-            string sale = Dentro(40).ToString("HHmm");
-            Despachar(f, "18", "5", sale);
-            Despachar(f, "15", "9", Dentro(110).ToString("HHmm"));
+            frmDespachoPrincipal f = Manana(AbrirAnterior());
+            string sale = "1000";
+            Despachar(f, "33", "5", sale);
+            Despachar(f, "27", "9", "1110");
             Invocar(f, "timerDespachadas_Tick", null, EventArgs.Empty);
             DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
-            grilla.CurrentCell = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString() == "18"
+            grilla.CurrentCell = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString() == "33"
                 && Convert.ToDateTime(r.Cells["fechaHoraSalida"].Value).ToString("HHmm") == sale).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grilla, new object[] { EventArgs.Empty });
-            DateTime nueva = Dentro(45);
+            DateTime nueva = DateTime.Today.AddDays(1).AddHours(10).AddMinutes(5);
             Principal.Campo<MaskedTextBox>(f, "txtSale").Text = nueva.ToString("HHmm");
             Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
             Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
@@ -512,7 +519,7 @@ namespace Despacho.Tests
             Assert.Empty(cerrador.Textos);
             XElement datos = XDocument.Load(servidor.RutaDatos).Root;
             string codigo = (string)datos.Elements("mediasVueltasDespacho").Single(m => (DateTime)m.Attribute("fechaHoraDesde") == nueva).Attribute("codigoDespacho");
-            Assert.Equal("3", (string)datos.Elements("despachos").Single(d => (string)d.Attribute("codigoDespacho") == codigo).Attribute("codigoVehiculo"));
+            Assert.Equal("8", (string)datos.Elements("despachos").Single(d => (string)d.Attribute("codigoDespacho") == codigo).Attribute("codigoVehiculo"));
         }
 
         // Double-click on a trip under way, new departure, Crear: the server keeps the edited trip, once, and not the old one.
@@ -520,7 +527,8 @@ namespace Despacho.Tests
         public void J22_EditarEnElTableroAnteriorUnDespachoEnCursoLoConserva()
         {
             frmDespachoPrincipal f = AbrirAnterior();
-            DateTime sale = DateTime.Today.Add(TimeSpan.Parse(DateTime.Now.AddMinutes(-50).ToString("HH:mm")));
+            // Under way: 50 minutes ago, or since midnight (the board types no departure of yesterday).
+            DateTime sale = Dentro(-50) < DateTime.Today ? DateTime.Today : Dentro(-50);
             Despachar(f, "18", "11", sale.ToString("HHmm"));
             Invocar(f, "timerDespachadas_Tick", null, EventArgs.Empty);
             DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
