@@ -257,9 +257,14 @@ namespace Despacho.Tests
         public void J21_ElTicketDeEliminacionNombraElDespachoEliminado(bool vencido)
         {
             Form f = vencido ? (Form)AbrirVencido() : AbrirNuevo();
-            DateTime sale = vencido ? DateTime.Now.AddHours(-2) : DateTime.Now.AddMinutes(60);
-            Despachar(f, "24", "15", sale.ToString(vencido ? "ddMMyyyyHHmm" : "HHmm"));
-            if (!vencido) Enviar(f);
+            DateTime sale = vencido ? DateTime.Now.AddHours(-2) : Dentro(60);
+            if (vencido)
+                Despachar(f, "24", "15", sale.ToString("ddMMyyyyHHmm"));
+            else
+            {
+                Despachar(f, "24", "15", sale);
+                Enviar(f);
+            }
             Seleccionar(f, "24", sale.ToString("HHmm"));
             Invocar(f, "btnEliminarDespachadas_Click", null, EventArgs.Empty);
 
