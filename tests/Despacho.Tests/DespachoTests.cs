@@ -533,7 +533,8 @@ namespace Despacho.Tests
         {
             frmDespachoPrincipal f = AbrirAnterior();
             // Under way: 50 minutes ago, or since midnight (the board types no departure of yesterday).
-            DateTime sale = Dentro(-50) < DateTime.Today ? DateTime.Today : Dentro(-50);
+            DateTime sale = Dentro(-50);
+            if (sale < DateTime.Today) sale = DateTime.Today;
             Despachar(f, "18", "11", sale.ToString("HHmm"));
             Invocar(f, "timerDespachadas_Tick", null, EventArgs.Empty);
             DataGridView grilla = Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas");
