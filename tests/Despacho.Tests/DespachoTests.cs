@@ -63,10 +63,7 @@ namespace Despacho.Tests
             grilla.CurrentCell = fila.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grilla, new object[] { EventArgs.Empty });
             Application.DoEvents();
-            // The aborted splash thread may still be removing its form from OpenForms; under Mono a read of the list
-            // meanwhile can skip the board, so it is read under the lock that Mono's own add and remove take.
-            lock (Application.OpenForms)
-                tablero = Application.OpenForms.OfType<T>().Single();
+            tablero = Mensajes.Abiertas().OfType<T>().Single();
             return (T)tablero;
         }
 
@@ -203,9 +200,7 @@ namespace Despacho.Tests
             Despachar(f, "27", "17", sale);
 
             Assert.Empty(cerrador.Textos);
-            frmImpresionT88 ticket;
-            lock (Application.OpenForms)
-                ticket = Application.OpenForms.OfType<frmImpresionT88>().Single();
+            frmImpresionT88 ticket = Mensajes.Abiertas().OfType<frmImpresionT88>().Single();
             string texto = ticket.Controls.Find("lblTicket", true)[0].Text;
             ticket.Close();
             Assert.Contains("Ida Centro", texto);

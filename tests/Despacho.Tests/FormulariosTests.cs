@@ -112,9 +112,7 @@ namespace Despacho.Tests
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grilla, new object[] { EventArgs.Empty });
             cerrarMensajes.Dispose();
 
-            Form despacho;
-            lock (Application.OpenForms)
-                despacho = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is frmDespachoPrincipal);
+            Form despacho = Mensajes.Abiertas().FirstOrDefault(f => f is frmDespachoPrincipal);
             Assert.NotNull(despacho);
             Assert.StartsWith("Vista Centro", despacho.Text);
             despacho.Close();

@@ -20,15 +20,7 @@ namespace Despacho.Tests
         {
             timer.Tick += (s, e) =>
             {
-                Form[] abiertas;
-                try
-                {
-                    abiertas = Application.OpenForms.Cast<Form>().ToArray();
-                }
-                catch (InvalidOperationException)
-                {
-                    return; // a splash thread changed the list meanwhile; the next tick looks again
-                }
+                Form[] abiertas = Abiertas();
                 if (cerrarVentanas && Textos.Count > 0)
                     foreach (Form f in abiertas)
                         f.Close();
@@ -39,6 +31,17 @@ namespace Despacho.Tests
                 }
             };
             timer.Start();
+        }
+
+        /// <summary>
+        /// The open forms. An aborted splash thread may still be removing its form from OpenForms; under Mono a read
+        /// of the list meanwhile can skip a form or throw, so it is copied under the lock that Mono's own add and
+        /// remove take.
+        /// </summary>
+        public static Form[] Abiertas()
+        {
+            lock (Application.OpenForms)
+                return Application.OpenForms.Cast<Form>().ToArray();
         }
 
         /// <summary>Runs accion, closing the message boxes it shows; gives their texts.</summary>
