@@ -339,7 +339,7 @@ namespace Despacho
                     }
 
                     // Skipped when the return already went out on the combined ticket.
-                    if (chkRegreso.Checked && !this.isIdayVueltaimpresa) //si tengo que imprimir el regreso...
+                    if (chkRegreso.Checked && !(this.isIdayVueltaimpresa && recuperarParametros(this.imprimirTicket))) //si tengo que imprimir el regreso...
                     {
                         spaces = 0;
                         spaces *= spaces;
