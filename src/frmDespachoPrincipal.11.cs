@@ -343,11 +343,11 @@ namespace Despacho
         /// </summary>
         private void reimpresion_Click(object sender, EventArgs e)
         {
-            if (isImprimeADespachar)
+            if (isImprimeADespachar && this.dgvMediasVueltasDespachadas.SelectedRows.Count > 0)
             {
                 // An empty return distribution code means a one-way trip. It is reprinted with
                 // conRegreso false, return flag code 0 and return distribution code -1.
-                if (this.dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDistribucionHorariaGeneradaRegreso"].Value.ToString() == "")
+                if (Convert.ToString(this.dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDistribucionHorariaGeneradaRegreso"].Value) == "")
                 {
                     ReImprimirTicket(
                     int.Parse(this.dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoDespacho"].Value.ToString()),
