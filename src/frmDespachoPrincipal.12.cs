@@ -16,7 +16,7 @@ namespace Despacho
             dtpFechaHoraDesde.Enabled = false;
             dtpFechaHoraHasta.Enabled = false;
 
-            DateTime? horaSalidaCompletar = new DateTime();
+            DateTime? horaSalidaCompletar = null;
             System.Data.DataTable dt = new System.Data.DataTable();
 
             if (idioma == "en-US")
@@ -52,14 +52,9 @@ namespace Despacho
                     {
                         try
                         {
-                            // The hour and minute are cut out of the culture-dependent
-                            // DateTime.ToString text. A 19-character "dd/MM/yyyy HH:mm:ss" string
-                            // has the hour at index 11. With a one-digit day or month the string
-                            // is one shorter, so the hour starts at index 10. Any other format can
-                            // throw ArgumentOutOfRangeException, which the empty catch swallows,
-                            // and txtSale keeps its old text.
-                            if (DateTime.Now.ToString().Length > 18) txtSale.Text = DateTime.Now.ToString().Substring(11, 5);
-                            else txtSale.Text = DateTime.Now.ToString().Substring(10, 5);
+                            // The hour and minute of the current time are written in 24-hour
+                            // form, whatever the culture's date format.
+                            txtSale.Text = DateTime.Now.ToString("HH':'mm");
                         }
                         catch { }
                     }
@@ -70,10 +65,9 @@ namespace Despacho
             {
                 try
                 {
-                    // Same slicing rule as the branch above. This branch is reached when
+                    // Same rule as the branch above. This branch is reached when
                     // completarSalida is on but inicioAplicacion is false.
-                    if (DateTime.Now.ToString().Length > 18) txtSale.Text = DateTime.Now.ToString().Substring(11, 5);
-                    else txtSale.Text = DateTime.Now.ToString().Substring(10, 5);
+                    txtSale.Text = DateTime.Now.ToString("HH':'mm");
                 }
                 catch { }
             }
@@ -125,13 +119,14 @@ namespace Despacho
 
                 // "  :" is the masked box with no digits typed, only the separator. In that case
                 // the pickers keep the current time.
-                if (txtSale.Text != "  :")
+                DateTime horaSale;
+                if (txtSale.Text != "  :" && DateTime.TryParse(txtSale.Text, out horaSale))
                 {
                     dtpFechaHoraDesde.Text = txtSale.Text;
                     // Parse gives today's date at the typed time, and the range is set to eight
                     // hours. For example, 14:30 gives 22:30, and 20:00 gives 04:00 the next day.
-                    // Text that is not a valid time makes Parse throw FormatException.
-                    dtpFechaHoraHasta.Value = DateTime.Parse(txtSale.Text).AddHours(8);
+                    // Text that is not a valid time leaves the pickers at the current time.
+                    dtpFechaHoraHasta.Value = horaSale.AddHours(8);
                 }
 
             }
