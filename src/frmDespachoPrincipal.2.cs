@@ -143,10 +143,11 @@ namespace Despacho
                 cod.Columns.Add("codigo");
                 for (int z = 0; z < datosVista.Tables["banderas"].Rows.Count; z++)
                 {
-                    // cod is never cleared, so each call sends every banner code collected so far,
-                    // and the color is always read from the first returned row. An empty result
+                    // cod is cleared on each pass, so each call sends only the current banner code,
+                    // and the color is read from the first returned row. An empty result
                     // throws here; that is caught only by the final catch-all, which closes the
                     // load with no message.
+                    cod.Rows.Clear();
                     cod.Rows.Add(datosVista.Tables["banderas"].Rows[z]["codigoBandera"].ToString());
                     DataTable banderasPorCodigo = ctrlDespachoDinamicoGIT.RecuperarBanderasPorCodigo(Convert.ToInt32(this.codigoGrupo), this.codigoEmpresa, cod);
                     datosVista.Tables["banderas"].Rows[z]["color"] = banderasPorCodigo.Rows[0]["color"].ToString();
@@ -346,6 +347,7 @@ namespace Despacho
                                     catch (Exception)
                                     {
                                         MessageBox.Show(Resources.Resources.mensajeErrorRecuperarDistribucion, "Error", System.Windows.Forms.MessageBoxButtons.OK);
+                                        continue;
                                     }
                                     DataTable tblArchivosDistribucionesHorariasIda = new DataTable();
                                     tblArchivosDistribucionesHorariasIda.Columns.Add();
@@ -389,6 +391,7 @@ namespace Despacho
                                     catch (Exception)
                                     {
                                         MessageBox.Show(Resources.Resources.mensajeErrorRecuperarDistribucion, "Error", System.Windows.Forms.MessageBoxButtons.OK);
+                                        continue;
                                     }
                                     DataTable tblArchivosDistribucionesHorariasRegreso = new DataTable();
                                     tblArchivosDistribucionesHorariasRegreso.Columns.Add();
