@@ -35,9 +35,9 @@ namespace Despacho
             double DiaRegreso = 0;
 
             // The text boxes hold only a time of day, so DateTime.Parse gives today's date. When
-            // the departure's day of month is greater than today's, one day is added to every
+            // the departure's date is later than today's, one day is added to every
             // parsed time so it lines up with the stored legs.
-            if (dtSalida.Day > DateTime.Now.Day)
+            if (dtSalida.Date > DateTime.Now.Date)
             {
                 Dia = 1;
                 DiaRegreso = 1;
@@ -277,7 +277,11 @@ namespace Despacho
             DateTime sectorId;
             for (int i = 0; i < dgvMediasVueltasDespachadas.RowCount; i++)
             {
-                // An empty sectorComun cell throws here. The return variant skips empty cells.
+                // Empty sectorComun cells are skipped, as in the return variant.
+                if (dgvMediasVueltasDespachadas.Rows[i].Cells["sectorComun"].Value.ToString() == "")
+                {
+                    continue;
+                }
                 sectorId = DateTime.Parse(dgvMediasVueltasDespachadas.Rows[i].Cells["sectorComun"].Value.ToString());
                 // The match window is ±1 minute, inclusive. A sector time of 10:15 matches 10:14
                 // through 10:16.
@@ -348,6 +352,10 @@ namespace Despacho
             // override, and another vehicle rejects with override allowed.
             for (int i = 0; i < dgvMediasVueltasDespachadas.RowCount; i++)
             {
+                if (dgvMediasVueltasDespachadas.Rows[i].Cells["sectorComun"].Value.ToString() == "")
+                {
+                    continue;
+                }
                 sectorId = DateTime.Parse(dgvMediasVueltasDespachadas.Rows[i].Cells["sectorComun"].Value.ToString());
                 if (sectorComun <= sectorId.AddMinutes(1) && sectorComun >= sectorId.AddMinutes(-1))
                 {
@@ -625,11 +633,10 @@ namespace Despacho
                         try
                         {
                             paso = "3";
-                            // The file is read back into mv and then deleted, before anything is
-                            // sent to the server.
+                            // The file is read back into mv and deleted only after the server
+                            // has answered.
                             MediaVueltaDespacho mv = procesarArchivo(fileName);
                             paso = "4";
-                            File.Delete(fileName);
                             DataTable tablaMediasVueltasDespachar = new DataTable();
                             tablaMediasVueltasDespachar.Columns.Add("id");
                             string salida = "";
@@ -701,6 +708,7 @@ namespace Despacho
                                 paso = "6";
                                 codigoMediaVueltaDespacho = (salida.Split('|')[0]);
                             }
+                            File.Delete(fileName);
                         }
                         catch (Exception exer)
                         {
