@@ -128,7 +128,7 @@ namespace Despacho{
             if (chkRegreso.Checked){
 
                 if (cboBanderaPorVistaRegreso.Text.Trim() == "" || txtDurRegreso.Text.Trim() == "" || cboTipoDeDistribucionHorariaVistaRegreso.Text == "" 
-                    || txtSalidaReg.Text.Trim() == "  :" || txtEspera.Text.Trim() == "" || txtDurRegreso.BackColor.Name != Color.Cyan.Name.ToString()){
+                    || txtSalidaReg.Text == "  :" || txtEspera.Text.Trim() == "" || txtDurRegreso.BackColor.Name != Color.Cyan.Name.ToString()){
 
                     
                     return false;
@@ -687,14 +687,14 @@ namespace Despacho{
                                        // DateTime gives today's date at that time, so for example
                                        // 14:05 plus 50 minutes shows 14:55:00. A trip that crosses
                                        // midnight wraps round, so 23:40 plus 30 shows 00:10:00.
-                                       // Substring(11, 8) assumes the culture writes a
-                                       // ten-character date and a space before the time.
+                                       // The time is formatted directly as HH:mm:ss, whatever
+                                       // the culture's date format.
                                        txtLlegada.Text = (DateTime.Parse(result.ToString()).AddMinutes(double.Parse(txtDuracion.Text.ToString())))
-                                                                                            .ToString().Substring(11, 8);
+                                                                                            .ToString("HH:mm:ss");
 
 
                                        txtSectorComun.Text = (DateTime.Parse(result.ToString()).AddMinutes(double.Parse(duracionEntreSectorComunYSalida.ToString())))
-                                                                                            .ToString().Substring(11, 8);
+                                                                                            .ToString("HH:mm:ss");
 
                                        txtDuracion.BackColor = Color.Cyan;
                                    }
