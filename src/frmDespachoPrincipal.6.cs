@@ -442,7 +442,7 @@ namespace Despacho
 									{
 										DataTable rangoHorario = ctrlDespachoDinamicoGIT.RecuperarRangoHorarioPorBanderaYHoraSalida(Convert.ToInt32(codigoGrupo),
                                                                                                                                     codigoVista,                                                                                                                                    
-                                                                                                                                    Convert.ToInt32(cboBanderaPorVista.SelectedValue),
+                                                                                                                                    Convert.ToInt32(cboBanderaPorVistaRegreso.SelectedValue),
                                                                                                                                     txtSalidaReg.Text);
 										// A matching time range for the return departure overrides
 										// the duration and selects its type by description before
