@@ -464,10 +464,9 @@ namespace Despacho
 					                    if (this.chkRegreso.Checked)
 					                    {
 						                        TimeSpan esperaEnHorasMinutos;
-						                        // Only the text "0" is special-cased. Empty text
-						                        // reaches int.Parse and ends in the generic error
-						                        // message.
-						                        if ((this.txtEspera.Text == "0"))
+						                        // Empty text and the text "0" both count as no
+						                        // wait.
+						                        if ((this.txtEspera.Text.Trim() == "" || this.txtEspera.Text == "0"))
 						                        {
 							                            esperaEnHorasMinutos = new TimeSpan(0, 0, 0);
 						                        }
