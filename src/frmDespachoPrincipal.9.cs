@@ -30,9 +30,10 @@ namespace Despacho
                 int g;
                 int b;
 
-                // Every exception from retrieval and per-row work lands in the catch below. The
-                // user sees the generic retrieval message, no reconnect is attempted, and the
-                // method returns before the grid is touched, so the previous rows stay on screen.
+                // Connection, server and invocation errors go on to the outer handlers, which
+                // reconnect. Any other exception from retrieval and per-row work lands in the
+                // catch below. The user sees the generic retrieval message, and the method
+                // returns before the grid is touched, so the previous rows stay on screen.
                 try
                 {
                     ds = ctrlDespachoDinamicoGIT.RecuperarMediasVueltasDespachoEscritorio(Convert.ToInt32(codigoGrupo), codigoEmpresa, codigoHorario, codigoVista, false);
@@ -136,8 +137,10 @@ namespace Despacho
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    if (ex is System.Runtime.Remoting.RemotingException || ex is System.Runtime.Remoting.ServerException || ex is TargetInvocationException || ex is System.Net.WebException)
+                        throw;
                     MessageBox.Show(Resources.Resources.mensajeErrorRecuperar.ToString(), "Error", MessageBoxButtons.OK);
                     return;
                 }                            
@@ -358,9 +361,10 @@ namespace Despacho
 
         private void dgvMediasVueltasDespachadas_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            // This requires a row to be already selected. SelectedRows[0] is read before the
-            // click's row or button is checked.
-            if (int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoEstadoDespacho"].Value.ToString()) == 1)
+            // Header clicks are ignored. The state is read from the clicked row.
+            if (e.RowIndex < 0)
+                return;
+            if (int.Parse(dgvMediasVueltasDespachadas.Rows[e.RowIndex].Cells["codigoEstadoDespacho"].Value.ToString()) == 1)
             {
                 // The two branches differ only in this flag: it is true when the row is still to
                 // be dispatched and false otherwise.
@@ -470,11 +474,11 @@ namespace Despacho
                 txtIdentificador.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["identificadorVehiculo"].Value.ToString();
                 cboChofer.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["identificadorChofer"].Value.ToString();
                 txtSale.Text = DateTime.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["salida"].Value.ToString()).Hour.ToString("00") + DateTime.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["salida"].Value.ToString()).Minute.ToString("00");
-                txtLlegada.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(txtSale.Text).AddMinutes(double.Parse(txtDuracion.Text)).ToString()).ToShortTimeString()).ToString();
-                cboTipoDeDistribucionHorariaVista.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["banderaDistribucionHoraria"].Value.ToString().Split('-')[1].Trim();
-                // Duration is set here, after the first arrival calculation. The arrival is
+                // Duration is set here, before the first arrival calculation. The arrival is
                 // computed again below from this duration.
                 txtDuracion.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["duracion"].Value.ToString();
+                txtLlegada.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(txtSale.Text).AddMinutes(double.Parse(txtDuracion.Text)).ToString()).ToShortTimeString()).ToString();
+                cboTipoDeDistribucionHorariaVista.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["banderaDistribucionHoraria"].Value.ToString().Split('-')[1].Trim();
                 cboServicios.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoServicioGenerado"].Value.ToString();
                 int diferencia = ctrlDespachoDinamicoGIT.CalcularMinutosEntreSectorComunYSalida(Convert.ToInt32(codigoGrupo), int.Parse(((DataRowView)cboBanderaPorVista.SelectedItem).Row["codigoBanderaGenerada"].ToString()), int.Parse(((DataRowView)cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString()), int.Parse(txtDuracion.Text), codigoSectorComun);
                 TimeSpan hora = new TimeSpan();
