@@ -284,9 +284,9 @@ namespace Despacho
                             ticketIDA.Show();
                         }
 
-                        // A separate return ticket is produced only when combined printing is
-                        // turned off by parameter. The test is on chkRegreso, not on conRegreso.
-                        if (chkRegreso.Checked && !recuperarParametros(imprimirIdaVuelta))
+                        // A separate return ticket is produced whenever no combined ticket was
+                        // built. The test is on chkRegreso, not on conRegreso.
+                        if (chkRegreso.Checked && !(recuperarParametros(imprimirIdaVuelta) && isIdayVueltaimpresa))
                         {
                             // Same outbound-style lookup for the return flag. It requires a
                             // matching row in tablaBanderasRegreso.
