@@ -268,10 +268,10 @@ namespace Despacho
                                            abreviaturaBanderaIda, checkInt, HorasPaso, nombreImpresora, false, true, posicionTicketImpresionJuntas);
                         ticketIDA.Show();
                     }
-                    // A separate return ticket is made only when the round-trip setting is off. It
-                    // needs banderaRegreso to have been found. Top+245 places it 225 units below
-                    // the outbound ticket at Top+20.
-                    if (conRegreso && !(recuperarParametros(imprimirIdaVuelta)))
+                    // A separate return ticket is made only when no combined round-trip ticket
+                    // applies. It needs banderaRegreso to have been found. Top+245 places it 225
+                    // units below the outbound ticket at Top+20.
+                    if (conRegreso && !(recuperarParametros(imprimirIdaVuelta) && isIdayVueltaimpresa))
                     {
                         int posicionTicketReg = banderaRegreso.posicionTicket - 1;
                         posicionTicketReg *= 22;
@@ -560,6 +560,10 @@ namespace Despacho
         {
             DataView dv = (DataView)dgvMediasVueltasDespachadas.DataSource;
             DataTable dt = dv.Table;
+            if (dgvMediasVueltasDespachadas.SelectedRows.Count == 0)
+            {
+                return;
+            }
             if (int.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoEstadoDespacho"].Value.ToString()) == 2)
             {
                 // An empty or "0" dispatch code leaves everything unchanged.
