@@ -231,12 +231,11 @@ namespace Despacho
 							salidaReg = fechaHoraSalida.AddMinutes(duracionRegreso);
 							horaLlegadaReg = finReg.AddMinutes(int.Parse(txtDurRegreso.Text));
 
-							// When the outbound leg passes midnight, both common-section times
-							// move to the next day. fechaHoraSectorComun keeps this shift for the
-							// later checks and for the written record.
+							// When the outbound leg passes midnight, the return common-section
+							// time moves to the next day. fechaHoraSectorComun already carries any
+							// day change from its own computation.
 							if (hora.Days == 1)
 							{
-								fechaHoraSectorComun = fechaHoraSectorComun.AddDays(1);
 								salidaReg = salidaReg.AddDays(1);
 							}
 							else
@@ -333,6 +332,10 @@ namespace Despacho
 									fechaHoraSalida = DateTime.Parse(fechaSinHora);
 									fechaHoraSalida = fechaHoraSalida.Add(horaEntimespan);
 									salidaReg = fechaHoraSalida.AddMinutes(duracionRegreso);
+									if (hora.Days == 1 || hora.Add(tiempoRegreso).Add(tiempoEspera).Days == 1)
+									{
+										salidaReg = salidaReg.AddDays(1);
+									}
 									huboDespachosComunes = DespachoValidoEnSectorComunGrillaDespachadas(salidaReg, ref isPuedeDespacharIgualmente);
 									if (!huboDespachosComunes)
 									{
@@ -361,6 +364,10 @@ namespace Despacho
 											fechaHoraSalida = DateTime.Parse(fechaSinHora);
 											fechaHoraSalida = fechaHoraSalida.Add(horaEntimespan);
 											salidaReg = fechaHoraSalida.AddMinutes(duracionRegreso);
+											if (hora.Days == 1 || hora.Add(tiempoRegreso).Add(tiempoEspera).Days == 1)
+											{
+												salidaReg = salidaReg.AddDays(1);
+											}
 											horaLlegadaReg = finReg.AddMinutes(int.Parse(txtDurRegreso.Text));
 
 											// Outbound values come first, then return values, then
@@ -549,6 +556,7 @@ namespace Despacho
 											{
 												MessageBox.Show(Despacho.Resources.Resources.mensajeDistribucionRegresoVacia.ToString());
 												limpiar = false;
+												crear = false;
 											}
 										}
 										else
