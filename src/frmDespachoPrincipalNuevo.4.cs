@@ -434,7 +434,8 @@ namespace Despacho
             string servicio = "";
             if (relacionChoferServicio.Count > 0)
             {
-                if (relacionChoferServicio.TryGetValue(int.Parse((cboChofer.SelectedValue == null ? "" : cboChofer.SelectedValue.ToString())), out servicio))
+                int codigoChoferSeleccionado;
+                if (int.TryParse((cboChofer.SelectedValue == null ? "" : cboChofer.SelectedValue.ToString()), out codigoChoferSeleccionado) && relacionChoferServicio.TryGetValue(codigoChoferSeleccionado, out servicio))
                 {
                     cboServicios.Text = servicio;
                 }
