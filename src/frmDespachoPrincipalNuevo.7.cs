@@ -25,9 +25,9 @@ namespace Despacho
                 // Builds four digits with no separator, so a departure at 07:05 becomes "0705".
                 txtSale.Text = DateTime.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["salida"].Value.ToString()).Hour.ToString("00") +
                     DateTime.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["salida"].Value.ToString()).Minute.ToString("00");
-                txtLlegada.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(txtSale.Text).AddMinutes(double.Parse(txtDuracion.Text)).ToString()).ToShortTimeString()).ToString();
                 cboTipoDeDistribucionHorariaVista.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["banderaDistribucionHoraria"].Value.ToString().Split('-')[1].Trim();
                 txtDuracion.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["duracion"].Value.ToString();
+                txtLlegada.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(txtSale.Text).AddMinutes(double.Parse(txtDuracion.Text)).ToString()).ToShortTimeString()).ToString();
                 cboServicios.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoServicioGenerado"].Value.ToString();
                 // codigoDistribucionHoraria and abreviaturaSectorComun are read as they stand from
                 // earlier selections; this method does not set them.
@@ -95,7 +95,7 @@ namespace Despacho
                 if (chkRegreso.Checked)
                 {
                     if (cboBanderaPorVistaRegreso.Text.Trim() == "" || txtDurRegreso.Text.Trim() == "" ||
-                        cboTipoDeDistribucionHorariaVistaRegreso.Text == "" || txtSalidaReg.Text.Trim() == "  :" || txtEspera.Text.Trim() == "" ||
+                        cboTipoDeDistribucionHorariaVistaRegreso.Text == "" || txtSalidaReg.Text.Trim() == ":" || txtEspera.Text.Trim() == "" ||
                         txtDurRegreso.BackColor.Name != Color.Cyan.Name.ToString())
                     {
                         return false;
