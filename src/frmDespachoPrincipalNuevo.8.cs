@@ -185,10 +185,14 @@ namespace Despacho
                             txtDuracion.BackColor = Color.Cyan;
 
                             var filasDh = tablaDistribucionesHorariasIda.AsEnumerable().Where(dh => dh["duracion"].ToString() == txtDuracion.Text);
-                            // If no row has the looked-up duration, FirstOrDefault returns null
-                            // and this line throws, ending in the "Error 43" message. The
+                            // If no row has the looked-up duration, codigoDistribucionHoraria
+                            // keeps its previous value. The
                             // comparison is on the stored text, so "45" and "045" do not match.
-                            codigoDistribucionHoraria = Convert.ToInt32(filasDh.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
+                            var filaDh = filasDh.FirstOrDefault();
+                            if (filaDh != null)
+                            {
+                                codigoDistribucionHoraria = Convert.ToInt32(filaDh.Field<string>("codigoDistribucionHorariaGenerada"));
+                            }
                             isDhEncontrada = true;
                             isRangoIdaActivo = true;
                         }
@@ -422,18 +426,22 @@ namespace Despacho
                     txtSectorComunValidada = TimeSpan.Parse(txtSectorComun.Text);
                     TimeSpan duracionViaje = new TimeSpan(0, Int32.Parse(txtDuracion.Text), 0);
                     TimeSpan duracionTotalViajeTs = new TimeSpan(0, Int32.Parse(duracionTotalViaje.ToString()), 0);
-                    // This subtraction is not folded into a day. A shared-section time earlier
-                    // than the minutes to it gives a negative value, e.g. 00:10 minus 35 minutes
-                    // is "-00:25:00".
-                    txtSale.Text = (txtSectorComunValidada.Subtract(duracionTotalViajeTs)).ToString();
-                    txtLlegada.Text = ((txtSectorComunValidada.Subtract(duracionTotalViajeTs)).Add(duracionViaje)).ToString();
+                    // Both results are folded into a single day. A shared-section time earlier
+                    // than the minutes to it wraps to the previous day, e.g. 00:10 minus 35 minutes
+                    // is "23:35:00".
+                    TimeSpan salidaCalculada = txtSectorComunValidada.Subtract(duracionTotalViajeTs);
+                    salidaCalculada = TimeSpan.FromTicks(((salidaCalculada.Ticks % TimeSpan.TicksPerDay) + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay);
+                    txtSale.Text = salidaCalculada.ToString();
+                    TimeSpan llegadaCalculada = salidaCalculada.Add(duracionViaje);
+                    llegadaCalculada = TimeSpan.FromTicks(((llegadaCalculada.Ticks % TimeSpan.TicksPerDay) + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay);
+                    txtLlegada.Text = llegadaCalculada.ToString();
 
                     if (chkRegreso.Checked)
                     {
                         TimeSpan espera;
-                        // Only the literal "0" is treated as no wait here; any other text is
-                        // parsed as minutes.
-                        if (txtEspera.Text == "0")
+                        // The literal "0" or an empty field is treated as no wait here; any other
+                        // text is parsed as minutes.
+                        if (txtEspera.Text == "0" || txtEspera.Text.Trim() == "")
                         {
                             espera = new TimeSpan(0, 0, 0);
                         }
