@@ -555,6 +555,7 @@ namespace Despacho
             catch
             {
                 tVista.Abort();
+                MessageBox.Show(Resources.Resources.mensajeErrorAplicacion.ToString(), "Error", MessageBoxButtons.OK);
                 return;
             }
         }
