@@ -206,7 +206,7 @@ namespace Despacho {
                                     return;
                                 }
                             }
-                            DialogResult resultado = DialogResult.None;
+                            DialogResult resultado = DialogResult.Yes;
                             if (System.IO.File.Exists(rutaTicket + nombreTicket)) {
                                 resultado = MessageBox.Show("El ticket ya existe, esta seguro que desea sobreescribirlo?", "Atención", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                             }
