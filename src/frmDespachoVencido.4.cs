@@ -757,8 +757,8 @@ namespace Despacho
                 MediaVueltaDespacho mediaVuelta = procesarArchivo(file);
 
                 // When Estado is "Eliminar", neither arrival is computed, so llegada stays at
-                // default(DateTime). That is earlier than any current time, so such a file still
-                // enters the overdue branch below, with an empty fechaHoraHasta.
+                // default(DateTime). Such a file is kept out of the overdue branch below and is
+                // deleted without being sent.
                 String fechaHoraHasta = "", fechaHoraHastaRegreso = null; DateTime llegada = default(DateTime);
                 if (mediaVuelta.Estado != "Eliminar")
                 {
@@ -782,7 +782,7 @@ namespace Despacho
                 // ".TXT".
                 String nombreArchivoLog = "DESPACHO-VENCIDO_" + codigoEmpresa.ToString("000") + "_" + DateTime.Now.ToString("dd-MM-yyyy") + ".TXT";
 
-                if (llegada < DateTime.Now)
+                if (mediaVuelta.Estado != "Eliminar" && llegada < DateTime.Now)
                 {
                     String jsonRsp = ""; int codigoUsuario = 0; int codigoOrigen = 3; string logDespacho = "";
 
@@ -928,10 +928,10 @@ namespace Despacho
                     }
                 }
 
-                // A trip whose computed arrival is now or later has its file deleted here without
-                // being sent. This condition and the overdue one above are exclusive, so each file
-                // takes exactly one of the two branches.
-                if (llegada >= DateTime.Now)
+                // A trip whose computed arrival is now or later, or one marked "Eliminar", has its
+                // file deleted here without being sent. This condition and the overdue one above
+                // are exclusive, so each file takes exactly one of the two branches.
+                if (mediaVuelta.Estado == "Eliminar" || llegada >= DateTime.Now)
                 {
                     eliminarArchivo(nombreDelArchivo);
                 }
