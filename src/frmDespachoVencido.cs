@@ -293,7 +293,7 @@ namespace Despacho
 
                 // GetElementsByTagName returns an empty list when the tag is absent, and [0] is
                 // then null. InnerText throws, and the bare catch at the end aborts the thread
-                // without a message.
+                // and shows an error message.
                 nombreImpresora = documentoXml.GetElementsByTagName("nombreImpresora")[0].InnerText;
                 // Kept as text here. It is not parsed at this point.
                 minutosDespacho = documentoXml.GetElementsByTagName("minutosDespacho")[0].InnerText;
@@ -497,6 +497,7 @@ namespace Despacho
             catch
             {
                 tVista.Abort();
+                System.Windows.Forms.MessageBox.Show(Despacho.Resources.Resources.mensajeErrorAplicacion.ToString(), "Error", MessageBoxButtons.OK);
                 return;
             }
         }
