@@ -115,8 +115,8 @@ namespace Despacho
 
                 }
 
-                // Set only at the end of the try, after the combos are bound, so the handlers
-                // react to user changes from here on.
+                // Cleared after the combos are bound, and again in finally if loading fails, so the
+                // handlers react to user changes from here on.
                 Inicio = false;
 
             }
@@ -151,7 +151,7 @@ namespace Despacho
             }
             finally
             {
-
+                Inicio = false;
             }
         }
 
