@@ -45,8 +45,9 @@ namespace Despacho
         private void btnAceptar_Click(object sender, EventArgs e)
         {
             // Besides checking, numeroValido stores its argument in minutosDespacho. That field is
-            // the minutes value written below, so "15" is what gets saved.
-            bool ok = numeroValido("15");
+            // the minutes value written below, so the value loaded from the file is saved again,
+            // or "15" when none was loaded or it is not a valid number.
+            bool ok = numeroValido(minutosDespacho) || numeroValido("15");
             if (ok == false)
             {
                 MessageBox.Show("No se puede ingresar un valor menor a -1, verifique ingreso", "Error");
@@ -349,6 +350,10 @@ namespace Despacho
             XmlDocument doc = new XmlDocument();
             doc.Load(appPath);
             XmlNodeList _minutosDespachoVal = doc.SelectNodes("//minutosDespacho");
+            foreach (XmlNode node in _minutosDespachoVal)
+            {
+                minutosDespacho = node.InnerText;
+            }
             // Despite the variable name, this reads the imprimirIdaVuelta element.
             XmlNodeList _horarioChoferVal = doc.SelectNodes("//imprimirIdaVuelta");
             // If there are several elements, the last one decides the check state.
