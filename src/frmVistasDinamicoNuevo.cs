@@ -420,7 +420,7 @@ namespace Despacho
                 #region catch
 
             } catch (Exception ex) {
-                t.Abort();
+                if (t != null) t.Abort();
                 MessageBox.Show(Resources.Resources.mensajeCargarVista.ToString() + ex.Message, "Error 10", MessageBoxButtons.OK);
                 #endregion
             }
