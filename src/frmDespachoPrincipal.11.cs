@@ -159,8 +159,8 @@ namespace Despacho
                             ticketIDA.Show();
                         }
                         // A separate return ticket is made only when the legs were not already
-                        // combined above.
-                        if (conRegreso && !(isIdayVueltaimpresa))
+                        // combined above, which also needs imprimirTicket.
+                        if (conRegreso && !(isIdayVueltaimpresa && recuperarParametros(imprimirTicket)))
                         {
                             int maximoRegreso = 0;
                             maximoRegreso = maximoRegreso * 22;
