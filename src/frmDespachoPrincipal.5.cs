@@ -319,18 +319,9 @@ namespace Despacho{
                                 //recuperamos la hora
                                 vFechaActual = DateTime.Now;
 
-                                    // The hour's position in DateTime.ToString() depends on the
-                                    // culture's date format. When the text is longer than 18
-                                    // characters the time starts at index 11, otherwise at 10.
-                                    // Either way only HH:mm goes into txtSale.
-                                    if (vFechaActual.ToString().Length > 18)
-                                    {
-                                        txtSale.Text = vFechaActual.ToString().Substring(11, 5);
-                                    }
-                                    else
-                                    {
-                                        txtSale.Text = vFechaActual.ToString().Substring(10, 5);
-                                    }
+                                    // Only HH:mm goes into txtSale, in 24-hour form, whatever
+                                    // the culture's date format.
+                                    txtSale.Text = vFechaActual.ToString("HH':'mm");
                                 
                             }
 
@@ -352,14 +343,7 @@ namespace Despacho{
                     {
                      vFechaActual = DateTime.Now;
 
-                        if (vFechaActual.ToString().Length > 18)
-                        {
-                            txtSale.Text = vFechaActual.ToString().Substring(11, 5);
-                        }
-                        else
-                        {
-                            txtSale.Text = vFechaActual.ToString().Substring(10, 5);
-                        }
+                        txtSale.Text = vFechaActual.ToString("HH':'mm");
                        
 
                     }

@@ -66,13 +66,12 @@ namespace Despacho
 									// Parsing the TimeSpan text gives today's date at that time,
 									// so adding minutes rolls past midnight into the next day, and
 									// only the time part is kept. For example, 23:30 plus 45 gives
-									// 00:15:00. Substring(11, 8) assumes the current culture
-									// writes a ten-character date and a space before HH:mm:ss.
-									txtLlegada.Text = DateTime.Parse(DateTime.Parse(sale.ToString()).AddMinutes(double.Parse(txtDuracion.Text)).ToString()).ToString().Substring(11, 8);
+									// 00:15:00, whatever the culture's date format.
+									txtLlegada.Text = DateTime.Parse(DateTime.Parse(sale.ToString()).AddMinutes(double.Parse(txtDuracion.Text)).ToString()).ToString("HH:mm:ss");
 									// The common-sector time uses the same clock arithmetic, with
 									// the minutes from the departure to codigoSectorComun as
 									// worked out by the controller.
-									txtSectorComun.Text = DateTime.Parse(DateTime.Parse(sale.ToString()).AddMinutes(duracionEntreSectorComunYPartida).ToString()).ToString().Substring(11, 8);
+									txtSectorComun.Text = DateTime.Parse(DateTime.Parse(sale.ToString()).AddMinutes(duracionEntreSectorComunYPartida).ToString()).ToString("HH:mm:ss");
 								}
                                 if(chkRegreso.Checked)
                                 {
@@ -206,7 +205,7 @@ namespace Despacho
                                     // from the departure, so txtLlegada must already hold a time.
                                     // A wait of 20 minutes after an arrival at 23:50 gives
                                     // 00:10:00.
-                                    txtSalidaReg.Text = DateTime.Parse(DateTime.Parse(txtLlegada.Text).AddMinutes(espera).ToString()).ToString().Substring(11, 8);
+                                    txtSalidaReg.Text = DateTime.Parse(DateTime.Parse(txtLlegada.Text).AddMinutes(espera).ToString()).ToString("HH:mm:ss");
                                 }
                                 txtDurRegreso.BackColor = Color.Cyan;
                             }

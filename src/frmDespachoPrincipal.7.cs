@@ -89,16 +89,14 @@ namespace Despacho
 								                                hora = new TimeSpan();
 								                                hora = TimeSpan.Parse(this.txtSale.Text);
 								
-								                                // Substring(11, 8) picks out hh:mm:ss only when the
-								                                // culture's general date format puts an 11-character
-								                                // date before the time, as dd/MM/yyyy does. Adding
+								                                // The time is written as HH:mm:ss, whatever the
+								                                // culture's date format. Adding
 								                                // minutes past midnight moves to the next day, but
 								                                // only the time part is kept, so 23:30 plus 45 shows
 								                                // 00:15:00.
-								                                this.txtLlegada.Text = DateTime.Parse(hora.ToString()).AddMinutes(double.Parse(txtDuracion.Text)).ToString().Substring(11, 
-									8);
+								                                this.txtLlegada.Text = DateTime.Parse(hora.ToString()).AddMinutes(double.Parse(txtDuracion.Text)).ToString("HH:mm:ss");
 								                                this.txtSectorComun.Text = DateTime.Parse(DateTime.Parse(hora.ToString()).AddMinutes(double.Parse(
-									minutosEntreSectorComunYRetorno.ToString())).ToString()).ToString().Substring(11, 8);
+									minutosEntreSectorComunYRetorno.ToString())).ToString()).ToString("HH:mm:ss");
 							                            }
 						                        }
 						
@@ -331,10 +329,10 @@ namespace Despacho
 								                                hora = TimeSpan.Parse(this.txtSale.Text);
 								
 								                                this.txtLlegada.Text = DateTime.Parse(hora.ToString()).AddMinutes(double.Parse(
-									this.txtDuracion.Text)).ToString().Substring(11, 8);
+									this.txtDuracion.Text)).ToString("HH:mm:ss");
 								
 								                                this.txtSectorComun.Text = 
-									DateTime.Parse(DateTime.Parse(hora.ToString()).AddMinutes(double.Parse(minutosEntreSectorComunYRetorno.ToString())).ToString()).ToString().Substring(11, 8);
+									DateTime.Parse(DateTime.Parse(hora.ToString()).AddMinutes(double.Parse(minutosEntreSectorComunYRetorno.ToString())).ToString()).ToString("HH:mm:ss");
 							                            }
 						                        }
 						

@@ -527,12 +527,10 @@ namespace Despacho
                         int minutos = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
                         TimeSpan fecha = new TimeSpan();
                         fecha = TimeSpan.Parse(txtSale.Text);
-                        // Substring(11, 8) assumes DateTime.ToString() yields a ten-character
-                        // date, a space, then HH:mm:ss, as a dd/MM/yyyy culture does; another
-                        // culture format shifts or breaks the cut. Departure 07:05 with duration
-                        // 45 shows 07:50:00.
-                        txtLlegada.Text = DateTime.Parse(DateTime.Parse(fecha.ToString()).AddMinutes(double.Parse(txtDuracion.Text)).ToString()).ToString().Substring(11, 8).ToString();
-                        txtSectorComun.Text = DateTime.Parse(DateTime.Parse(fecha.ToString()).AddMinutes(double.Parse(minutos.ToString())).ToString()).ToString().Substring(11, 8);
+                        // The time is written as HH:mm:ss, whatever the culture's date format.
+                        // Departure 07:05 with duration 45 shows 07:50:00.
+                        txtLlegada.Text = DateTime.Parse(DateTime.Parse(fecha.ToString()).AddMinutes(double.Parse(txtDuracion.Text)).ToString()).ToString("HH:mm:ss").ToString();
+                        txtSectorComun.Text = DateTime.Parse(DateTime.Parse(fecha.ToString()).AddMinutes(double.Parse(minutos.ToString())).ToString()).ToString("HH:mm:ss");
                         txtDuracion.BackColor = Color.Cyan;
                     }
 

@@ -70,13 +70,12 @@ namespace Despacho
                         }
                         // DateTime.Parse of a bare time uses today's date, so minutes added past
                         // midnight roll into the next day and the time part wraps by itself.
-                        // Substring(11, 8) keeps "HH:mm:ss" only when the current culture prints a
-                        // 10-character date, a space and a 24-hour time. Example: 23:30 plus 45
-                        // minutes gives "00:15:00".
-                        txtLlegada.Text = (DateTime.Parse(txtSaleValidada.ToString()).AddMinutes(double.Parse(txtDuracion.Text))).ToString().Substring(11, 8);
+                        // The time is written as "HH:mm:ss", whatever the culture's date format.
+                        // Example: 23:30 plus 45 minutes gives "00:15:00".
+                        txtLlegada.Text = (DateTime.Parse(txtSaleValidada.ToString()).AddMinutes(double.Parse(txtDuracion.Text))).ToString("HH:mm:ss");
                         // The shared-section time is the departure plus the minutes SumarMinutos
                         // returns for the distribution detail file and abreviaturaSectorComun.
-                        txtSectorComun.Text = (DateTime.Parse(txtSaleValidada.ToString()).AddMinutes(double.Parse(tiemposDeViaje.ToString()))).ToString().Substring(11, 8);
+                        txtSectorComun.Text = (DateTime.Parse(txtSaleValidada.ToString()).AddMinutes(double.Parse(tiemposDeViaje.ToString()))).ToString("HH:mm:ss");
                     }
                     if (chkRegreso.Checked && (txtDuracion.Text.TrimEnd()) != "")
                     {
@@ -248,8 +247,8 @@ namespace Despacho
                         TimeSpan txtSaleValidada;
                         txtSaleValidada = new TimeSpan();
                         txtSaleValidada = TimeSpan.Parse(txtSale.Text);
-                        txtLlegada.Text = (DateTime.Parse(txtSaleValidada.ToString()).AddMinutes(Double.Parse(txtDuracion.Text))).ToString().Substring(11, 8);
-                        txtSectorComun.Text = (DateTime.Parse(txtSaleValidada.ToString()).AddMinutes(Double.Parse(tiemposDeViaje.ToString()))).ToString().Substring(11, 8);
+                        txtLlegada.Text = (DateTime.Parse(txtSaleValidada.ToString()).AddMinutes(Double.Parse(txtDuracion.Text))).ToString("HH:mm:ss");
+                        txtSectorComun.Text = (DateTime.Parse(txtSaleValidada.ToString()).AddMinutes(Double.Parse(tiemposDeViaje.ToString()))).ToString("HH:mm:ss");
                     }
                     if (chkRegreso.Checked)
                     {
@@ -346,8 +345,8 @@ namespace Despacho
                                     TimeSpan txtSaleValidada;
                                     txtSaleValidada = new TimeSpan();
                                     txtSaleValidada = TimeSpan.Parse(txtSale.Text);
-                                    txtLlegada.Text = ((DateTime.Parse(txtSaleValidada.ToString())).AddMinutes(double.Parse(txtDuracion.Text))).ToString().Substring(11, 8);
-                                    txtSectorComun.Text = ((DateTime.Parse(txtSaleValidada.ToString())).AddMinutes(double.Parse(duracionTotalViaje.ToString()))).ToString().Substring(11, 8);
+                                    txtLlegada.Text = ((DateTime.Parse(txtSaleValidada.ToString())).AddMinutes(double.Parse(txtDuracion.Text))).ToString("HH:mm:ss");
+                                    txtSectorComun.Text = ((DateTime.Parse(txtSaleValidada.ToString())).AddMinutes(double.Parse(duracionTotalViaje.ToString()))).ToString("HH:mm:ss");
 
                                 }
                                 if (chkRegreso.Checked)
@@ -681,9 +680,9 @@ namespace Despacho
                                     {
                                         espera = int.Parse(txtEspera.Text);
                                     }
-                                    // Substring(11, 8) depends on the same culture date-time
-                                    // layout as the arrival calculation.
-                                    txtSalidaReg.Text = (DateTime.Parse(txtLlegada.Text).AddMinutes(double.Parse(espera.ToString()))).ToString().Substring(11, 8); ;
+                                    // The time is written as HH:mm:ss, as in the arrival
+                                    // calculation.
+                                    txtSalidaReg.Text = (DateTime.Parse(txtLlegada.Text).AddMinutes(double.Parse(espera.ToString()))).ToString("HH:mm:ss"); ;
                                 }
                                 txtDurRegreso.BackColor = Color.Cyan;
                             }
