@@ -640,7 +640,9 @@ namespace Despacho
                                         ticketREG.Dispose();
                                     }
                                     #region imprimir
-                                    if (recuperarParametros(imprimirTicket) || recuperarParametros(mostrarPantalla) && isCamposCompletos)
+                                    // Nothing is printed when a clash or missing-distribution
+                                    // message stopped the write.
+                                    if ((recuperarParametros(imprimirTicket) || recuperarParametros(mostrarPantalla) && isCamposCompletos) && cruceHorarioEnMediaVuelta)
                                     {
                                         linea = "15";
                                         if (chkRegreso.Checked)

@@ -416,10 +416,10 @@ namespace Despacho
                                 }
 
 
-                                // Printing needs the validation to have passed, and is enabled by
-                                // the checkbox or by recuperarParametros returning true for
-                                // mostrarPantalla.
-                                if ((chkImprimir.Checked || recuperarParametros(mostrarPantalla)) && isValidacionMediaVuelta)
+                                // Printing needs the validation to have passed and the trip to
+                                // have been written, and is enabled by the checkbox or by
+                                // recuperarParametros returning true for mostrarPantalla.
+                                if ((chkImprimir.Checked || recuperarParametros(mostrarPantalla)) && isValidacionMediaVuelta && isDespachar)
                                 {
                                     if (chkRegreso.Checked)
                                     {
