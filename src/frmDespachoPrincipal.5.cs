@@ -93,7 +93,8 @@ namespace Despacho{
             // The driver's value is parsed only when at least one pairing exists.
             if (relacionChoferServicio.Count > 0)
             {
-                if (relacionChoferServicio.TryGetValue(int.Parse(cboChofer.SelectedValue.ToString()), out vServicio))
+                int codigoChoferSeleccionado;
+                if (int.TryParse((cboChofer.SelectedValue == null ? "" : cboChofer.SelectedValue.ToString()), out codigoChoferSeleccionado) && relacionChoferServicio.TryGetValue(codigoChoferSeleccionado, out vServicio))
                 {
                     cboServicios.Text = vServicio;
                 }

@@ -117,11 +117,12 @@ namespace Despacho
         {
             String index = "";
 
-            // The Count check skips parsing the driver selection when nothing is stored. Otherwise
-            // a missing or non-numeric selection throws out of this method, which has no catch.
+            // The Count check skips parsing the driver selection when nothing is stored. A
+            // missing or non-numeric selection finds no service.
             if (relacionChoferServicio.Count > 0)
             {
-                if (relacionChoferServicio.TryGetValue(int.Parse(cboChofer.SelectedValue.ToString()), out index))
+                int codigoChoferSeleccionado;
+                if (int.TryParse((cboChofer.SelectedValue == null ? "" : cboChofer.SelectedValue.ToString()), out codigoChoferSeleccionado) && relacionChoferServicio.TryGetValue(codigoChoferSeleccionado, out index))
                 {
                     cboServicios.Text = index;
                 }
