@@ -109,7 +109,7 @@ namespace Despacho
             {
                 // The return duration must likewise be Cyan.
                 if (cboBanderaPorVistaRegreso.Text.Trim() == "" || txtDurRegreso.Text.Trim() == "" ||
-                                cboTipoDeDistribucionHorariaVistaRegreso.Text == "" || txtSalidaReg.Text.Trim() == "  :" ||
+                                cboTipoDeDistribucionHorariaVistaRegreso.Text == "" || txtSalidaReg.Text == "  /  /       :" ||
                                 txtEspera.Text.Trim() == "" || txtDurRegreso.BackColor.Name != Color.Cyan.Name.ToString())
                 {
                     return false;
