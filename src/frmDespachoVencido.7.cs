@@ -330,9 +330,8 @@ namespace Despacho
                     if (this.chkRegreso.Checked)
                     {
                         TimeSpan timeSpan3;
-                        // Only the text "0" is taken as no wait. The other handlers write "0" into
-                        // a blank wait box, so int.Parse here gets a number.
-                        if (this.txtEspera.Text == "0")
+                        // The text "0" or an empty box is taken as no wait.
+                        if (this.txtEspera.Text == "0" || this.txtEspera.Text.Trim() == "")
                             timeSpan3 = new TimeSpan(0, 0, 0);
                         else
                             timeSpan3 = new TimeSpan(0, int.Parse(this.txtEspera.Text), 0);
