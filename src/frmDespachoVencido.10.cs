@@ -332,6 +332,9 @@ namespace Despacho {
         private void btnEditar_Click(object sender, EventArgs e) {
             DataView vistaDatos = (DataView)dgvMediasVueltasDespachadas.DataSource;
             DataTable datos = vistaDatos.Table;
+            if (dgvMediasVueltasDespachadas.SelectedRows.Count == 0) {
+                return;
+            }
             // State 2 edits a dispatched trip and state 1 a trip still to dispatch. Other states
             // do nothing.
             if (Int32.Parse(dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoEstadoDespacho"].Value.ToString()) == 2) {
