@@ -454,10 +454,14 @@ namespace Despacho
 					                    TimeSpan durTrip = new TimeSpan(0, int.Parse(this.txtDuracion.Text), 0);
 					                    TimeSpan minSectComun = new TimeSpan(0, int.Parse(minutosEntreSectorComunYRetorno.ToString()), 0);
 					
-					                    // No midnight wrap is applied here. A common point of
-					                    // 00:10 with 25 minutes gives a negative departure.
-					                    this.txtSale.Text = (hora.Subtract(minSectComun)).ToString();
-					                    this.txtLlegada.Text = ((hora.Subtract(minSectComun)).Add(durTrip)).ToString();
+					                    // Both results are folded into a single day. A common point
+					                    // of 00:10 with 25 minutes gives a departure of 23:45:00.
+					                    TimeSpan salidaCalculada = hora.Subtract(minSectComun);
+					                    salidaCalculada = TimeSpan.FromTicks(((salidaCalculada.Ticks % TimeSpan.TicksPerDay) + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay);
+					                    this.txtSale.Text = salidaCalculada.ToString();
+					                    TimeSpan llegadaCalculada = salidaCalculada.Add(durTrip);
+					                    llegadaCalculada = TimeSpan.FromTicks(((llegadaCalculada.Ticks % TimeSpan.TicksPerDay) + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay);
+					                    this.txtLlegada.Text = llegadaCalculada.ToString();
 					
 					                    if (this.chkRegreso.Checked)
 					                    {
