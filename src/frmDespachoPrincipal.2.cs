@@ -553,10 +553,11 @@ namespace Despacho
             }
             catch
             {
-                // The catch-all aborts tVista and returns with no message and no reconnect. Any
-                // exception not listed above ends up here, including a missing XML tag, a missing
-                // column or a bad int.Parse.
+                // The catch-all aborts tVista, shows the generic message and returns with no
+                // reconnect. Any exception not listed above ends up here, including a missing XML
+                // tag, a missing column or a bad int.Parse.
                 tVista.Abort();
+                MessageBox.Show(Resources.Resources.mensajeErrorAplicacion.ToString(), "Error", System.Windows.Forms.MessageBoxButtons.OK);
                 return;
             }
         }
