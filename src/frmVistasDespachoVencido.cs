@@ -407,7 +407,7 @@ namespace Despacho
             }
             catch (Exception ex)
             {
-                t.Abort();
+                if (t != null) t.Abort();
                 MessageBox.Show(Despacho.Resources.Resources.mensajeCargarVista.ToString(), "Error", MessageBoxButtons.OK);
             }
         }
