@@ -76,9 +76,9 @@ namespace Despacho.Tests
             return Abrir<frmDespachoPrincipalNuevo>(new frmVistas(1, "1", "Transportes del Sur", "1", ref t, false, 501));
         }
 
-        private frmDespachoVencido AbrirVencido(string vista = "1")
+        private frmDespachoVencido AbrirVencido(string vista = "1", string impresora = "local")
         {
-            Configurar(false);
+            Configurar(false, impresora);
             Thread t = null;
             return Abrir<frmDespachoVencido>(new frmVistasDespachoVencido(1, "1", "Transportes del Sur", "1", ref t), vista);
         }
@@ -442,6 +442,21 @@ namespace Despacho.Tests
             }
         }
 
+        // Reprint from the grid's menu on the "Local" printer saves the ticket file, also when none was saved before.
+        [Fact]
+        public void J20_ReimprimirUnVencidoEnLaImpresoraLocalGuardaElTicket()
+        {
+            frmDespachoVencido f = AbrirVencido(impresora: "Local");
+            DateTime sale = DateTime.Now.AddHours(-2);
+            Despachar(f, "18", "11", sale.ToString("ddMMyyyyHHmm"));
+            Seleccionar(f, "18", sale.ToString("HHmm"));
+            Invocar(f, "dgvMediasVueltasDespachadas_CellMouseClick", null, new DataGridViewCellMouseEventArgs(0, 0, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+            Invocar(f, "tsmi_Click", null, EventArgs.Empty);
+
+            Assert.Equal(new[] { "El ticket se guardo correctamente en C:/tickets/" }, cerrador.Textos);
+            Assert.Single(Directory.GetFiles("C:/tickets", "Ticket_Despacho*.txt"));
+        }
+
         [Fact]
         public void J24_UnVencidoPendienteSigueEnLaGrillaSiElServidorNoTieneVencidosDeLaVista()
         {
@@ -501,6 +516,21 @@ namespace Despacho.Tests
 
             Assert.Empty(cerrador.Textos);
             Assert.Equal(antes + 1, DespachosEnServidor("7").Count());
+        }
+
+        // With "completar salida" on, picking a driver fills the departure with the time now.
+        [Fact]
+        public void J16_ElTableroAnteriorCompletaLaSalidaConLaHora()
+        {
+            frmDespachoPrincipal f = AbrirAnterior();
+            XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
+            opciones.Root.Element("completarSalida").Value = "true";
+            opciones.Save(RecuperarRuta.VerRuta());
+            DateTime antes = Dentro(0);
+            Principal.Campo<ComboBox>(f, "cboChofer").Text = "9";
+
+            Assert.Empty(cerrador.Textos);
+            Assert.Contains(Principal.Campo<MaskedTextBox>(f, "txtSale").Text, new[] { antes, Dentro(0) }.Select(h => h.ToString("HH:mm")));
         }
 
         // Double-click on a dispatch not started, new departure, Crear: the dispatch keeps its own vehicle.

@@ -62,6 +62,7 @@ namespace Despacho.Tests
             configuracion.Load(RecuperarRuta.VerRuta());
             Assert.Equal("Spanish (Spain)", configuracion.SelectSingleNode("//vozDespacho").InnerText);
             Assert.Equal("3", configuracion.SelectSingleNode("//audioDespacho").InnerText);
+            Assert.Equal("5", configuracion.SelectSingleNode("//minutosDespacho").InnerText);
         }
 
         [Fact]
