@@ -143,7 +143,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J14_AbrirTableroEscribeLaCacheDeLaVistaYLlenaLasListas()
+        public void AbrirTableroEscribeLaCacheDeLaVistaYLlenaLasListas()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
 
@@ -154,7 +154,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J17_CrearDespachoEscribeElPendienteYLaFila()
+        public void CrearDespachoEscribeElPendienteYLaFila()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
             Despachar(f, "18", "11", Luego());
@@ -166,7 +166,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J18_ElPendienteSeEnviaYLlegaAlServidor()
+        public void ElPendienteSeEnviaYLlegaAlServidor()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
             int antes = DespachosEnServidor("8").Count();
@@ -181,7 +181,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J19_ConImpresoraLocalElTicketQuedaEnUnArchivo()
+        public void ConImpresoraLocalElTicketQuedaEnUnArchivo()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo(imprimirTicket: true);
             Despachar(f, "18", "11", Luego());
@@ -193,7 +193,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J19_ConImpresoraT88ElTicketMuestraLasHorasDelDespacho()
+        public void ConImpresoraT88ElTicketMuestraLasHorasDelDespacho()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88", mostrarPantalla: true);
             DateTime sale = Luego();
@@ -209,7 +209,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J19_DosTicketsDeEtiquetaSeguidosDejanElTableroAbierto()
+        public void DosTicketsDeEtiquetaSeguidosDejanElTableroAbierto()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo(imprimirTicket: true, impresora: "Zebra_2824");
             Despachar(f, "18", "11", Luego());
@@ -220,7 +220,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J30_UnChoferConNovedadVigenteNoSePuedeDespachar()
+        public void UnChoferConNovedadVigenteNoSePuedeDespachar()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
             Despachar(f, "21", "9", Luego());
@@ -230,7 +230,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J21_EliminarUnDespachoNoIniciadoLoBorraDelServidor()
+        public void EliminarUnDespachoNoIniciadoLoBorraDelServidor()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
             int antes = DespachosEnServidor("3").Count();
@@ -254,7 +254,7 @@ namespace Despacho.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void J21_ElTicketDeEliminacionNombraElDespachoEliminado(bool vencido)
+        public void ElTicketDeEliminacionNombraElDespachoEliminado(bool vencido)
         {
             Form f = vencido ? (Form)AbrirVencido() : AbrirNuevo();
             DateTime sale = vencido ? DateTime.Now.AddHours(-2) : Dentro(60);
@@ -280,7 +280,7 @@ namespace Despacho.Tests
         [InlineData("nuevo")]
         [InlineData("vencido")]
         [InlineData("anterior")]
-        public void J26_OpcionesDelTableroSeGuardanComoSeMarcan(string cual)
+        public void OpcionesDelTableroSeGuardanComoSeMarcan(string cual)
         {
             Form f = cual == "vencido" ? AbrirVencido() : cual == "anterior" ? (Form)AbrirAnterior() : AbrirNuevo();
             if (cual != "anterior")
@@ -304,7 +304,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J22_EditarYCrearActualizaElDespachoEnElServidor()
+        public void EditarYCrearActualizaElDespachoEnElServidor()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo();
             Func<IEnumerable<XElement>> enVista1 = () => DespachosEnServidor("6").Where(d => (string)d.Attribute("codigoVistaEscritorio") == "1");
@@ -329,7 +329,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J27_UnPendienteSeAnunciaConEspeakNg()
+        public void UnPendienteSeAnunciaConEspeakNg()
         {
             // espeak-ng through a wrapper that notes its arguments.
             string programa = Principal.EspeakQueAnota(servidor.Carpeta);
@@ -351,7 +351,7 @@ namespace Despacho.Tests
 
         // Deleting a pending row removes that row (not another) and its pending file, so the send does not dispatch it.
         [Fact]
-        public void J21_EliminarUnPendienteQuitaSuFilaYSuArchivo()
+        public void EliminarUnPendienteQuitaSuFilaYSuArchivo()
         {
             frmDespachoPrincipalNuevo f = AbrirNuevo(impresora: "T88");
             Despachar(f, "18", "11", Luego());
@@ -371,7 +371,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J33_CrearDespachoVencidoEscribeElPendienteYLaFila()
+        public void CrearDespachoVencidoEscribeElPendienteYLaFila()
         {
             frmDespachoVencido f = AbrirVencido();
             Despachar(f, "18", "11", DateTime.Now.AddHours(-2).ToString("ddMMyyyyHHmm"));
@@ -383,7 +383,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J21_EliminarUnVencidoPendienteBorraSuArchivo()
+        public void EliminarUnVencidoPendienteBorraSuArchivo()
         {
             frmDespachoVencido f = AbrirVencido();
             DateTime sale = DateTime.Now.AddHours(-2);
@@ -396,7 +396,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J34_ElVencidoSeEnviaYQuedaEnElServidor()
+        public void ElVencidoSeEnviaYQuedaEnElServidor()
         {
             frmDespachoVencido f = AbrirVencido();
             Despachar(f, "18", "11", DateTime.Now.AddHours(-3).ToString("ddMMyyyyHHmm"));
@@ -408,7 +408,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J33_UnVencidoQueSeSuperponeConOtroDelMismoCocheNoSeCrea()
+        public void UnVencidoQueSeSuperponeConOtroDelMismoCocheNoSeCrea()
         {
             frmDespachoVencido f = AbrirVencido();
             DateTime sale = DateTime.Now.AddHours(-4);
@@ -422,7 +422,7 @@ namespace Despacho.Tests
         // Editar fills the departure box in its own format, from a trip not started (state 1: pending) and from one under way
         // (state 2: sent, and back from the server on reload).
         [Fact]
-        public void J22_EditarUnVencidoCargaSuSalida()
+        public void EditarUnVencidoCargaSuSalida()
         {
             frmDespachoVencido f = AbrirVencido();
             Despachar(f, "18", "11", DateTime.Now.AddHours(-5).ToString("ddMMyyyyHHmm"));
@@ -444,7 +444,7 @@ namespace Despacho.Tests
 
         // Reprint from the grid's menu on the "Local" printer saves the ticket file, also when none was saved before.
         [Fact]
-        public void J20_ReimprimirUnVencidoEnLaImpresoraLocalGuardaElTicket()
+        public void ReimprimirUnVencidoEnLaImpresoraLocalGuardaElTicket()
         {
             frmDespachoVencido f = AbrirVencido(impresora: "Local");
             DateTime sale = DateTime.Now.AddHours(-2);
@@ -458,7 +458,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J24_UnVencidoPendienteSigueEnLaGrillaSiElServidorNoTieneVencidosDeLaVista()
+        public void UnVencidoPendienteSigueEnLaGrillaSiElServidorNoTieneVencidosDeLaVista()
         {
             // No test dispatches on view 2, so the server has no late dispatches for it.
             frmDespachoVencido f = AbrirVencido("2");
@@ -481,7 +481,7 @@ namespace Despacho.Tests
         }
 
         [Fact]
-        public void J24_ElTableroAnteriorCargaLasDespachadasDelServidor()
+        public void ElTableroAnteriorCargaLasDespachadasDelServidor()
         {
             frmDespachoPrincipal f = AbrirAnterior();
 
@@ -503,7 +503,7 @@ namespace Despacho.Tests
         // With "duración automática" (on in a fresh settings file) a departure whose time range has another
         // distribution type than the one shown takes the range's type and duration, and reaches the server.
         [Fact]
-        public void J17_ElTableroAnteriorCreaConElTipoYLaDuracionDelRango()
+        public void ElTableroAnteriorCreaConElTipoYLaDuracionDelRango()
         {
             frmDespachoPrincipal f = Manana(AbrirAnterior());
             XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
@@ -520,7 +520,7 @@ namespace Despacho.Tests
 
         // With "completar salida" on, picking a driver fills the departure with the time now.
         [Fact]
-        public void J16_ElTableroAnteriorCompletaLaSalidaConLaHora()
+        public void ElTableroAnteriorCompletaLaSalidaConLaHora()
         {
             frmDespachoPrincipal f = AbrirAnterior();
             XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
@@ -535,7 +535,7 @@ namespace Despacho.Tests
 
         // Double-click on a dispatch not started, new departure, Crear: the dispatch keeps its own vehicle.
         [Fact]
-        public void J22_EditarEnElTableroAnteriorConservaElCoche()
+        public void EditarEnElTableroAnteriorConservaElCoche()
         {
             frmDespachoPrincipal f = Manana(AbrirAnterior());
             string sale = "1000";
@@ -559,7 +559,7 @@ namespace Despacho.Tests
 
         // Double-click on a trip under way, new departure, Crear: the server keeps the edited trip, once, and not the old one.
         [Fact]
-        public void J22_EditarEnElTableroAnteriorUnDespachoEnCursoLoConserva()
+        public void EditarEnElTableroAnteriorUnDespachoEnCursoLoConserva()
         {
             frmDespachoPrincipal f = AbrirAnterior();
             // Under way: 50 minutes ago, or since midnight (the board types no departure of yesterday).
