@@ -18,10 +18,10 @@ namespace Despacho
 
         private void btnEliminarDespachadas_Click(object sender, EventArgs e)
         {
-            List<String> lineasPP = new List<String>();
-            List<string> txtPP = new List<string>();
-            List<string> lineasPPReg = new List<string>();
-            List<String> txtPPReg = new List<string>();
+            List<String> itemTicket = new List<String>();
+            List<string> abreviaturaTicket = new List<string>();
+            List<string> itemTicketRegreso = new List<string>();
+            List<String> abreviaturaTicketRegreso = new List<string>();
             try
             {
 
@@ -49,33 +49,33 @@ namespace Despacho
                             // any letter case.
                             if (nombreImpresora.ToLower() == "local")
                             {
-                                List<string> canaletaImpDespacho = new List<string>();
+                                List<string> ticketData = new List<string>();
                                 // The name has one-second resolution. A second ticket within the
                                 // same second hits Error 62 and no file is written.
-                                string nombrePlantilla = "Ticket_DESPACHO-VENCIDO_Eliminado" + DateTime.Now.ToString("yyyyMMddHmmss") + ".txt";
-                                string rutaImpDespacho = @"C:/tickets/";
+                                string nombreTicket = "Ticket_DESPACHO-VENCIDO_Eliminado" + DateTime.Now.ToString("yyyyMMddHmmss") + ".txt";
+                                string carpetaTicket = @"C:/tickets/";
                                 try
                                 {
-                                    if (!Directory.Exists(rutaImpDespacho))
+                                    if (!Directory.Exists(carpetaTicket))
                                     {
-                                        Directory.CreateDirectory(rutaImpDespacho);
+                                        Directory.CreateDirectory(carpetaTicket);
                                     }
                                 }
                                 catch (Exception)
                                 {
                                     nombreLog = "DESPACHO-VENCIDO_" + codigoEmpresa.ToString("000") + "_" + DateTime.Now.ToString("dd-MM-yyyy") + ".TXT";
-                                    mensajelog = DateTime.Now.ToString("HH:mm:ss") + ", Error al crear el directorio " + rutaImpDespacho + " para guardar los tickets.";
+                                    mensajelog = DateTime.Now.ToString("HH:mm:ss") + ", Error al crear el directorio " + carpetaTicket + " para guardar los tickets.";
                                     ctrlDespachoDinamicoGIT.EscribirLogDespacho(Convert.ToInt32(this.codigoGrupo), nombreLog, mensajelog);
-                                    MessageBox.Show("Error al crear el directorio " + rutaImpDespacho + " para guardar los tickets.", "Error 61", MessageBoxButtons.OK);
+                                    MessageBox.Show("Error al crear el directorio " + carpetaTicket + " para guardar los tickets.", "Error 61", MessageBoxButtons.OK);
                                     // Returning here skips the action log line at the end, even
                                     // though the cut has already been sent. Only the directory
                                     // error is logged.
                                     return;
                                 }
 
-                                if (System.IO.File.Exists(rutaImpDespacho + nombrePlantilla))
+                                if (System.IO.File.Exists(carpetaTicket + nombreTicket))
                                 {
-                                    MessageBox.Show("El ticket ya existe en " + rutaImpDespacho, "Error 62", MessageBoxButtons.OK);
+                                    MessageBox.Show("El ticket ya existe en " + carpetaTicket, "Error 62", MessageBoxButtons.OK);
                                 }
                                 else
                                 {
@@ -89,27 +89,27 @@ namespace Despacho
                                     }
                                     // Fixed ItemArray positions 7, 9, 12 and 15 depend on the
                                     // column order of the bound table.
-                                    String velocidad = row.ItemArray[7].ToString();
-                                    String frecuencia = row.ItemArray[9].ToString();
-                                    String kmtes = row.ItemArray[12].ToString();                                  
-                                    String num_mv = row.ItemArray[15].ToString();
-                                    canaletaImpDespacho.Add(velocidad + ", " + frecuencia + ", " + kmtes + ", " + descripcionLinea + ", " + num_mv);
+                                    String salida = row.ItemArray[7].ToString();
+                                    String llegada = row.ItemArray[9].ToString();
+                                    String identificadorVehiculo = row.ItemArray[12].ToString();                                  
+                                    String mv = row.ItemArray[15].ToString();
+                                    ticketData.Add(salida + ", " + llegada + ", " + identificadorVehiculo + ", " + descripcionLinea + ", " + mv);
 
-                                    for (int i = 0; i < lineasPP.Count; i++)
+                                    for (int i = 0; i < itemTicket.Count; i++)
                                     {
-                                        canaletaImpDespacho.Add(txtPP[i] + " - " + lineasPP[i]);
+                                        ticketData.Add(abreviaturaTicket[i] + " - " + itemTicket[i]);
                                     }
 
                                     if (chkRegreso.Checked)
                                     {
-                                        canaletaImpDespacho.Add(" ");
-                                        canaletaImpDespacho.Add(cboBanderaPorVistaRegreso.Text);
-                                        for (int i = 0; i < lineasPPReg.Count; i++)
+                                        ticketData.Add(" ");
+                                        ticketData.Add(cboBanderaPorVistaRegreso.Text);
+                                        for (int i = 0; i < itemTicketRegreso.Count; i++)
                                         {
-                                            canaletaImpDespacho.Add(txtPPReg[i] + " - " + lineasPPReg[i]);
+                                            ticketData.Add(abreviaturaTicketRegreso[i] + " - " + itemTicketRegreso[i]);
                                         }
                                     }
-                                    System.IO.File.WriteAllLines(rutaImpDespacho + nombrePlantilla, canaletaImpDespacho);
+                                    System.IO.File.WriteAllLines(carpetaTicket + nombreTicket, ticketData);
                                 }
 
                             }
@@ -158,28 +158,28 @@ namespace Despacho
 
                         if (nombreImpresora.ToLower() == "local")
                         {
-                            List<string> canaletaImpDespacho = new List<string>();
-                            string nombrePlantilla = "Ticket_DESPACHO-VENCIDO_Eliminado" + DateTime.Now.ToString("yyyyMMddHmmss") + ".txt";
-                            string rutaImpDespacho = @"C:/tickets/";
+                            List<string> ticketData = new List<string>();
+                            string nombreTicket = "Ticket_DESPACHO-VENCIDO_Eliminado" + DateTime.Now.ToString("yyyyMMddHmmss") + ".txt";
+                            string carpetaTicket = @"C:/tickets/";
                             try
                             {
-                                if (!Directory.Exists(rutaImpDespacho))
+                                if (!Directory.Exists(carpetaTicket))
                                 {
-                                    Directory.CreateDirectory(rutaImpDespacho);
+                                    Directory.CreateDirectory(carpetaTicket);
                                 }
                             }
                             catch (Exception)
                             {
                                 nombreLog = "DESPACHO-VENCIDO_" + codigoEmpresa.ToString("000") + "_" + DateTime.Now.ToString("dd-MM-yyyy") + ".TXT";
-                                mensajelog = DateTime.Now.ToString("HH:mm:ss") + ", Error al crear el directorio " + rutaImpDespacho + " para guardar los tickets.";
+                                mensajelog = DateTime.Now.ToString("HH:mm:ss") + ", Error al crear el directorio " + carpetaTicket + " para guardar los tickets.";
                                 ctrlDespachoDinamicoGIT.EscribirLogDespacho(Convert.ToInt32(this.codigoGrupo), nombreLog, mensajelog);
-                                MessageBox.Show("Error al crear el directorio " + rutaImpDespacho + " para guardar los tickets.", "Error 61", MessageBoxButtons.OK);
+                                MessageBox.Show("Error al crear el directorio " + carpetaTicket + " para guardar los tickets.", "Error 61", MessageBoxButtons.OK);
                                 return;
                             }
 
-                            if (System.IO.File.Exists(rutaImpDespacho + nombrePlantilla))
+                            if (System.IO.File.Exists(carpetaTicket + nombreTicket))
                             {
-                                MessageBox.Show("El ticket ya existe en " + rutaImpDespacho, "Error 62", MessageBoxButtons.OK);
+                                MessageBox.Show("El ticket ya existe en " + carpetaTicket, "Error 62", MessageBoxButtons.OK);
                             }
                             else
                             {
@@ -189,27 +189,27 @@ namespace Despacho
                                     DataRowView rowView = (DataRowView)dgvMediasVueltasDespachadas.CurrentRow.DataBoundItem;
                                     row = rowView.Row;
                                 }
-                                String velocidad = row.ItemArray[7].ToString();
-                                String frecuencia = row.ItemArray[9].ToString();
-                                String kmtes = row.ItemArray[12].ToString();
-                                String num_mv = row.ItemArray[15].ToString();
-                                canaletaImpDespacho.Add(velocidad + ", " + frecuencia + ", " + kmtes + ", " + descripcionLinea + ", " + num_mv);
+                                String salida = row.ItemArray[7].ToString();
+                                String llegada = row.ItemArray[9].ToString();
+                                String identificadorVehiculo = row.ItemArray[12].ToString();
+                                String mv = row.ItemArray[15].ToString();
+                                ticketData.Add(salida + ", " + llegada + ", " + identificadorVehiculo + ", " + descripcionLinea + ", " + mv);
 
-                                for (int i = 0; i < lineasPP.Count; i++)
+                                for (int i = 0; i < itemTicket.Count; i++)
                                 {
-                                    canaletaImpDespacho.Add(txtPP[i] + " - " + lineasPP[i]);
+                                    ticketData.Add(abreviaturaTicket[i] + " - " + itemTicket[i]);
                                 }
 
                                 if (chkRegreso.Checked)
                                 {
-                                    canaletaImpDespacho.Add(" ");
-                                    canaletaImpDespacho.Add(cboBanderaPorVistaRegreso.Text);
-                                    for (int i = 0; i < lineasPPReg.Count; i++)
+                                    ticketData.Add(" ");
+                                    ticketData.Add(cboBanderaPorVistaRegreso.Text);
+                                    for (int i = 0; i < itemTicketRegreso.Count; i++)
                                     {
-                                        canaletaImpDespacho.Add(txtPPReg[i] + " - " + lineasPPReg[i]);
+                                        ticketData.Add(abreviaturaTicketRegreso[i] + " - " + itemTicketRegreso[i]);
                                     }
                                 }
-                                System.IO.File.WriteAllLines(rutaImpDespacho + nombrePlantilla, canaletaImpDespacho);
+                                System.IO.File.WriteAllLines(carpetaTicket + nombreTicket, ticketData);
                             }
                         }
 
