@@ -24,24 +24,24 @@ namespace Despacho
         {
             try
             {
-                bool flag = false;
+                bool isDhEncontrada = false;
                 // "  :" is what the departure box holds with no digits typed. In that case focus
                 // goes to the shared-stretch box, so the departure can be worked back from it
                 // instead.
                 if (txtSale.Text != "  :")
                 {
-                    int num = 0;
+                    int tiemposDeViaje = 0;
                     // TrimEnd with an empty array removes trailing white space, so a box holding
                     // only spaces counts as empty.
                     if (txtDuracion.Text.TrimEnd(new char[0]) != "")
                     {
                         this.tablaDistribucionesHorariasIda = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVista.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView) cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
                         this.codigoDistribucionHoraria = int.Parse(tablaDistribucionesHorariasIda.Rows[0]["codigoDistribucionHorariaGenerada"].ToString());
-                        num = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
-                        DateTime dateTime=new DateTime();
+                        tiemposDeViaje = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
+                        DateTime txtSaleValidada=new DateTime();
                         try
                         {
-                            dateTime = Convert.ToDateTime(txtSale.Text);
+                            txtSaleValidada = Convert.ToDateTime(txtSale.Text);
                         }
                         catch
                         {
@@ -52,42 +52,42 @@ namespace Despacho
                         // departure plus the minutes SumarMinutos returns for
                         // abreviaturaSectorComun. With departure 08:10, duration 55 and 12 minutes
                         // this gives 09:05 and 08:22.
-                        txtLlegada.Text = dateTime.AddMinutes(double.Parse(txtDuracion.Text)).ToString();
-                        txtSectorComun.Text = dateTime.AddMinutes(double.Parse(num.ToString())).ToString();
+                        txtLlegada.Text = txtSaleValidada.AddMinutes(double.Parse(txtDuracion.Text)).ToString();
+                        txtSectorComun.Text = txtSaleValidada.AddMinutes(double.Parse(tiemposDeViaje.ToString())).ToString();
                     }
                     if (chkRegreso.Checked && txtDuracion.Text.TrimEnd(new char[0]) != "")
                     {
-                        TimeSpan timeSpan1 = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
-                        TimeSpan timeSpan2;
+                        TimeSpan duracionTotal = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
+                        TimeSpan espera;
                         if (txtEspera.Text.TrimEnd(new char[0]) != "")
                         {
-                            timeSpan2 = new TimeSpan(0, int.Parse(txtEspera.Text), 0);
+                            espera = new TimeSpan(0, int.Parse(txtEspera.Text), 0);
                         }
                         else
                         {
                             // A blank wait is written back as "0", so the handlers that parse this
                             // box later get a number.
                             txtEspera.Text = "0";
-                            timeSpan2 = new TimeSpan(0, 0, 0);
+                            espera = new TimeSpan(0, 0, 0);
                         }
                         // Convert.ToDateTime on an hour-only text such as "08:10" yields today's
                         // date at that time, so the return departure is written as a full
                         // date-time. With departure 08:10, duration 55 and wait 5 it becomes today
                         // at 09:10.
-                        txtSalidaReg.Text = Convert.ToDateTime(txtSale.Text).Add(timeSpan1).Add(timeSpan2).ToString();
+                        txtSalidaReg.Text = Convert.ToDateTime(txtSale.Text).Add(duracionTotal).Add(espera).ToString();
                         this.tablaDistribucionesHorariasRegreso = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVistaRegreso.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView)cboTipoDeDistribucionHorariaVistaRegreso.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
-                        DataTable dataTable = new DataTable();
-                        dataTable = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSalidaReg.Text, int.Parse(((DataRowView)cboBanderaPorVistaRegreso.SelectedItem).Row["codigoBandera"].ToString()), "V");
-                        if (dataTable.Rows.Count != 0)
+                        DataTable consultaTablaDistribucionesHorariasRegreso = new DataTable();
+                        consultaTablaDistribucionesHorariasRegreso = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSalidaReg.Text, int.Parse(((DataRowView)cboBanderaPorVistaRegreso.SelectedItem).Row["codigoBandera"].ToString()), "V");
+                        if (consultaTablaDistribucionesHorariasRegreso.Rows.Count != 0)
                         {
-                            cboTipoDeDistribucionHorariaVistaRegreso.Text = dataTable.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
-                            txtDurRegreso.Text = dataTable.Rows[0]["duracion"].ToString();
+                            cboTipoDeDistribucionHorariaVistaRegreso.Text = consultaTablaDistribucionesHorariasRegreso.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
+                            txtDurRegreso.Text = consultaTablaDistribucionesHorariasRegreso.Rows[0]["duracion"].ToString();
                             txtDurRegreso.BackColor = Color.Cyan;
                             // FirstOrDefault gives 0 when no row of the return table has this
                             // duration.
-                            int num2 = tablaDistribucionesHorariasRegreso.AsEnumerable().Where(dh => Convert.ToInt32(dh["duracion"].ToString().Trim()) == Convert.ToInt32(txtDurRegreso.Text)).Select(dh => Convert.ToInt32(dh["codigoDistribucionHorariaGenerada"].ToString().Trim())).FirstOrDefault();
-                            this.codigoDistribucionHorariaRegreso = num2;
-                            flag = true;
+                            int dHCodigo = tablaDistribucionesHorariasRegreso.AsEnumerable().Where(dh => Convert.ToInt32(dh["duracion"].ToString().Trim()) == Convert.ToInt32(txtDurRegreso.Text)).Select(dh => Convert.ToInt32(dh["codigoDistribucionHorariaGenerada"].ToString().Trim())).FirstOrDefault();
+                            this.codigoDistribucionHorariaRegreso = dHCodigo;
+                            isDhEncontrada = true;
                             // isRangoIdaActivo records whether the departure-time lookup found a
                             // schedule. The fallback paths clear it.
                             this.isRangoIdaActivo = true;
@@ -97,10 +97,10 @@ namespace Despacho
                             this.isRangoIdaActivo = false;
                             if (recuperarParametros(this.duracionAutomatica))
                             {
-                                int num2;
-                                if (ultimaDuracionBanderaRegreso.TryGetValue(int.Parse(cboBanderaPorVistaRegreso.SelectedValue.ToString()), out num2))
+                                int duracion;
+                                if (ultimaDuracionBanderaRegreso.TryGetValue(int.Parse(cboBanderaPorVistaRegreso.SelectedValue.ToString()), out duracion))
                                 {
-                                    txtDurRegreso.Text = num2.ToString();
+                                    txtDurRegreso.Text = duracion.ToString();
                                     txtDurRegreso.BackColor = Color.Cyan;
                                 }
                             }
@@ -126,33 +126,33 @@ namespace Despacho
                     // The outbound table is read again from the current route and schedule-type
                     // selection before the duration is chosen below.
                     this.tablaDistribucionesHorariasIda = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVista.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView) cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
-                    DataTable dataTable1 = new DataTable();
+                    DataTable consultaTablaDistribucionesHorarias = new DataTable();
                     // When recuperarParametros(duracionAutomatica) is true, the duration comes
                     // from the schedule looked up by route and departure time. Otherwise, or when
                     // that lookup finds nothing, the last duration used for this route is taken,
                     // then the first row of the table.
                     if (recuperarParametros(this.duracionAutomatica))
                     {
-                        dataTable1 = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSale.Text, int.Parse(((DataRowView) cboBanderaPorVista.SelectedItem).Row["codigoBandera"].ToString()), "I");
-                        if (dataTable1.Rows.Count > 0)
+                        consultaTablaDistribucionesHorarias = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSale.Text, int.Parse(((DataRowView) cboBanderaPorVista.SelectedItem).Row["codigoBandera"].ToString()), "I");
+                        if (consultaTablaDistribucionesHorarias.Rows.Count > 0)
                         {
-                            cboTipoDeDistribucionHorariaVista.Text = dataTable1.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
-                            txtDuracion.Text = dataTable1.Rows[0]["duracion"].ToString();
+                            cboTipoDeDistribucionHorariaVista.Text = consultaTablaDistribucionesHorarias.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
+                            txtDuracion.Text = consultaTablaDistribucionesHorarias.Rows[0]["duracion"].ToString();
                             txtDuracion.BackColor = Color.Cyan;
                             EnumerableRowCollection<DataRow> enumerableRowCollection = tablaDistribucionesHorariasIda.AsEnumerable().Where(dh => dh["duracion"].ToString() == txtDuracion.Text);
                             // A row must carry exactly the duration text just written, read as a
                             // string column. If none does, FirstOrDefault returns null and the
                             // outer catch shows Error 43.
                             codigoDistribucionHoraria = Convert.ToInt32(enumerableRowCollection.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
-                            flag = true;
+                            isDhEncontrada = true;
                             isRangoIdaActivo = true;
                         }
-                        if (!flag)
+                        if (!isDhEncontrada)
                         {
-                            int num2;
-                            if (ultimaDuracionBanderaIda.TryGetValue(int.Parse(cboBanderaPorVista.SelectedValue.ToString()), out num2))
+                            int duracion;
+                            if (ultimaDuracionBanderaIda.TryGetValue(int.Parse(cboBanderaPorVista.SelectedValue.ToString()), out duracion))
                             {
-                                txtDuracion.Text = num2.ToString();
+                                txtDuracion.Text = duracion.ToString();
                                 txtDuracion.BackColor = Color.Cyan;
                             }
                             else
@@ -165,10 +165,10 @@ namespace Despacho
                     }
                     else
                     {
-                        int num2;
-                        if (ultimaDuracionBanderaIda.TryGetValue(int.Parse(cboBanderaPorVista.SelectedValue.ToString()), out num2))
+                        int duracion;
+                        if (ultimaDuracionBanderaIda.TryGetValue(int.Parse(cboBanderaPorVista.SelectedValue.ToString()), out duracion))
                         {
-                            txtDuracion.Text = num2.ToString();
+                            txtDuracion.Text = duracion.ToString();
                             txtDuracion.BackColor = Color.Cyan;
                         }
                         else if (tablaDistribucionesHorariasIda.Rows.Count != 0)
@@ -186,17 +186,17 @@ namespace Despacho
                     // schedule code may have been replaced above.
                     if (txtDuracion.Text.TrimEnd(new char[0]) != "")
                     {
-                        num = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
-                        DateTime dateTime = new DateTime();
-                        dateTime = Convert.ToDateTime(txtSale.Text);
-                        txtLlegada.Text = dateTime.AddMinutes(double.Parse(txtDuracion.Text)).ToString();
-                        txtSectorComun.Text = dateTime.AddMinutes(double.Parse(num.ToString())).ToString();
+                        tiemposDeViaje = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
+                        DateTime txtSaleValidada = new DateTime();
+                        txtSaleValidada = Convert.ToDateTime(txtSale.Text);
+                        txtLlegada.Text = txtSaleValidada.AddMinutes(double.Parse(txtDuracion.Text)).ToString();
+                        txtSectorComun.Text = txtSaleValidada.AddMinutes(double.Parse(tiemposDeViaje.ToString())).ToString();
                     }
                     if (chkRegreso.Checked)
                         this.txtDurRegreso_Validating(sender, e);
                     // Focus moves on to the service list only when a schedule was found by
                     // departure time. Otherwise the operator is sent to choose the schedule type.
-                    if (flag)
+                    if (isDhEncontrada)
                         cboServicios.Focus();
                     else
                         cboTipoDeDistribucionHorariaVista.Focus();
@@ -236,7 +236,7 @@ namespace Despacho
         {
             try
             {
-                bool flag = false;
+                bool isDhEncontrada = false;
                 if (txtDuracion.Text.TrimEnd(new char[0]) != "")
                 {
                     this.tablaDistribucionesHorariasIda = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVista.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView)cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
@@ -250,11 +250,11 @@ namespace Despacho
                             if (this.tablaDistribucionesHorariasIda.Rows[index]["duracion"].ToString().TrimEnd(new char[0]) == ((TextBox)sender).Text)
                             {
                                 this.codigoDistribucionHoraria = int.Parse(this.tablaDistribucionesHorariasIda.Rows[index]["codigoDistribucionHorariaGenerada"].ToString());
-                                flag = true;
+                                isDhEncontrada = true;
                                 break;
                             }
                         }
-                        if (flag)
+                        if (isDhEncontrada)
                         {
                             txtDuracion.BackColor = Color.Cyan;
                             // Failures while recomputing times are ignored here, so the colour and
@@ -263,24 +263,24 @@ namespace Despacho
                             {
                                 if (txtSale.Text != "  :")
                                 {
-                                    int num = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(this.codigoDistribucionHoraria), this.abreviaturaSectorComun);
-                                    DateTime dateTime = Convert.ToDateTime(this.txtSale.Text);
-                                    this.txtLlegada.Text = dateTime.AddMinutes(double.Parse(this.txtDuracion.Text)).ToString();
-                                    this.txtSectorComun.Text = dateTime.AddMinutes(double.Parse(num.ToString())).ToString();
+                                    int duracionTotalViaje = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(this.codigoDistribucionHoraria), this.abreviaturaSectorComun);
+                                    DateTime txtSaleValidada = Convert.ToDateTime(this.txtSale.Text);
+                                    this.txtLlegada.Text = txtSaleValidada.AddMinutes(double.Parse(this.txtDuracion.Text)).ToString();
+                                    this.txtSectorComun.Text = txtSaleValidada.AddMinutes(double.Parse(duracionTotalViaje.ToString())).ToString();
                                 }
                                 if (this.chkRegreso.Checked)
                                 {
-                                    TimeSpan timeSpan1;
+                                    TimeSpan espera;
                                     if (this.txtEspera.Text.Trim() == "")
                                     {
                                         this.txtEspera.Text = "0";
-                                        timeSpan1 = new TimeSpan(0, 0, 0);
+                                        espera = new TimeSpan(0, 0, 0);
                                     }
                                     else
-                                        timeSpan1 = new TimeSpan(0, int.Parse(this.txtEspera.Text), 0);
-                                    TimeSpan timeSpan2 = new TimeSpan(0, int.Parse(this.txtDuracion.Text), 0);
+                                        espera = new TimeSpan(0, int.Parse(this.txtEspera.Text), 0);
+                                    TimeSpan duracionTotal = new TimeSpan(0, int.Parse(this.txtDuracion.Text), 0);
                                     if (this.txtSale.Text != "  :")
-                                        this.txtSalidaReg.Text = Convert.ToDateTime(this.txtSale.Text).Add(timeSpan2).Add(timeSpan1).ToString();
+                                        this.txtSalidaReg.Text = Convert.ToDateTime(this.txtSale.Text).Add(duracionTotal).Add(espera).ToString();
                                 }
                             }
                             catch
@@ -317,26 +317,26 @@ namespace Despacho
                     // The schedule code here is always taken from the first row of the table, not
                     // from the row matching the typed duration.
                     codigoDistribucionHoraria = int.Parse(tablaDistribucionesHorariasIda.Rows[0]["codigoDistribucionHorariaGenerada"].ToString());
-                    int num = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(this.codigoDistribucionHoraria), this.abreviaturaSectorComun);
-                    DateTime dateTime = new DateTime();
-                    dateTime = Convert.ToDateTime(txtSectorComun.Text);
-                    TimeSpan timeSpan1 = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
-                    TimeSpan timeSpan2 = new TimeSpan(0, int.Parse(num.ToString()), 0);
+                    int duracionTotalViaje = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(this.codigoDistribucionHoraria), this.abreviaturaSectorComun);
+                    DateTime txtSectorComunValidada = new DateTime();
+                    txtSectorComunValidada = Convert.ToDateTime(txtSectorComun.Text);
+                    TimeSpan duracionViaje = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
+                    TimeSpan duracionTotalViajeTs = new TimeSpan(0, int.Parse(duracionTotalViaje.ToString()), 0);
                     // Works backwards from the shared-stretch time. Departure is that time minus
                     // the shared-stretch minutes, and arrival is departure plus duration. Shared
                     // stretch 08:22 with 12 minutes and duration 55 gives 08:10 and 09:05.
-                    this.txtSale.Text = dateTime.Subtract(timeSpan2).ToString();
-                    this.txtLlegada.Text = dateTime.Subtract(timeSpan2).Add(timeSpan1).ToString();
+                    this.txtSale.Text = txtSectorComunValidada.Subtract(duracionTotalViajeTs).ToString();
+                    this.txtLlegada.Text = txtSectorComunValidada.Subtract(duracionTotalViajeTs).Add(duracionViaje).ToString();
                     if (this.chkRegreso.Checked)
                     {
-                        TimeSpan timeSpan3;
+                        TimeSpan espera;
                         // The text "0" or an empty box is taken as no wait.
                         if (this.txtEspera.Text == "0" || this.txtEspera.Text.Trim() == "")
-                            timeSpan3 = new TimeSpan(0, 0, 0);
+                            espera = new TimeSpan(0, 0, 0);
                         else
-                            timeSpan3 = new TimeSpan(0, int.Parse(this.txtEspera.Text), 0);
-                        TimeSpan timeSpan4 = new TimeSpan(0, int.Parse(this.txtDuracion.Text), 0);
-                        this.txtSalidaReg.Text = Convert.ToDateTime(this.txtSale.Text).Add(timeSpan4).Add(timeSpan3).ToString();
+                            espera = new TimeSpan(0, int.Parse(this.txtEspera.Text), 0);
+                        TimeSpan duracionTotal = new TimeSpan(0, int.Parse(this.txtDuracion.Text), 0);
+                        this.txtSalidaReg.Text = Convert.ToDateTime(this.txtSale.Text).Add(duracionTotal).Add(espera).ToString();
                     }
                 }
                 cboTipoDeDistribucionHorariaVista.Focus();
@@ -374,19 +374,19 @@ namespace Despacho
                 {
                     EnumerableRowCollection<DataRow> enumerableRowCollection;
 
-                    int num = 0;
+                    int espera = 0;
                     if (chkRegreso.Checked)
                     {
                         if (txtEspera.Text.Trim() == "")
                         {
                         }
                         else
-                            num = int.Parse(txtEspera.Text);
+                            espera = int.Parse(txtEspera.Text);
                         // Without an arrival the wait cannot be derived, so the typed return
                         // departure is cleared.
                         if (txtLlegada.Text != "  /  /       :")
                         {
-                            TimeSpan timeSpan = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
+                            TimeSpan duracionTotal = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
                             // The wait is recomputed as return departure minus arrival, in
                             // minutes. Arrival 09:05 and return departure 09:20 give 15.
                             if (Convert.ToDateTime(txtSalidaReg.Text) > Convert.ToDateTime(txtSale.Text))
@@ -397,24 +397,24 @@ namespace Despacho
                                 // return schedule.
                                 MessageBox.Show("La salida del regreso debe ser mayor a la salida de la ida.");
                             }
-                            DataTable dataTable = new DataTable();
+                            DataTable consultaTablaDistribucionesHorarias = new DataTable();
                             // The return schedule is chosen by return departure time, with the
                             // same fallback order as in txtSale_Validating.
-                            dataTable = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSalidaReg.Text, Convert.ToInt32(cboBanderaPorVistaRegreso.SelectedValue), "v");
-                            if (dataTable.Rows.Count != 0)
+                            consultaTablaDistribucionesHorarias = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSalidaReg.Text, Convert.ToInt32(cboBanderaPorVistaRegreso.SelectedValue), "v");
+                            if (consultaTablaDistribucionesHorarias.Rows.Count != 0)
                             {
-                                cboTipoDeDistribucionHorariaVistaRegreso.Text = dataTable.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
-                                txtDurRegreso.Text = dataTable.Rows[0]["duracion"].ToString();
+                                cboTipoDeDistribucionHorariaVistaRegreso.Text = consultaTablaDistribucionesHorarias.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
+                                txtDurRegreso.Text = consultaTablaDistribucionesHorarias.Rows[0]["duracion"].ToString();
                                 txtDurRegreso.BackColor = Color.Cyan;
                                 enumerableRowCollection = tablaDistribucionesHorariasRegreso.AsEnumerable().Where(dh => dh.Field<string>("duracion") == txtDurRegreso.Text);
                                 codigoDistribucionHorariaRegreso = Convert.ToInt32(enumerableRowCollection.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
                             }
                             else if (recuperarParametros(this.duracionAutomatica))
                             {
-                                int num2;
-                                if (ultimaDuracionBanderaRegreso.TryGetValue(int.Parse(cboBanderaPorVistaRegreso.SelectedValue.ToString()), out num2))
+                                int duracion;
+                                if (ultimaDuracionBanderaRegreso.TryGetValue(int.Parse(cboBanderaPorVistaRegreso.SelectedValue.ToString()), out duracion))
                                 {
-                                    txtDurRegreso.Text = num2.ToString();
+                                    txtDurRegreso.Text = duracion.ToString();
                                     txtDurRegreso.BackColor = Color.Cyan;
                                 }
                             }
@@ -468,7 +468,7 @@ namespace Despacho
         {
             try
             {
-                bool flag = false;
+                bool isDhEncontrada = false;
                 if (chkRegreso.Checked)
                 {
                     if (tablaDistribucionesHorariasRegreso != null)
@@ -479,12 +479,12 @@ namespace Despacho
                             {
                                 if (tablaDistribucionesHorariasRegreso.Rows[i]["duracion"].ToString().TrimEnd(new char[0]) == txtDurRegreso.Text)
                                 {
-                                    flag = true;
+                                    isDhEncontrada = true;
                                     codigoDistribucionHorariaRegreso = int.Parse(tablaDistribucionesHorariasRegreso.Rows[i]["codigoDistribucionHorariaGenerada"].ToString());
                                     break;
                                 }
                             }
-                            if (flag)
+                            if (isDhEncontrada)
                             {
                                 if (txtSalidaReg.Text != "  :")
                                 {
@@ -542,20 +542,20 @@ namespace Despacho
             {
                 if (chkRegreso.Checked)
                 {
-                    TimeSpan timeSpan;
+                    TimeSpan espera;
                     // A blank wait counts as zero here without being written back.
                     if (txtEspera.Text.Trim() == "")
                     {
-                        timeSpan = new TimeSpan(0, 0, 0);
+                        espera = new TimeSpan(0, 0, 0);
                     }
                     else
-                        timeSpan = new TimeSpan(0, Int32.Parse(txtEspera.Text), 0);
+                        espera = new TimeSpan(0, Int32.Parse(txtEspera.Text), 0);
                     // txtDuracion must hold a number. Otherwise the parse throws, and the empty
                     // catch ends the handler before anything is changed.
-                    TimeSpan timeSpan1 = new TimeSpan(0, Int32.Parse(txtDuracion.Text), 0);
+                    TimeSpan duracionTotal = new TimeSpan(0, Int32.Parse(txtDuracion.Text), 0);
                     if (txtSale.Text != "  /  /       :")
                     {
-                        txtSalidaReg.Text = Convert.ToDateTime(txtSale.Text).Add(timeSpan1).Add(timeSpan).ToString();
+                        txtSalidaReg.Text = Convert.ToDateTime(txtSale.Text).Add(duracionTotal).Add(espera).ToString();
                         this.tablaDistribucionesHorariasRegreso = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVistaRegreso.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView)cboTipoDeDistribucionHorariaVistaRegreso.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
                         // The return schedule code is first taken from the first row.
                         // txtSalidaReg_Validating below may then replace it through the

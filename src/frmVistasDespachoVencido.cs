@@ -258,18 +258,18 @@ namespace Despacho
                     {
                         int codigoVista = Convert.ToInt32(tablaVistas.Rows[i]["codigoVistaEscritorio"].ToString());
                         DataSet ds = ctrlDespachoDinamicoGIT.RecuperarBanderasYTiposDistribucionPorVista(Convert.ToInt32(CodigoGrupoEmpresa), codigoVista);
-                        DataTable dataTable = new DataTable();
+                        DataTable dtBanderasIdaPorVista = new DataTable();
                         // Clone copies only the schema, so the filtered rows are loaded into a
                         // table with the same columns.
-                        dataTable = ds.Tables["banderas"].Clone();
-                        ds.Tables["banderas"].Select("sentido='i'").CopyToDataTable<DataRow>(dataTable, LoadOption.OverwriteChanges);
-                        GestionDeArchivos.GenerarArchivoDesconectado(dataTable, Archivo.NombreArchivoBanderasIdaPorVista, Archivo.RutaCarpetaVista(codigoVista));
+                        dtBanderasIdaPorVista = ds.Tables["banderas"].Clone();
+                        ds.Tables["banderas"].Select("sentido='i'").CopyToDataTable<DataRow>(dtBanderasIdaPorVista, LoadOption.OverwriteChanges);
+                        GestionDeArchivos.GenerarArchivoDesconectado(dtBanderasIdaPorVista, Archivo.NombreArchivoBanderasIdaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
 
-                        DataTable dataTable2 = new DataTable();
-                        dataTable2 = ds.Tables["banderas"].Clone();
-                        ds.Tables["banderas"].Select("sentido='v'").CopyToDataTable<DataRow>(dataTable2, LoadOption.OverwriteChanges);
-                        GestionDeArchivos.GenerarArchivoDesconectado(dataTable2, Archivo.NombreArchivoBanderasVueltaPorVista, Archivo.RutaCarpetaVista(codigoVista));
+                        DataTable dtBanderasVueltaPorVista = new DataTable();
+                        dtBanderasVueltaPorVista = ds.Tables["banderas"].Clone();
+                        ds.Tables["banderas"].Select("sentido='v'").CopyToDataTable<DataRow>(dtBanderasVueltaPorVista, LoadOption.OverwriteChanges);
+                        GestionDeArchivos.GenerarArchivoDesconectado(dtBanderasVueltaPorVista, Archivo.NombreArchivoBanderasVueltaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
                         DataTable dataTable3 = new DataTable();
                         dataTable3 = ds.Tables["tiposDistribucionesHorarias"].Clone();
@@ -310,12 +310,12 @@ namespace Despacho
 
                 if (!this.inicio)
                 {
-                    DataTable dataTable = tablaHorarios.Clone();
+                    DataTable tHorarios = tablaHorarios.Clone();
                     // Builds a filter such as codigoLinea='12' from the selected line. Rows are
                     // copied into a clone, so codigoHorarioGenerado stays available for the
                     // double-click.
-                    tablaHorarios.Select("codigoLinea='" + int.Parse(((DataRowView)cboLineas.SelectedItem).Row["codigoLinea"].ToString()) + "'").CopyToDataTable<DataRow>(dataTable, LoadOption.OverwriteChanges);
-                    cboHorarios.DataSource = dataTable;
+                    tablaHorarios.Select("codigoLinea='" + int.Parse(((DataRowView)cboLineas.SelectedItem).Row["codigoLinea"].ToString()) + "'").CopyToDataTable<DataRow>(tHorarios, LoadOption.OverwriteChanges);
+                    cboHorarios.DataSource = tHorarios;
                     cboHorarios.DisplayMember = tablaHorarios.Columns["descripcion"].ColumnName;
                     cboHorarios.ValueMember = tablaHorarios.Columns["codigoHorario"].ColumnName;
                     cargarGrilla();
