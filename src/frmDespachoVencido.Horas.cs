@@ -139,11 +139,11 @@ namespace Despacho
                             cboTipoDeDistribucionHorariaVista.Text = consultaTablaDistribucionesHorarias.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
                             txtDuracion.Text = consultaTablaDistribucionesHorarias.Rows[0]["duracion"].ToString();
                             txtDuracion.BackColor = Color.Cyan;
-                            EnumerableRowCollection<DataRow> enumerableRowCollection = tablaDistribucionesHorariasIda.AsEnumerable().Where(dh => dh["duracion"].ToString() == txtDuracion.Text);
+                            EnumerableRowCollection<DataRow> filasDh = tablaDistribucionesHorariasIda.AsEnumerable().Where(dh => dh["duracion"].ToString() == txtDuracion.Text);
                             // A row must carry exactly the duration text just written, read as a
                             // string column. If none does, FirstOrDefault returns null and the
                             // outer catch shows Error 43.
-                            codigoDistribucionHoraria = Convert.ToInt32(enumerableRowCollection.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
+                            codigoDistribucionHoraria = Convert.ToInt32(filasDh.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
                             isDhEncontrada = true;
                             isRangoIdaActivo = true;
                         }
@@ -372,7 +372,7 @@ namespace Despacho
                 // "  /  /       :" is what the date-time box holds when nothing is typed.
                 if (txtSalidaReg.Text != "  /  /       :")
                 {
-                    EnumerableRowCollection<DataRow> enumerableRowCollection;
+                    EnumerableRowCollection<DataRow> filasDh;
 
                     int espera = 0;
                     if (chkRegreso.Checked)
@@ -406,8 +406,8 @@ namespace Despacho
                                 cboTipoDeDistribucionHorariaVistaRegreso.Text = consultaTablaDistribucionesHorarias.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
                                 txtDurRegreso.Text = consultaTablaDistribucionesHorarias.Rows[0]["duracion"].ToString();
                                 txtDurRegreso.BackColor = Color.Cyan;
-                                enumerableRowCollection = tablaDistribucionesHorariasRegreso.AsEnumerable().Where(dh => dh.Field<string>("duracion") == txtDurRegreso.Text);
-                                codigoDistribucionHorariaRegreso = Convert.ToInt32(enumerableRowCollection.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
+                                filasDh = tablaDistribucionesHorariasRegreso.AsEnumerable().Where(dh => dh.Field<string>("duracion") == txtDurRegreso.Text);
+                                codigoDistribucionHorariaRegreso = Convert.ToInt32(filasDh.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
                             }
                             else if (recuperarParametros(this.duracionAutomatica))
                             {

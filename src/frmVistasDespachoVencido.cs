@@ -271,15 +271,15 @@ namespace Despacho
                         ds.Tables["banderas"].Select("sentido='v'").CopyToDataTable<DataRow>(dtBanderasVueltaPorVista, LoadOption.OverwriteChanges);
                         GestionDeArchivos.GenerarArchivoDesconectado(dtBanderasVueltaPorVista, Archivo.NombreArchivoBanderasVueltaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
-                        DataTable dataTable3 = new DataTable();
-                        dataTable3 = ds.Tables["tiposDistribucionesHorarias"].Clone();
-                        ds.Tables["tiposDistribucionesHorarias"].Select("sentido='i'").CopyToDataTable<DataRow>(dataTable3, LoadOption.OverwriteChanges);
-                        GestionDeArchivos.GenerarArchivoDesconectado(dataTable3, Archivo.NombreArchivoTipoDistribucionIdaPorVista, Archivo.RutaCarpetaVista(codigoVista));
+                        DataTable dtTiposDistribucionIdaPorVista = new DataTable();
+                        dtTiposDistribucionIdaPorVista = ds.Tables["tiposDistribucionesHorarias"].Clone();
+                        ds.Tables["tiposDistribucionesHorarias"].Select("sentido='i'").CopyToDataTable<DataRow>(dtTiposDistribucionIdaPorVista, LoadOption.OverwriteChanges);
+                        GestionDeArchivos.GenerarArchivoDesconectado(dtTiposDistribucionIdaPorVista, Archivo.NombreArchivoTipoDistribucionIdaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
-                        DataTable dataTable4 = new DataTable();
-                        dataTable4 = ds.Tables["tiposDistribucionesHorarias"].Clone();
-                        ds.Tables["tiposDistribucionesHorarias"].Select("sentido='v'").CopyToDataTable<DataRow>(dataTable4, LoadOption.OverwriteChanges);
-                        GestionDeArchivos.GenerarArchivoDesconectado(dataTable4, Archivo.NombreArchivoTipoDistribucionVueltaPorVista, Archivo.RutaCarpetaVista(codigoVista));
+                        DataTable dtTiposDistribucionVueltaPorVista = new DataTable();
+                        dtTiposDistribucionVueltaPorVista = ds.Tables["tiposDistribucionesHorarias"].Clone();
+                        ds.Tables["tiposDistribucionesHorarias"].Select("sentido='v'").CopyToDataTable<DataRow>(dtTiposDistribucionVueltaPorVista, LoadOption.OverwriteChanges);
+                        GestionDeArchivos.GenerarArchivoDesconectado(dtTiposDistribucionVueltaPorVista, Archivo.NombreArchivoTipoDistribucionVueltaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
                     }
                 }
