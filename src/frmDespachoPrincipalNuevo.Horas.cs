@@ -566,7 +566,11 @@ namespace Despacho
                                 txtDurRegreso.BackColor = Color.Cyan;
 
                                 var filasDh = tablaDistribucionesHorariasRegreso.AsEnumerable().Where(dh => dh.Field<string>("duracion") == txtDurRegreso.Text);
-                                codigoDistribucionHorariaRegreso = Convert.ToInt32(filasDh.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
+                                var filaDh = filasDh.FirstOrDefault();
+                                if (filaDh != null)
+                                {
+                                    codigoDistribucionHorariaRegreso = Convert.ToInt32(filaDh.Field<string>("codigoDistribucionHorariaGenerada"));
+                                }
 
                             }
                             else

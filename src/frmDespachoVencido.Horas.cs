@@ -141,9 +141,13 @@ namespace Despacho
                             txtDuracion.BackColor = Color.Cyan;
                             EnumerableRowCollection<DataRow> filasDh = tablaDistribucionesHorariasIda.AsEnumerable().Where(dh => dh["duracion"].ToString() == txtDuracion.Text);
                             // A row must carry exactly the duration text just written, read as a
-                            // string column. If none does, FirstOrDefault returns null and the
-                            // outer catch shows Error 43.
-                            codigoDistribucionHoraria = Convert.ToInt32(filasDh.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
+                            // string column. If none does, codigoDistribucionHoraria keeps its
+                            // previous value.
+                            var filaDh = filasDh.FirstOrDefault();
+                            if (filaDh != null)
+                            {
+                                codigoDistribucionHoraria = Convert.ToInt32(filaDh.Field<string>("codigoDistribucionHorariaGenerada"));
+                            }
                             isDhEncontrada = true;
                             isRangoIdaActivo = true;
                         }
@@ -407,7 +411,11 @@ namespace Despacho
                                 txtDurRegreso.Text = consultaTablaDistribucionesHorarias.Rows[0]["duracion"].ToString();
                                 txtDurRegreso.BackColor = Color.Cyan;
                                 filasDh = tablaDistribucionesHorariasRegreso.AsEnumerable().Where(dh => dh.Field<string>("duracion") == txtDurRegreso.Text);
-                                codigoDistribucionHorariaRegreso = Convert.ToInt32(filasDh.FirstOrDefault().Field<string>("codigoDistribucionHorariaGenerada"));
+                                var filaDh = filasDh.FirstOrDefault();
+                                if (filaDh != null)
+                                {
+                                    codigoDistribucionHorariaRegreso = Convert.ToInt32(filaDh.Field<string>("codigoDistribucionHorariaGenerada"));
+                                }
                             }
                             else if (recuperarParametros(this.duracionAutomatica))
                             {
