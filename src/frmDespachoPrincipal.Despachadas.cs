@@ -414,8 +414,7 @@ namespace Despacho
                 // the Text set above matched an item. Otherwise the cast fails and the generic
                 // error message is shown.
                 int diferencia = ctrlDespachoDinamicoGIT.CalcularMinutosEntreSectorComunYSalida(Convert.ToInt32(codigoGrupo), int.Parse(((DataRowView)cboBanderaPorVista.SelectedItem).Row["codigoBanderaGenerada"].ToString()), int.Parse(((DataRowView)cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString()), int.Parse(txtDuracion.Text), codigoSectorComun);
-                TimeSpan horaa = new TimeSpan();
-                horaa = TimeSpan.Parse(txtSale.Text);
+                TimeSpan horaa = TimeSpan.Parse(txtSale.Text);
                 // The common sector time is departure plus the computed offset, wrapped to a time
                 // of day.
                 txtSectorComun.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(horaa.ToString()).AddMinutes(double.Parse(diferencia.ToString())).ToString()).ToShortTimeString()).ToString();
@@ -481,8 +480,7 @@ namespace Despacho
                 cboTipoDeDistribucionHorariaVista.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["banderaDistribucionHoraria"].Value.ToString().Split('-')[1].Trim();
                 cboServicios.Text = dgvMediasVueltasDespachadas.SelectedRows[0].Cells["codigoServicioGenerado"].Value.ToString();
                 int diferencia = ctrlDespachoDinamicoGIT.CalcularMinutosEntreSectorComunYSalida(Convert.ToInt32(codigoGrupo), int.Parse(((DataRowView)cboBanderaPorVista.SelectedItem).Row["codigoBanderaGenerada"].ToString()), int.Parse(((DataRowView)cboTipoDeDistribucionHorariaVista.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString()), int.Parse(txtDuracion.Text), codigoSectorComun);
-                TimeSpan hora = new TimeSpan();
-                hora = TimeSpan.Parse(txtSale.Text);
+                TimeSpan hora = TimeSpan.Parse(txtSale.Text);
                 // Arrival is recalculated from the duration loaded above.
                 txtLlegada.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(hora.ToString()).AddMinutes(double.Parse(txtDuracion.Text)).ToString()).ToShortTimeString()).ToString();
                 txtSectorComun.Text = TimeSpan.Parse(DateTime.Parse(DateTime.Parse(hora.ToString()).AddMinutes(double.Parse(diferencia.ToString())).ToString()).ToShortTimeString()).ToString();

@@ -787,8 +787,7 @@ namespace Despacho{
 
                             if (txtSalidaReg.Text != "  :")
                             {
-                                DataTable tablaRecuperarCorrespondencia = new DataTable();
-                                tablaRecuperarCorrespondencia = ctrlDespachoDinamicoGIT.RecuperarRangoHorarioPorBanderaYHoraSalida(Convert.ToInt32(codigoGrupo), codigoVista, Convert.ToInt32(cboBanderaPorVistaRegreso.SelectedValue), txtSalidaReg.Text);
+                                DataTable tablaRecuperarCorrespondencia = ctrlDespachoDinamicoGIT.RecuperarRangoHorarioPorBanderaYHoraSalida(Convert.ToInt32(codigoGrupo), codigoVista, Convert.ToInt32(cboBanderaPorVistaRegreso.SelectedValue), txtSalidaReg.Text);
                                 // As on the outbound side, a time-range match sets both the return
                                 // distribution type and the return duration.
                                 if (tablaRecuperarCorrespondencia.Rows.Count != 0)

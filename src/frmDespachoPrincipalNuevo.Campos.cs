@@ -32,8 +32,7 @@ namespace Despacho
                 // codigoDistribucionHoraria and abreviaturaSectorComun are read as they stand from
                 // earlier selections; this method does not set them.
                 int minutos = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
-                TimeSpan fecha = new TimeSpan();
-                fecha = TimeSpan.Parse(txtSale.Text);
+                TimeSpan fecha = TimeSpan.Parse(txtSale.Text);
                 // Arrival is departure plus duration, taken as time of day only: 07:05 plus 45
                 // gives 07:50:00, and 23:30 plus 45 wraps to 00:15:00. The round trip through
                 // ToShortTimeString and TimeSpan.Parse needs the current culture to use a 24-hour
@@ -525,8 +524,7 @@ namespace Despacho
                     if (txtSale.Text != "  :" && txtDuracion.Text.Trim() != "")
                     {
                         int minutos = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
-                        TimeSpan fecha = new TimeSpan();
-                        fecha = TimeSpan.Parse(txtSale.Text);
+                        TimeSpan fecha = TimeSpan.Parse(txtSale.Text);
                         // The time is written as HH:mm:ss, whatever the culture's date format.
                         // Departure 07:05 with duration 45 shows 07:50:00.
                         txtLlegada.Text = DateTime.Parse(DateTime.Parse(fecha.ToString()).AddMinutes(double.Parse(txtDuracion.Text)).ToString()).ToString("HH:mm:ss").ToString();

@@ -146,8 +146,7 @@ namespace Despacho
 					DateTime salidaPosibRegreso = Convert.ToDateTime(fechaSinHora).Date;
 					DateTime finReg = new DateTime();
 					
-					TimeSpan horaEnTimeSpan = new TimeSpan();
-					horaEnTimeSpan = TimeSpan.Parse(txtSale.Text);
+					TimeSpan horaEnTimeSpan = TimeSpan.Parse(txtSale.Text);
 					
 					TimeSpan tiempoEspera = new TimeSpan(0, espera, 0);
 					TimeSpan tiempoRegreso = new TimeSpan(0, duracionReg, 0);

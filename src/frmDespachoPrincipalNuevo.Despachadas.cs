@@ -429,8 +429,7 @@ namespace Despacho
                 // abreviaturaSectorComun.
                 minutosSectorComun = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
 
-                TimeSpan tm = new TimeSpan();
-                tm =  TimeSpan.Parse(txtSale.Text);
+                TimeSpan tm = TimeSpan.Parse(txtSale.Text);
                 DateTime tms = DateTime.Parse(tm.ToString());
                 tms = tms.AddMinutes(double.Parse(minutosSectorComun.ToString()));
                 tms = DateTime.Parse(tms.ToString());

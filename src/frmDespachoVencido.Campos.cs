@@ -41,8 +41,7 @@ namespace Despacho
                 // refreshes it, so the shared-segment minutes belong to whichever schedule that
                 // handler chose last.
                 int sectorComun = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
-                DateTime hora = new DateTime();
-                hora = DateTime.Parse(txtSale.Text);
+                DateTime hora = DateTime.Parse(txtSale.Text);
                 // Arrival and shared-segment time are the departure plus the row's duration and
                 // the minutes from SumarMinutos, whole dates as the boxes take them.
                 txtLlegada.Text = hora.AddMinutes(System.Convert.ToDouble(txtDuracion.Text)).ToString();

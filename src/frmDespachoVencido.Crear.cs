@@ -127,8 +127,7 @@ namespace Despacho
                     DialogResult dialogResult = DialogResult.Abort;
 
                     TimeSpan ts = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
-                    TimeSpan hllega = new TimeSpan();
-                    hllega = horaProgramada.Add(ts);
+                    TimeSpan hllega = horaProgramada.Add(ts);
                     // Unlike the arrival computed earlier, llega excludes the wait: 10:00 plus 50
                     // minutes gives 10:50. A time past midnight rolls into the next day because
                     // the span is added to the date, so 23:30 plus 50 gives 00:20 the next day.
@@ -138,8 +137,7 @@ namespace Despacho
 
                     DateTime dtSalida = new DateTime();
 
-                    TimeSpan staSalida = new TimeSpan();
-                    staSalida = horaProgramada;
+                    TimeSpan staSalida = horaProgramada;
                     TimeSpan horaIda = new TimeSpan(0, intEspera, 0);
                     TimeSpan horaRegreso = new TimeSpan(0, intDurRegreso, 0);
                     TimeSpan oneDay = new TimeSpan(24, 0, 0);

@@ -76,8 +76,7 @@ namespace Despacho
                         // at 09:10.
                         txtSalidaReg.Text = Convert.ToDateTime(txtSale.Text).Add(duracionTotal).Add(espera).ToString();
                         this.tablaDistribucionesHorariasRegreso = GestionDeArchivos.LeerArchivo(Archivo.NombreArchivoDistribucionHoraria(Convert.ToInt32(((DataRowView)cboBanderaPorVistaRegreso.SelectedItem).Row["codigoBanderaGenerada"].ToString()), Convert.ToInt32(((DataRowView)cboTipoDeDistribucionHorariaVistaRegreso.SelectedItem).Row["codigoTipoDistribucionHorariaGenerada"].ToString())), Archivo.RutaCarpetaVista(codigoVista));
-                        DataTable consultaTablaDistribucionesHorariasRegreso = new DataTable();
-                        consultaTablaDistribucionesHorariasRegreso = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSalidaReg.Text, int.Parse(((DataRowView)cboBanderaPorVistaRegreso.SelectedItem).Row["codigoBandera"].ToString()), "V");
+                        DataTable consultaTablaDistribucionesHorariasRegreso = RecuperarDistribucionHorariaPorBanderaYHoraDeSalida(txtSalidaReg.Text, int.Parse(((DataRowView)cboBanderaPorVistaRegreso.SelectedItem).Row["codigoBandera"].ToString()), "V");
                         if (consultaTablaDistribucionesHorariasRegreso.Rows.Count != 0)
                         {
                             cboTipoDeDistribucionHorariaVistaRegreso.Text = consultaTablaDistribucionesHorariasRegreso.Rows[0]["descripcionTipoDistribucionHoraria"].ToString();
@@ -191,8 +190,7 @@ namespace Despacho
                     if (txtDuracion.Text.TrimEnd(new char[0]) != "")
                     {
                         tiemposDeViaje = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(codigoDistribucionHoraria), abreviaturaSectorComun);
-                        DateTime txtSaleValidada = new DateTime();
-                        txtSaleValidada = Convert.ToDateTime(txtSale.Text);
+                        DateTime txtSaleValidada = Convert.ToDateTime(txtSale.Text);
                         txtLlegada.Text = txtSaleValidada.AddMinutes(double.Parse(txtDuracion.Text)).ToString();
                         txtSectorComun.Text = txtSaleValidada.AddMinutes(double.Parse(tiemposDeViaje.ToString())).ToString();
                     }
@@ -322,8 +320,7 @@ namespace Despacho
                     // from the row matching the typed duration.
                     codigoDistribucionHoraria = int.Parse(tablaDistribucionesHorariasIda.Rows[0]["codigoDistribucionHorariaGenerada"].ToString());
                     int duracionTotalViaje = SumarMinutos(Archivo.NombreArchivoDetalleDistribucionHoraria(this.codigoDistribucionHoraria), this.abreviaturaSectorComun);
-                    DateTime txtSectorComunValidada = new DateTime();
-                    txtSectorComunValidada = Convert.ToDateTime(txtSectorComun.Text);
+                    DateTime txtSectorComunValidada = Convert.ToDateTime(txtSectorComun.Text);
                     TimeSpan duracionViaje = new TimeSpan(0, int.Parse(txtDuracion.Text), 0);
                     TimeSpan duracionTotalViajeTs = new TimeSpan(0, int.Parse(duracionTotalViaje.ToString()), 0);
                     // Works backwards from the shared-stretch time. Departure is that time minus

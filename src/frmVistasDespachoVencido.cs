@@ -266,18 +266,15 @@ namespace Despacho
                         GestionDeArchivos.GenerarArchivoDesconectado(dtBanderasIdaPorVista, Archivo.NombreArchivoBanderasIdaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
 
-                        DataTable dtBanderasVueltaPorVista = new DataTable();
-                        dtBanderasVueltaPorVista = ds.Tables["banderas"].Clone();
+                        DataTable dtBanderasVueltaPorVista = ds.Tables["banderas"].Clone();
                         ds.Tables["banderas"].Select("sentido='v'").CopyToDataTable<DataRow>(dtBanderasVueltaPorVista, LoadOption.OverwriteChanges);
                         GestionDeArchivos.GenerarArchivoDesconectado(dtBanderasVueltaPorVista, Archivo.NombreArchivoBanderasVueltaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
-                        DataTable dtTiposDistribucionIdaPorVista = new DataTable();
-                        dtTiposDistribucionIdaPorVista = ds.Tables["tiposDistribucionesHorarias"].Clone();
+                        DataTable dtTiposDistribucionIdaPorVista = ds.Tables["tiposDistribucionesHorarias"].Clone();
                         ds.Tables["tiposDistribucionesHorarias"].Select("sentido='i'").CopyToDataTable<DataRow>(dtTiposDistribucionIdaPorVista, LoadOption.OverwriteChanges);
                         GestionDeArchivos.GenerarArchivoDesconectado(dtTiposDistribucionIdaPorVista, Archivo.NombreArchivoTipoDistribucionIdaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
-                        DataTable dtTiposDistribucionVueltaPorVista = new DataTable();
-                        dtTiposDistribucionVueltaPorVista = ds.Tables["tiposDistribucionesHorarias"].Clone();
+                        DataTable dtTiposDistribucionVueltaPorVista = ds.Tables["tiposDistribucionesHorarias"].Clone();
                         ds.Tables["tiposDistribucionesHorarias"].Select("sentido='v'").CopyToDataTable<DataRow>(dtTiposDistribucionVueltaPorVista, LoadOption.OverwriteChanges);
                         GestionDeArchivos.GenerarArchivoDesconectado(dtTiposDistribucionVueltaPorVista, Archivo.NombreArchivoTipoDistribucionVueltaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 

@@ -280,19 +280,16 @@ namespace Despacho
                         ds.Tables["banderas"].Select("sentido='i'").CopyToDataTable(dtBanderasIdaPorVista, LoadOption.OverwriteChanges);
                         GestionDeArchivos.GenerarArchivoDesconectado(dtBanderasIdaPorVista, Archivo.NombreArchivoBanderasIdaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
-                        DataTable dtBanderasVueltaPorVista = new DataTable();
-                        dtBanderasVueltaPorVista = ds.Tables["banderas"].Clone();
+                        DataTable dtBanderasVueltaPorVista = ds.Tables["banderas"].Clone();
                         ds.Tables["banderas"].Select("sentido='v'").CopyToDataTable(dtBanderasVueltaPorVista, LoadOption.OverwriteChanges);
                         GestionDeArchivos.GenerarArchivoDesconectado(dtBanderasVueltaPorVista, Archivo.NombreArchivoBanderasVueltaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
 
-                        DataTable dtTiposDistribucionIdaPorVista = new DataTable();
-                        dtTiposDistribucionIdaPorVista = ds.Tables["tiposDistribucionesHorarias"].Clone();
+                        DataTable dtTiposDistribucionIdaPorVista = ds.Tables["tiposDistribucionesHorarias"].Clone();
                         ds.Tables["tiposDistribucionesHorarias"].Select("sentido='i'").CopyToDataTable(dtTiposDistribucionIdaPorVista, LoadOption.OverwriteChanges);
                         GestionDeArchivos.GenerarArchivoDesconectado(dtTiposDistribucionIdaPorVista, Archivo.NombreArchivoTipoDistribucionIdaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
-                        DataTable dtTiposDistribucionVueltaPorVista = new DataTable();
-                        dtTiposDistribucionVueltaPorVista = ds.Tables["tiposDistribucionesHorarias"].Clone();
+                        DataTable dtTiposDistribucionVueltaPorVista = ds.Tables["tiposDistribucionesHorarias"].Clone();
                         ds.Tables["tiposDistribucionesHorarias"].Select("sentido='v'").CopyToDataTable(dtTiposDistribucionVueltaPorVista, LoadOption.OverwriteChanges);
                         GestionDeArchivos.GenerarArchivoDesconectado(dtTiposDistribucionVueltaPorVista, Archivo.NombreArchivoTipoDistribucionVueltaPorVista, Archivo.RutaCarpetaVista(codigoVista));
 
