@@ -115,10 +115,6 @@ namespace Despacho
 
                 }
 
-                // Cleared after the combos are bound, and again in finally if loading fails, so the
-                // handlers react to user changes from here on.
-                Inicio = false;
-
             }
             catch (RemotingTimeoutException)
             {
@@ -151,6 +147,8 @@ namespace Despacho
             }
             finally
             {
+                // Cleared after the combos are bound, or after a failed load, so the handlers
+                // react to user changes from here on.
                 Inicio = false;
             }
         }
