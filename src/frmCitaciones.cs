@@ -206,27 +206,25 @@ namespace Despacho
                     // name.
                     DataTable tablaMV = (DataTable)dgvMediasVueltas.DataSource;
                     // Trips with codigoEstadoDespacho 3 do not count toward the latest arrival. If
-                    // no trip is left, Max throws and the catch below resets the form.
+                    // no trip is left, Max gives null, which converts to DateTime.MinValue, so any
+                    // end is accepted.
                     var maximoFechaLlegada = (from d in tablaMV.AsEnumerable()
                                               where Convert.ToInt32(d["codigoEstadoDespacho"]) != 3
-                                              select Convert.ToDateTime(d["fechaHoraLlegada"])).Max();
-                    // Both sides are compared at minute precision, because the picker's text drops
-                    // seconds. For example, an arrival at 13:45:30 with an end of 13:45 gives
-                    // 13:45:00 < 13:45:30, and the save is refused. The text is parsed with the
-                    // current culture, so it must read as dd/MM/yyyy for these comparisons to
-                    // hold.
-                    if (Convert.ToDateTime(dtpFinalizacion.Text) >= Convert.ToDateTime(maximoFechaLlegada))
+                                              select (DateTime?)Convert.ToDateTime(d["fechaHoraLlegada"])).Max();
+                    // The picker's Value is compared, seconds included: its text shows only
+                    // minutes, and an end the form proposed at 13:45:30 must not read as 13:45.
+                    if (dtpFinalizacion.Value >= Convert.ToDateTime(maximoFechaLlegada))
                     {
                         // Any call in the driver's list that starts strictly after this call's
                         // start and strictly before the chosen end blocks the save. With a start
                         // of 06:00 and an end of 14:00, a call at 13:30 blocks it and a call at
                         // 14:00 does not.
                         var datosCitaciones = from x in tablaCitacionesCombo.AsEnumerable()
-                                          where (Convert.ToDateTime(x["fechaHoraInicio"]) > Convert.ToDateTime(dtpInicio.Text)) && ((Convert.ToDateTime(x["fechaHoraInicio"]) < Convert.ToDateTime(dtpFinalizacion.Text)))
+                                          where (Convert.ToDateTime(x["fechaHoraInicio"]) > dtpInicio.Value) && ((Convert.ToDateTime(x["fechaHoraInicio"]) < dtpFinalizacion.Value))
                                           select x;
                         if (datosCitaciones.Count() == 0)
                         {
-                            ctrlDespachoNuevo.ActualizarCitacion(CodigoGrupoEmpresa, CodigoCitacionActual, Convert.ToDateTime(dtpFinalizacion.Text));
+                            ctrlDespachoNuevo.ActualizarCitacion(CodigoGrupoEmpresa, CodigoCitacionActual, dtpFinalizacion.Value);
                             // Once the update returns, the form goes back to its empty state so
                             // the next driver can be chosen.
                             CodigoCitacionActual = 0;
@@ -284,10 +282,11 @@ namespace Despacho
                         // latest arrival among trips not in state 3.
                         if (rsCitaciones.Rows[0]["fechaHoraFin"].ToString() == "")
                         {
+                            // A call with no such trip proposes now, as the empty form does.
                             var maximoFechaLlegada = (from d in rsMediaVueltas.AsEnumerable()
                                                   where Convert.ToInt32(d["codigoEstadoDespacho"]) != 3
-                                                  select Convert.ToDateTime(d["fechaHoraLlegada"])).Max();
-                            dtpFinalizacion.Value = maximoFechaLlegada;
+                                                  select (DateTime?)Convert.ToDateTime(d["fechaHoraLlegada"])).Max();
+                            dtpFinalizacion.Value = maximoFechaLlegada ?? DateTime.Now;
                         }
                         else
                         {

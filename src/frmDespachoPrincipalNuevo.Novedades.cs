@@ -83,19 +83,19 @@ namespace Despacho
                 if (tablaCitaciones.Rows.Count > 0)
                 {                    
                     DataTable tablaMV = dst.Tables["tablaMediasVueltas"];
-                    // Max throws on an empty sequence. With no trips, or only state-3 trips, the
-                    // catch below reports a generic failure instead of finalizing.
-                    DateTime fechaMayorMV = tablaMV.AsEnumerable()
+                    // With no trips, or only state-3 trips, Max gives null, which converts to
+                    // DateTime.MinValue, so any end is accepted.
+                    DateTime? fechaMayorMV = tablaMV.AsEnumerable()
                        .Where(d => Convert.ToInt32(d["codigoEstadoDespacho"]) != 3) //VALIDACION CITACIONES PASADAS FINALIZADAS
-                       .Max(x => Convert.ToDateTime(x["fechaHoraLlegada"]));
+                       .Max(x => (DateTime?)Convert.ToDateTime(x["fechaHoraLlegada"]));
 
                     // The end may equal the last arrival. For example, a last arrival at 14:30
                     // accepts an end of 14:30 or later.
-                    if (Convert.ToDateTime(dtpFinCitacion.Text) >= Convert.ToDateTime(fechaMayorMV))
+                    if (dtpFinCitacion.Value >= Convert.ToDateTime(fechaMayorMV))
                     {
                         // Only the first active call-up row is finalized.
                         int codigoCitacion = Convert.ToInt32(tablaCitaciones.Rows[0]["codigoCitacion"].ToString());
-                        ctrlDespachoDinamicoGIT.ActualizarCitacion(Convert.ToInt32(codigoGrupo), codigoCitacion, Convert.ToDateTime(dtpFinCitacion.Text));
+                        ctrlDespachoDinamicoGIT.ActualizarCitacion(Convert.ToInt32(codigoGrupo), codigoCitacion, dtpFinCitacion.Value);
                         MessageBox.Show("Citacion finalizada con exito", "Finalizada", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         dtpInicioCitacion.Enabled = true;
                         // The next call-up starts one minute after this end when the end is in the

@@ -77,7 +77,7 @@ namespace Despacho.Tests
             }
         }
 
-        private static void EnCitaciones(Action<frmCitaciones> accion)
+        private static void EnCitaciones(Action<frmCitaciones> accion, string chofer = "5")
         {
             CultureInfo cultura = Thread.CurrentThread.CurrentCulture;
             // The dispatcher's culture, as the README's start command sets it: day-first dates.
@@ -91,8 +91,7 @@ namespace Despacho.Tests
                     // Driver "5" has the open call-up 06:00 of today; its last trip not cut arrives 13:40.
                     ComboBox choferes = Principal.Campo<ComboBox>(form, "cboChoferes");
                     choferes.SelectedIndex = -1;
-                    choferes.SelectedIndex = choferes.FindStringExact("5");
-                    Application.DoEvents();
+                    Assert.Empty(Mensajes.Durante(() => choferes.SelectedIndex = choferes.FindStringExact(chofer)));
                     accion(form);
                 }
             }
@@ -115,6 +114,22 @@ namespace Despacho.Tests
             });
             DataRow citacion = Proxy().RecuperarCitacionPorCodigo(1, 1).Tables["tablaCitacionActiva"].Rows[0];
             Assert.Equal(DateTime.Today.AddHours(14), citacion["fechaHoraFin"]);
+        }
+
+        // The end the form proposes is saved as it is: driver "23"'s call-up starts at 04:40:20 and its last trip
+        // arrives at 05:40:30; the newer call-up of driver "25" has only a cut trip, so now is proposed.
+        [Theory]
+        [InlineData("23", 4)]
+        [InlineData("25", 6)]
+        public void CitacionSeCierraConElFinPropuesto(string chofer, int citacion)
+        {
+            DateTime fin = DateTime.MinValue;
+            EnCitaciones(form =>
+            {
+                fin = Principal.Campo<DateTimePicker>(form, "dtpFinalizacion").Value;
+                Assert.Empty(Mensajes.Durante(() => Principal.Campo<Button>(form, "btnGuardar").PerformClick()));
+            }, chofer);
+            Assert.Equal(fin, Proxy().RecuperarCitacionPorCodigo(1, citacion).Tables["tablaCitacionActiva"].Rows[0]["fechaHoraFin"]);
         }
 
         [Fact]
