@@ -46,19 +46,6 @@ namespace Despacho
                     // Reused below to carry the dispatcher's answer. A rejected clash sets it to
                     // false, and then nothing is written.
                     bool isCamposCompletos = validarCamposCompletos();
-                    //editar MV
-                    if (actualizarDespachadas)
-                    {
-                        // Reset before the delete call, so that when the WebException handler
-                        // re-enters this method the old dispatched record is not deleted a second
-                        // time.
-                        actualizarDespachadas = false;
-                        linea = "1";
-                        string isEliminada = ctrlDespachoDinamicoGIT.EliminarMediaVueltaDespacho(Convert.ToInt32(codigoGrupo), int.Parse(codigoMediaVueltaDespacho));
-                    }
-
-
-                    //fin editar MV
 
                     if (isCamposCompletos)//si los campos están llenos
                     {
@@ -138,7 +125,8 @@ namespace Despacho
                             // Parsed onto today's date, then shifted by one day for crossing
                             // midnight plus the ida's extra day.
                             horaLlegaIda2 = DateTime.Parse(horaRegDespachoVuelta.ToString()).AddDays(1).AddDays(diasAgregadosIda);
-                            horaSaleReg2 = horaLlegaIda2.AddMinutes(duracionEspera).AddDays(diasAgregadosRegreso);//le sumo los dias agregados si es que corresponde para el que el despacho de regreso coincida con el que tiene distribución horaria, porq su fecha esta un dia +
+                            // horaLlegaIda2 already carries the ida's extra day, so none is added again.
+                            horaSaleReg2 = horaLlegaIda2.AddMinutes(duracionEspera);
                         }
                         else
                         {
@@ -309,6 +297,7 @@ namespace Despacho
                                         {
                                             MessageBox.Show(mensaje, "Error", MessageBoxButtons.OK);
                                             dlgRes = DialogResult.No;
+                                            isCamposCompletos = false;
                                         }
 
                                     }
@@ -355,6 +344,7 @@ namespace Despacho
                                             {
                                                 MessageBox.Show(Despacho.Resources.Resources.mensajeEdicionRangoMediaVuelta.ToString(), "Error", MessageBoxButtons.OK);
                                                 dlgRes = DialogResult.No;
+                                                isCamposCompletos = false;
                                             }
                                         }
                                     }
@@ -398,13 +388,14 @@ namespace Despacho
                                         TimeSpan horaA = TimeSpan.Parse(txtSalidaReg.Text);
                                         horaRegDespacho = DateTime.Parse(fechaSistema2).Add(horaA).AddMinutes(double.Parse(descripcionBanderaIdaREG));
                                         linea = "9";
-                                        isDespachoValidoConFerrocarril = DespachoValidoEnSectorComunGrillaDespachadas(DateTime.Parse(horaDespachoIda.ToString()), ref isPuedeDespacharIgualmente);
+                                        isDespachoValidoConFerrocarril = DespachoValidoEnSectorComunGrillaDespachadas(DateTime.Parse(horaRegDespacho.ToString()), ref isPuedeDespacharIgualmente);
                                         if (!isDespachoValidoConFerrocarril)
                                         {
                                             if (!isPuedeDespacharIgualmente)
                                             {
                                                 MessageBox.Show(Despacho.Resources.Resources.mensajeEdicionRangoMediaVuelta.ToString(), "Error", MessageBoxButtons.OK);
                                                 dlgRes = DialogResult.No;
+                                                isCamposCompletos = false;
                                             }
                                         }
                                     }
@@ -415,6 +406,19 @@ namespace Despacho
                                         // whose duration matches txtDurRegreso.
                                         if (nombreArchivo != "")
                                         {//si la media vuelta se esta editando directamente se edita
+                                            //editar MV
+                                            if (actualizarDespachadas)
+                                            {
+                                                // Deleted only here, once the edit passed every
+                                                // check and is written next. Reset before the
+                                                // delete call, so that when the WebException
+                                                // handler re-enters this method the old dispatched
+                                                // record is not deleted a second time.
+                                                actualizarDespachadas = false;
+                                                linea = "1";
+                                                string isEliminada = ctrlDespachoDinamicoGIT.EliminarMediaVueltaDespacho(Convert.ToInt32(codigoGrupo), int.Parse(codigoMediaVueltaDespacho));
+                                            }
+                                            //fin editar MV
                                             linea = "10";
                                             //recupero la duracion de la distribución horaria de la ultima banderita de la vuelta/ida
                                             CargarUltimaDuracionBanderaIda();
