@@ -730,8 +730,8 @@ namespace Despacho
                 }
                 //ESTE NOMBRE SIEMPRE ES "" POR LO TANTO ES UN DESPACHO DINAMICO
                 nombreArchivo = "";
-                // Returns 0 even when the per-file catch handled an error. -1 comes only from
-                // exceptions outside that loop. nombreArchivo was reset above, so the next
+                // Returns 0 even when the per-file catch handled an error. Exceptions outside
+                // that loop are passed on. nombreArchivo was reset above, so the next
                 // dispatch is treated as new.
                 return 0;
             }
@@ -742,7 +742,7 @@ namespace Despacho
                 string nombreArchivoLog = "DESPACHO_" + codigoEmpresa.ToString("000") + "_" + DateTime.Now.ToString("dd-MM-yyyy") + ".TXT";
                 string strLogDespacho = DateTime.Now.ToString("HH:mm:ss") + ", Error en EscribirArchivoMediaVuelta. Excepcion: " + ex.Message + ". Linea: " + paso;
                 ctrlDespachoDinamicoGIT.EscribirLogDespacho(Convert.ToInt32(codigoGrupo), nombreArchivoLog, strLogDespacho);
-                return -1;
+                throw;
             }
         }
 

@@ -17,7 +17,7 @@ namespace Despacho
     {
         /// <summary>
         /// Writes one half-trip to its own XML file under C:\local, reads that file back and loads
-        /// it into the grid. Returns 0 on success and -1 on any exception. On failure nombreArchivo
+        /// it into the grid. Returns 0 on success; an exception is passed on. On failure nombreArchivo
         /// is left as it was, and a file written before the failure stays on disk.
         /// </summary>
         private int EscribirArchivoMediaVuelta(int codigoMediaVuelta, int codigoChofer, int codigoVehiculo, 
@@ -328,8 +328,8 @@ namespace Despacho
             catch (Exception)
             {
                 // Covers IO, XML and parse failures from procesarArchivo as well as grid loading;
-                // callers only see -1.
-                return -1;
+                // passed on, so the caller shows its error instead of going on as if saved.
+                throw;
             }
         }
 

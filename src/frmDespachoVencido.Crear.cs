@@ -556,7 +556,7 @@ namespace Despacho
 
         /// <summary>
         /// Writes one trip, and optionally its return, to a new XML file under C:\local, then loads
-        /// that file into the dispatch grid. Returns 0 on success and -1 on any exception.
+        /// that file into the dispatch grid. Returns 0 on success; an exception is passed on.
         /// </summary>
         private int EscribirArchivoMediaVuelta(int codigoMediaVuelta, int codigoChofer, int codigoVehiculo, int codigoTipoDistribucionHoraria,
     int codigoDistribucionHorariaIda, int duracion, string estado, DateTime fechaCreacion, DateTime llega, DateTime sale, string identificadorServicio,
@@ -797,9 +797,9 @@ namespace Despacho
             }
             catch (Exception)
             {
-                // No message is shown on failure; -1 is the only sign that the trip was neither
-                // saved nor loaded into the grid.
-                return -1;
+                // Passed on, so btnCrearMV_Click shows its error and neither prints, clears nor
+                // deletes the source file of a trip that was not saved.
+                throw;
             }
 
         }
