@@ -123,14 +123,14 @@ namespace Despacho
             }
             catch (Exception ex)
             {
-                // Errors are logged and swallowed here, so the caller carries on with whatever
-                // rows were filled before the failure. linea names the last step reached. There is
+                // Errors are logged and passed on, so the caller shows its message and prints no
+                // ticket with missing rows. linea names the last step reached. There is
                 // one log file per company and day: company 7 writes to DESPACHO_007_ followed by
                 // the day as dd-MM-yyyy.
                 string archivo = "DESPACHO_" + codigoEmpresa.ToString("000") + "_" + DateTime.Now.ToString("dd-MM-yyyy") + ".TXT";
                 string log = DateTime.Now.ToString("HH:mm:ss") + ", Error en recuperarDatosImpresionMediaVueltaDespacho. Excepcion: " + ex.Message + ". Linea: " + linea;
                 this.ctrlDespachoDinamicoGIT.EscribirLogDespacho(Convert.ToInt32(codigoGrupo), archivo, log);
-                return;
+                throw;
             }
         }
 
