@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -61,14 +62,14 @@ namespace Despacho
                             ticketREG.Dispose();
                         }
                     }
-                    // The flag codes come from the combos on screen, not from the arguments. A
-                    // null SelectedValue throws here and ends in the generic catch.
-                    codigoBanderaIda = int.Parse(cboBanderaPorVista.SelectedValue.ToString());
+                    // The flag codes are those of the dispatch's own generated flags, found in
+                    // the view's flag tables; a generated code not there leaves 0.
+                    codigoBanderaIda = tablaBanderasIda.AsEnumerable().Where(ba => Convert.ToInt32(ba["codigoBanderaGenerada"]) == codigoBanderaGeneradaIdaReImprimirTicket).Select(ba => Convert.ToInt32(ba["codigoBandera"])).FirstOrDefault();
                     if (conRegreso)
                     {
                         // Without a return leg this stays 0, yet the Zebra branch still looks it
                         // up.
-                        codigoBanderaRegreso = int.Parse(cboBanderaPorVistaRegreso.SelectedValue.ToString());
+                        codigoBanderaRegreso = tablaBanderasRegreso.AsEnumerable().Where(ba => Convert.ToInt32(ba["codigoBanderaGenerada"]) == codigoBanderaGeneradaRegresoReImprimirTicket).Select(ba => Convert.ToInt32(ba["codigoBandera"])).FirstOrDefault();
                     }
                     recuperarDatosImpresionMediaVueltaDespacho(codigoDistribucionHorariaIdaReImprimirTicket, codigoBanderaGeneradaIdaReImprimirTicket, ref banderaMedioVueltaIda, ref lineaIda, codigoDistribucionHorariaRegresoReImprimirTicket, codigoBanderaGeneradaRegresoReImprimirTicket, ref banderaMedioVueltaRegreso, ref lineaRegreso, salidaReImprimirTicket, salidaRegresoReImprimirTicket);
                     // The times lists and the line lists are read in pairs by index in the "Local"
