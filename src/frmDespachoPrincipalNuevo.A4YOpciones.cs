@@ -617,8 +617,8 @@ namespace Despacho
         private void dgvMediasVueltasDespachadas_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {   
             // The estado check runs on the row that was selected before this click. With no
-            // selected row, SelectedRows[0] throws.
-            if (dgvMediasVueltasDespachadas.SelectedRows[0].Cells["estado"].Value.ToString() == "ADespachar")
+            // selected row the else branch runs.
+            if (dgvMediasVueltasDespachadas.SelectedRows.Count > 0 && dgvMediasVueltasDespachadas.SelectedRows[0].Cells["estado"].Value.ToString() == "ADespachar")
             {
                 isImprimeADespachar = true;
                 if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && e.Button == MouseButtons.Right)

@@ -814,8 +814,7 @@ namespace Despacho
                 nodo.FirstChild.Value = _validarFrecuencia;
             }
 
-            // None of the handlers here pass _soloIda, so each of their saves writes "false" to
-            // soloIdas.
+            // Every handler here passes CKsoloIdas, so each save keeps the stored soloIdas.
             XmlNodeList xmlSoloIdas = doc.SelectNodes("//soloIdas");
             foreach (XmlNode nodo in xmlSoloIdas)
             {
@@ -856,8 +855,8 @@ namespace Despacho
         private void dgvMediasVueltasDespachadas_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
             // SelectedRows[0] is read before the clicked row is selected, so this test uses the
-            // row that was already selected. At least one row must be selected or this throws.
-            if (dgvMediasVueltasDespachadas.SelectedRows[0].Cells["estado"].Value.ToString() == "ADespachar")
+            // row that was already selected. With none selected the else branch runs.
+            if (dgvMediasVueltasDespachadas.SelectedRows.Count > 0 && dgvMediasVueltasDespachadas.SelectedRows[0].Cells["estado"].Value.ToString() == "ADespachar")
             {
                 // Both branches set the same flag and open the same menu, so the estado value does
                 // not change what happens next.
