@@ -67,13 +67,13 @@ namespace Despacho.Tests
             return (T)tablero;
         }
 
-        private frmDespachoPrincipalNuevo AbrirNuevo(bool imprimirTicket = false, string impresora = "local", bool mostrarPantalla = false)
+        private frmDespachoPrincipalNuevo AbrirNuevo(bool imprimirTicket = false, string impresora = "local", bool mostrarPantalla = false, bool usaCitacion = false)
         {
             Configurar(imprimirTicket, impresora, mostrarPantalla);
             // The dispatcher's culture, as the README's start command sets it: day-first dates.
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
             Thread t = null;
-            return Abrir<frmDespachoPrincipalNuevo>(new frmVistas(1, "1", "Transportes del Sur", "1", ref t, false, 501));
+            return Abrir<frmDespachoPrincipalNuevo>(new frmVistas(1, "1", "Transportes del Sur", "1", ref t, usaCitacion, 501));
         }
 
         private frmDespachoVencido AbrirVencido(string vista = "1", string impresora = "local")
@@ -229,6 +229,18 @@ namespace Despacho.Tests
             Assert.Empty(Pendientes("vista1-*.xml"));
         }
 
+        // Driver "25"'s older call-up has no trips: Finalizar closes it.
+        [Fact]
+        public void FinalizarCitacionSinMediasVueltasLaCierra()
+        {
+            frmDespachoPrincipalNuevo f = AbrirNuevo(usaCitacion: true);
+            Principal.Campo<ComboBox>(f, "cboChofer").Text = "25";
+            Invocar(f, "btnFinalizarCitacion_Click", null, EventArgs.Empty);
+
+            Assert.Equal(new[] { "Citacion finalizada con exito" }, cerrador.Textos);
+            Assert.NotNull((string)XDocument.Load(servidor.RutaDatos).Root.Elements("citaciones").Single(c => (string)c.Attribute("codigoCitacion") == "5").Attribute("fechaHoraFin"));
+        }
+
         [Fact]
         public void EliminarUnDespachoNoIniciadoLoBorraDelServidor()
         {
@@ -374,6 +386,15 @@ namespace Despacho.Tests
         public void CrearDespachoVencidoEscribeElPendienteYLaFila()
         {
             frmDespachoVencido f = AbrirVencido();
+            // A file where the pending folder should be: the write fails, the board says so and keeps the entry.
+            Directory.Delete("C:/local");
+            File.WriteAllText("C:/local", "");
+            try { Despachar(f, "18", "11", DateTime.Now.AddHours(-2).ToString("ddMMyyyyHHmm")); }
+            finally { File.Delete("C:/local"); Directory.CreateDirectory("C:/local"); }
+            Assert.Single(cerrador.Textos);
+            Assert.Equal("18", Principal.Campo<TextBox>(f, "txtIdentificador").Text);
+            cerrador.Textos.Clear();
+
             Despachar(f, "18", "11", DateTime.Now.AddHours(-2).ToString("ddMMyyyyHHmm"));
 
             Assert.Empty(cerrador.Textos);
@@ -449,6 +470,9 @@ namespace Despacho.Tests
             frmDespachoVencido f = AbrirVencido(impresora: "Local");
             DateTime sale = DateTime.Now.AddHours(-2);
             Despachar(f, "18", "11", sale.ToString("ddMMyyyyHHmm"));
+            // A click on the grid with no row selected.
+            Principal.Campo<DataGridView>(f, "dgvMediasVueltasDespachadas").ClearSelection();
+            Invocar(f, "dgvMediasVueltasDespachadas_CellMouseClick", null, new DataGridViewCellMouseEventArgs(0, 0, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
             Seleccionar(f, "18", sale.ToString("HHmm"));
             Invocar(f, "dgvMediasVueltasDespachadas_CellMouseClick", null, new DataGridViewCellMouseEventArgs(0, 0, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
             Invocar(f, "tsmi_Click", null, EventArgs.Empty);
@@ -546,6 +570,12 @@ namespace Despacho.Tests
             grilla.CurrentCell = grilla.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["identificadorVehiculo"].Value.ToString() == "33"
                 && Convert.ToDateTime(r.Cells["fechaHoraSalida"].Value).ToString("HHmm") == sale).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grilla, new object[] { EventArgs.Empty });
+            // Crear with the duration left empty is refused and leaves the dispatch on the server.
+            Principal.Campo<TextBox>(f, "txtDuracion").Text = "";
+            Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
+            Assert.Single(cerrador.Textos);
+            Assert.Contains(XDocument.Load(servidor.RutaDatos).Root.Elements("mediasVueltasDespacho"), m => (DateTime)m.Attribute("fechaHoraDesde") == DateTime.Today.AddDays(1).AddHours(10));
+            cerrador.Textos.Clear();
             DateTime nueva = DateTime.Today.AddDays(1).AddHours(10).AddMinutes(5);
             Principal.Campo<MaskedTextBox>(f, "txtSale").Text = nueva.ToString("HHmm");
             Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
