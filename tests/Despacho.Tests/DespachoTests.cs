@@ -542,6 +542,55 @@ namespace Despacho.Tests
             Assert.Equal(antes + 1, DespachosEnServidor("7").Count());
         }
 
+        // With "validar día próximo" on the outbound leaves tomorrow; one that arrives after midnight has its return leg
+        // the day after tomorrow, after the wait.
+        [Fact]
+        public void ElTableroAnteriorPoneElRegresoTrasLaLlegadaDeMadrugada()
+        {
+            frmDespachoPrincipal f = AbrirAnterior();
+            XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
+            opciones.Root.Element("validarDiaProximo").Value = "true";
+            opciones.Save(RecuperarRuta.VerRuta());
+            Principal.Campo<TextBox>(f, "txtIdentificador").Text = "33";
+            Invocar(f, "txtIdentificador_Validating", null, new System.ComponentModel.CancelEventArgs());
+            Principal.Campo<ComboBox>(f, "cboChofer").Text = "5";
+            Principal.Campo<ComboBox>(f, "cboServicios").SelectedIndex = 0;
+            Principal.Campo<MaskedTextBox>(f, "txtSale").Text = "2330";
+            Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
+            Principal.Campo<CheckBox>(f, "chkRegreso").Checked = true;
+            Principal.Campo<TextBox>(f, "txtEspera").Text = "5";
+            Invocar(f, "txtEspera_Validating", null, new System.ComponentModel.CancelEventArgs());
+            Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
+
+            Assert.Empty(cerrador.Textos);
+            // 23:30 plus 55 minutes arrives at 00:25; the return leaves at 00:30.
+            List<DateTime> salidas = XDocument.Load(servidor.RutaDatos).Root.Elements("mediasVueltasDespacho").Select(m => (DateTime)m.Attribute("fechaHoraDesde")).ToList();
+            Assert.Contains(DateTime.Today.AddDays(1).AddHours(23).AddMinutes(30), salidas);
+            Assert.Contains(DateTime.Today.AddDays(2).AddMinutes(30), salidas);
+        }
+
+        // With "sector común" on, a second coach that would pass the common sector in the same minute is refused. Today, as
+        // the grid gives its common-sector times as HH:mm, read as today's: 40 minutes back, or 90 minutes ahead just after
+        // midnight, clear of the other trips of coach 33 and driver 17 (now+20, now+150, now+170).
+        [Fact]
+        public void ElTableroAnteriorNoCreaDosCochesEnElSectorComunAlMismoMinuto()
+        {
+            frmDespachoPrincipal f = AbrirAnterior();
+            XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
+            opciones.Root.Element("sectorComun").Value = "true";
+            opciones.Save(RecuperarRuta.VerRuta());
+            string sale = (Dentro(-40) < DateTime.Today ? Dentro(90) : Dentro(-40)).ToString("HHmm");
+            Despachar(f, "33", "17", sale);
+            Invocar(f, "timerDespachadas_Tick", null, EventArgs.Empty);
+            cerrador.Textos.Clear();
+            int antes = DespachosEnServidor("7").Count();
+            Despachar(f, "27", "9", sale);
+
+            // The departure's check only asks; Crear's says no.
+            Assert.Equal("La media vuelta se superpone en el sector común con otra ya despachada y no puede despacharse.", cerrador.Textos.Last());
+            Assert.Equal(antes, DespachosEnServidor("7").Count());
+        }
+
         // With "completar salida" on, picking a driver fills the departure with the time now.
         [Fact]
         public void ElTableroAnteriorCompletaLaSalidaConLaHora()
