@@ -726,9 +726,10 @@ namespace Despacho
             {
                 string nombreArchivoLog = "DESPACHO_" + codigoEmpresa.ToString("000") + "_" + DateTime.Now.ToString("dd-MM-yyyy") + ".TXT";
                 string log = DateTime.Now.ToString("HH:mm:ss") + ", Error en recuperarDatosImpresionMediaVueltaDespacho. Excepcion: " + e.Message + ". Linea: " + linea;
-                // Errors are logged and not rethrown, so the caller's tables may be only partly
-                // filled.
+                // Errors are logged and passed on, so the caller shows its error instead of
+                // printing partly filled tables.
                 ctrlDespachoDinamicoGIT.EscribirLogDespacho(Convert.ToInt32(codigoGrupo), nombreArchivoLog, log);
+                throw;
             }
         }
 

@@ -496,7 +496,7 @@ namespace Despacho
                 DataTable tablaDuraciones = new DataTable();
                 DataTable tablaDuracionesReg = new DataTable();
                 // mensajeLog records the last step reached so the catch can log which stage threw.
-                // Errors are logged and not rethrown, so the ref tables may be left partly filled.
+                // Errors are logged and passed on, so no ticket is printed from partly filled tables.
                 mensajeLog = "1";
                 tablaDuraciones = this.RecuperarDetallesDistribucionHoraria(codigoDistribucionHoraria);
                 // The return leg is only read for a positive code. Otherwise tablaDuracionesReg
@@ -550,6 +550,7 @@ namespace Despacho
                 String nombreLog = "DESPACHO-VENCIDO_" + codigoEmpresa.ToString("000") + "_" + DateTime.Now.ToString("dd-MM-yyyy") + ".TXT";
                 String mensajelog = DateTime.Now.ToString("HH:mm:ss") + ", Error en recuperarDatosImpresionMediaVueltaDespacho. Excepcion: "+ex.Message+". Linea: "+mensajeLog;
                 ctrlDespachoDinamicoGIT.EscribirLogDespacho(Convert.ToInt32(this.codigoGrupo), nombreLog, mensajelog);
+                throw;
             }
         }
     }
