@@ -91,8 +91,8 @@ namespace Despacho.Tests
             return o.GetType().GetMethod(nombre, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
         }
 
-        // Fills vehicle, driver, service and departure as the user types them (Validating runs on Tab) and presses Crear.
-        private void Despachar(Form f, string coche, string chofer, string sale)
+        // Fills vehicle, driver, service and departure as the user types them (Validating runs on Tab).
+        private void Llenar(Form f, string coche, string chofer, string sale)
         {
             Principal.Campo<TextBox>(f, "txtIdentificador").Text = coche;
             Invocar(f, "txtIdentificador_Validating", null, new System.ComponentModel.CancelEventArgs());
@@ -100,8 +100,22 @@ namespace Despacho.Tests
             Principal.Campo<ComboBox>(f, "cboServicios").SelectedIndex = 0;
             Principal.Campo<MaskedTextBox>(f, "txtSale").Text = sale;
             Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
+        }
+
+        // Fills the entry as Llenar does and presses Crear.
+        private void Despachar(Form f, string coche, string chofer, string sale)
+        {
+            Llenar(f, coche, chofer, sale);
             Invocar(f, "btnCrearMV_Click", null, EventArgs.Empty);
             Application.DoEvents();
+        }
+
+        // Turns on one of the board's options in the settings file, which the boards read at each use.
+        private static void Activar(string opcion)
+        {
+            XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
+            opciones.Root.Element(opcion).Value = "true";
+            opciones.Save(RecuperarRuta.VerRuta());
         }
 
         // A departure typed as "HHmm"; one that falls tomorrow with "Seleccionar fecha" ticked, as the dispatcher types it near midnight.
@@ -530,9 +544,7 @@ namespace Despacho.Tests
         public void ElTableroAnteriorCreaConElTipoYLaDuracionDelRango()
         {
             frmDespachoPrincipal f = Manana(AbrirAnterior());
-            XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
-            opciones.Root.Element("duracionAutomatica").Value = "true";
-            opciones.Save(RecuperarRuta.VerRuta());
+            Activar("duracionAutomatica");
             int antes = DespachosEnServidor("7").Count();
             // View 1's ranges for Ida Centro: Pico 05-10 and 17-24, Valle 10-17; the other type is shown.
             Principal.Campo<ComboBox>(f, "cboTipoDeDistribucionHorariaVista").Text = "Pico";
@@ -548,15 +560,8 @@ namespace Despacho.Tests
         public void ElTableroAnteriorPoneElRegresoTrasLaLlegadaDeMadrugada()
         {
             frmDespachoPrincipal f = AbrirAnterior();
-            XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
-            opciones.Root.Element("validarDiaProximo").Value = "true";
-            opciones.Save(RecuperarRuta.VerRuta());
-            Principal.Campo<TextBox>(f, "txtIdentificador").Text = "33";
-            Invocar(f, "txtIdentificador_Validating", null, new System.ComponentModel.CancelEventArgs());
-            Principal.Campo<ComboBox>(f, "cboChofer").Text = "5";
-            Principal.Campo<ComboBox>(f, "cboServicios").SelectedIndex = 0;
-            Principal.Campo<MaskedTextBox>(f, "txtSale").Text = "2330";
-            Invocar(f, "txtSale_Validating", null, new System.ComponentModel.CancelEventArgs());
+            Activar("validarDiaProximo");
+            Llenar(f, "33", "5", "2330");
             Principal.Campo<CheckBox>(f, "chkRegreso").Checked = true;
             Principal.Campo<TextBox>(f, "txtEspera").Text = "5";
             Invocar(f, "txtEspera_Validating", null, new System.ComponentModel.CancelEventArgs());
@@ -576,9 +581,7 @@ namespace Despacho.Tests
         public void ElTableroAnteriorNoCreaDosCochesEnElSectorComunAlMismoMinuto()
         {
             frmDespachoPrincipal f = AbrirAnterior();
-            XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
-            opciones.Root.Element("sectorComun").Value = "true";
-            opciones.Save(RecuperarRuta.VerRuta());
+            Activar("sectorComun");
             string sale = (Dentro(-40) < DateTime.Today ? Dentro(90) : Dentro(-40)).ToString("HHmm");
             Despachar(f, "33", "17", sale);
             Invocar(f, "timerDespachadas_Tick", null, EventArgs.Empty);
@@ -596,9 +599,7 @@ namespace Despacho.Tests
         public void ElTableroAnteriorCompletaLaSalidaConLaHora()
         {
             frmDespachoPrincipal f = AbrirAnterior();
-            XDocument opciones = XDocument.Load(RecuperarRuta.VerRuta());
-            opciones.Root.Element("completarSalida").Value = "true";
-            opciones.Save(RecuperarRuta.VerRuta());
+            Activar("completarSalida");
             DateTime antes = Dentro(0);
             Principal.Campo<ComboBox>(f, "cboChofer").Text = "9";
 
