@@ -352,49 +352,49 @@ namespace Despacho
             else CKimprimirTicket = False;
             // Every checkbox handler writes all six options together, so the file matches the CK
             // fields as they stand at that moment.
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKsoloIdas);
         }
 
         private void ckCargaDuracionAutomatica_CheckedChanged(object sender, EventArgs e)
         {
             if (ckCargaDuracionAutomatica_.Checked) CKduracionAutomatica = True;
             else CKduracionAutomatica = False;
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKsoloIdas);
         }
 
         private void checkSeleccionFecha_CheckedChanged_1(object sender, EventArgs e)
         {
             if (checkSeleccionFecha.Checked) CKvalidarDiaProximo = True;
             else CKvalidarDiaProximo = False;
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKsoloIdas);
         }
 
         private void ckValidacionMediaVuelta_CheckedChanged(object sender, EventArgs e)
         {
             if (ckValidacionMediaVuelta.Checked) CKsectorComun = True;
             else CKsectorComun = False;
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKsoloIdas);
         }
 
         private void checkCompletarSalida_CheckedChanged(object sender, EventArgs e)
         {
             if (checkCompletarSalida.Checked) CKcompletarSalida = True;
             else CKcompletarSalida = False;
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKsoloIdas);
         }
 
         private void checkFrecuenciaMaxima_CheckedChanged(object sender, EventArgs e)
         {
             if (checkFrecuenciaMaxima.Checked) CKvalidarFrecuenciaMaxima = True;
             else CKvalidarFrecuenciaMaxima = False;
-            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima);
+            guardarDatosEnAppConfig(CKduracionAutomatica, CKsectorComun, CKimprimirTicket, CKvalidarDiaProximo, CKcompletarSalida, CKvalidarFrecuenciaMaxima, CKsoloIdas);
         }
 
         /// <summary>
         /// nombreEmpresa is created if missing. The other options are written only into elements
-        /// that already exist, and absent ones are not added. soloIdas is reset to "false" on every
-        /// call, because no caller passes it. An empty element throws here, and nothing catches the
-        /// exception.
+        /// that already exist, and absent ones are not added. soloIdas has no box on this board:
+        /// every caller passes CKsoloIdas, read by cargarCheck, so the stored value is kept. An
+        /// empty element throws here, and nothing catches the exception.
         /// </summary>
         private void guardarDatosEnAppConfig(string _duracionAutomatica, string _sectorComun, string _imprimirTicket, string _validarDiaProximo, string _completarSalida, string _validarFrecuencia, string _soloIdas = "false")
         {
@@ -458,6 +458,7 @@ namespace Despacho
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.XmlResolver = null;
             doc.Load(path);
+            CKsoloIdas = recuperarParametros(soloIdas) ? True : False;
 
             System.Xml.XmlNodeList nodeCDA = doc.SelectNodes("//duracionAutomatica");
             foreach (System.Xml.XmlNode nodeI in nodeCDA)

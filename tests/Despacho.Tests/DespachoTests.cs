@@ -301,7 +301,8 @@ namespace Despacho.Tests
         }
 
         // The option boxes store what they show: "ver día completo" leaves sectorComun alone, "solo idas" is kept,
-        // and options stored false stay false when another option is ticked (the older board has only the last box).
+        // and options stored false stay false when another option is ticked (the older board has only the last box;
+        // it keeps the "solo idas" that another board stored, read as it opens).
         [Theory]
         [InlineData("nuevo")]
         [InlineData("vencido")]
@@ -314,10 +315,17 @@ namespace Despacho.Tests
                 Principal.Campo<CheckBox>(f, "chkVerDiaCompleto").Checked = true;
                 Principal.Campo<CheckBox>(f, "checkSoloIdas").Checked = true;
             }
+            else
+            {
+                Activar("soloIdas");
+                tablero.Close();
+                vistas.Close();
+                f = Abrir<frmDespachoPrincipal>(new frmVistasDesconectado());
+            }
             Principal.Campo<CheckBox>(f, "checkCompletarSalida").Checked = true;
 
             XElement opciones = XDocument.Load(RecuperarRuta.VerRuta()).Root;
-            Assert.Equal(new[] { "false", cual == "anterior" ? "false" : "true", "false", "false", "false" },
+            Assert.Equal(new[] { "false", "true", "false", "false", "false" },
                 new[] { "sectorComun", "soloIdas", "duracionAutomatica", "imprimirTicket", "horaProxima" }.Select(o => (string)opciones.Element(o)));
         }
 
