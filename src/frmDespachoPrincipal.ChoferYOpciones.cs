@@ -391,10 +391,12 @@ namespace Despacho
         }
 
         /// <summary>
-        /// nombreEmpresa is created if missing. The other options are written only into elements
-        /// that already exist, and absent ones are not added. soloIdas has no box on this board:
-        /// every caller passes CKsoloIdas, read by cargarCheck, so the stored value is kept. An
-        /// empty element throws here, and nothing catches the exception.
+        /// nombreEmpresa is created if missing and written as its whole text, so an empty name (a
+        /// new settings file has none for the offline picker to read) saves again. The other
+        /// options are written only into elements that already exist, and absent ones are not
+        /// added. soloIdas has no box on this board: every caller passes CKsoloIdas, read by
+        /// cargarCheck, so the stored value is kept. An empty option element throws here, and
+        /// nothing catches the exception.
         /// </summary>
         private void guardarDatosEnAppConfig(string _duracionAutomatica, string _sectorComun, string _imprimirTicket, string _validarDiaProximo, string _completarSalida, string _validarFrecuencia, string _soloIdas = "false")
         {
@@ -406,7 +408,7 @@ namespace Despacho
             System.Xml.XmlNodeList nodeList = doc.SelectNodes("//nombreEmpresa");
             if (nodeList.Count > 0)
                 foreach (System.Xml.XmlNode nodeI in nodeList)
-                { nodeI.FirstChild.Value = nombreEmpresa; }
+                { nodeI.InnerText = nombreEmpresa; }
             else
             {
                 System.Xml.XmlElement elem = doc.CreateElement("nombreEmpresa");

@@ -302,7 +302,8 @@ namespace Despacho.Tests
 
         // The option boxes store what they show: "ver día completo" leaves sectorComun alone, "solo idas" is kept,
         // and options stored false stay false when another option is ticked (the older board has only the last box;
-        // it keeps the "solo idas" that another board stored, read as it opens).
+        // it keeps the "solo idas" that another board stored, read as it opens, and takes a second option while the
+        // settings hold no company name).
         [Theory]
         [InlineData("nuevo")]
         [InlineData("vencido")]
@@ -321,6 +322,7 @@ namespace Despacho.Tests
                 tablero.Close();
                 vistas.Close();
                 f = Abrir<frmDespachoPrincipal>(new frmVistasDesconectado());
+                Principal.Campo<CheckBox>(f, "checkFrecuenciaMaxima").Checked = true;
             }
             Principal.Campo<CheckBox>(f, "checkCompletarSalida").Checked = true;
 
