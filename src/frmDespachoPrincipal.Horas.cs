@@ -20,7 +20,7 @@ namespace Despacho
 		        /// Starts from the entered departure time. It derives arrival and common-point time
 		        /// from the outbound duration. When there is a return, it also derives the return
 		        /// departure and return duration. It then looks up the outbound duration again and
-		        /// recomputes arrival and common point with it.
+		        /// recomputes arrival, common point and return departure with it.
 		        /// </summary>
 		        private void txtSale_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		        {
@@ -102,7 +102,8 @@ namespace Despacho
 						
 						                        // The return departure here is built from the
 						                        // outbound duration as it stood on entry. The
-						                        // outbound lookup comes later in this method.
+						                        // outbound lookup comes later in this method, and
+						                        // the departure is rebuilt after it.
 						                        if (((this.chkRegreso.Checked && !(this.txtDuracion.Text.TrimEnd(new char[0]) == ""))))
 						                        {
 							                            TimeSpan durTrip = new TimeSpan(0, int.Parse(this.txtDuracion.Text), 0);
@@ -336,8 +337,12 @@ namespace Despacho
 							                            }
 						                        }
 						
+						                        // The wait handler rebuilds the return departure
+						                        // with the final outbound duration, which the
+						                        // return block above did not have.
 						                        if (this.chkRegreso.Checked)
 						                        {
+							                            this.txtEspera_Validating(sender, e);
 							                            this.txtDurRegreso_Validating(sender, e);
 						                        }
 						

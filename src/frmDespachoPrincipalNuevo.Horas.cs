@@ -250,8 +250,11 @@ namespace Despacho
                         txtLlegada.Text = (DateTime.Parse(txtSaleValidada.ToString()).AddMinutes(Double.Parse(txtDuracion.Text))).ToString("HH:mm:ss");
                         txtSectorComun.Text = (DateTime.Parse(txtSaleValidada.ToString()).AddMinutes(Double.Parse(tiemposDeViaje.ToString()))).ToString("HH:mm:ss");
                     }
+                    // The wait handler rebuilds the return departure with the final duration, which
+                    // the return block above did not have.
                     if (chkRegreso.Checked)
                     {
+                        txtEspera_Validating(sender, e);
                         txtDurRegreso_Validating(sender, e);
                     }
                     // Focus moves on to services when the departure matched a timetable entry.

@@ -179,6 +179,20 @@ namespace Despacho.Tests
                 r => r.Cells["identificadorVehiculo"].Value.ToString().Trim() == "18");
         }
 
+        // With the return leg ticked and no outbound duration yet, the departure's lookup finds the duration (55 minutes)
+        // and the return leaves after it and the wait.
+        [Fact]
+        public void ElRegresoSaleTrasLaDuracionQueBuscaLaSalida()
+        {
+            frmDespachoPrincipalNuevo f = AbrirNuevo();
+            Principal.Campo<CheckBox>(f, "chkRegreso").Checked = true;
+            Principal.Campo<TextBox>(f, "txtDuracion").Text = "";
+            Principal.Campo<TextBox>(f, "txtEspera").Text = "5";
+            Llenar(f, "33", "5", "1000");
+
+            Assert.Equal("11:00", Principal.Campo<MaskedTextBox>(f, "txtSalidaReg").Text);
+        }
+
         [Fact]
         public void ElPendienteSeEnviaYLlegaAlServidor()
         {
