@@ -615,8 +615,8 @@ namespace Despacho
                             DateTime hora;
                             hora = new DateTime();
                             hora = System.Convert.ToDateTime(txtSale.Text);
-                            // Unlike cargarDatosDespachadas, this writes the full date and time
-                            // text of the arrival, not just the time of day.
+                            // As in cargarDatosDespachadas, the full date and time is written:
+                            // on this board the boxes are date-time fields (00/00/0000 00:00).
                             txtLlegada.Text = hora.AddMinutes(double.Parse(txtDuracion.Text)).ToString();
                             txtSectorComun.Text = hora.AddMinutes(double.Parse(sectorComun.ToString())).ToString();
                             txtDuracion.BackColor = Color.Cyan;
